@@ -1,0 +1,10 @@
+/// <summary>
+/// Leaderboard filters: global by all time, week or day, or friends by all time.
+/// </summary>
+public enum LeaderboardScope
+{
+	GlobalAllTime,
+	GlobalWeek,
+	GlobalDay,
+	FriendsAllTime
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuPopFacebookshared : MonoBehaviour
+{
+	void Back()
+	{
+		gameObject.SetActive (false);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+/// <summary>
+/// Empty component; it has no members or behaviour.
+/// </summary>
+public class iOSPaymentManager : MonoBehaviour {
+}
