@@ -405,7 +405,7 @@ public class Player : MonoBehaviour
 
         // The scene name must be the district prefix followed by a bare integer, such as "..._3".
         // Any other scene name makes int.Parse throw here.
-        currentLvl = int.Parse(Application.loadedLevelName.Replace("game_valvavan_district_", string.Empty));
+        currentLvl = int.Parse(Application.loadedLevelName.Replace("game_garfield_district_", string.Empty));
 
         was_shot = false;
 
@@ -2397,7 +2397,7 @@ public class Player : MonoBehaviour
             deathAnimPos.y = - 4.3f;
 
             // Parses the scene name the same way as Awake, so it needs the same name format.
-            if (int.Parse(Application.loadedLevelName.Replace("game_valvavan_district_", string.Empty)) == 5)
+            if (int.Parse(Application.loadedLevelName.Replace("game_garfield_district_", string.Empty)) == 5)
             {
                 deathAnimPos.y = -4.56f;
             }

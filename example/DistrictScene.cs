@@ -1,0 +1,362 @@
+// The district scenes (build indexes 3..7): the managers, the following camera with its background
+// strips, the player with every child and reference it reads, and the HUD on the GUI camera.
+// Blank placeholders stand for art and sound.
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static Sprite blank;
+
+	static void BuildDistrict (int district)
+	{
+		blank = Sprite.Create (new Texture2D (4, 4), new Rect (0, 0, 4, 4), new Vector2 (0.5f, 0.5f));
+
+		// Managers: texts, missions, challenges, game flow, collectibles, music
+		Transform managers = Root ("managers").transform;
+		Obj<TextManager> ("TextManager", managers).Default_language = "en";
+		Obj<MissionManager> ("MissionManager", managers);
+		ChallengeManager challenges = Obj<ChallengeManager> ("ChallengeManager", managers);
+		Obj<Game> ("Game", managers);
+		Obj<CollectibleManager> ("CollectibleManager", managers);
+		GameObject music = Obj ("music", managers);
+		music.AddComponent<AudioSource> ();
+		music.AddComponent<MusicController> ().nextAudioClip = Clip ("music_district_" + district);
+
+		// Cameras: the GUI camera first, so Control and the buttons can point at it
+		GameObject gui = Root ("GUICamera");
+		gui.transform.position = new Vector3 (0, 100, -10);
+		Camera guiCam = gui.AddComponent<Camera> ();
+		guiCam.orthographic = true;
+		GameObject cam = Root ("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3 (0, 0, -10);
+		cam.AddComponent<Camera> ().orthographic = true;
+		cam.AddComponent<AudioSource> ();
+		cam.AddComponent<Control> ().iGUICam = guiCam;
+		BuildFollowCamera (cam);
+
+		// The start platform: its top is the lowest height the jetpack sinks to
+		GameObject ground = Root ("ground");
+		ground.tag = "Ground";
+		ground.transform.position = new Vector3 (0, -4.8f, 0);
+		ground.AddComponent<BoxCollider2D> ();
+		ground.transform.localScale = new Vector3 (40, 1, 1);
+
+		Player player = BuildPlayer ();
+		BuildHud (gui.AddComponent<Hud> (), guiCam, player, challenges);
+	}
+
+	static void BuildFollowCamera (GameObject cam)
+	{
+		FollowCamera fc = cam.AddComponent<FollowCamera> ();
+		fc.constraint = new Vector3 (1, 1, 0);
+		fc.speed_bg_prefabs = 0.1f;
+		fc.speed_back_prefabs = 0.3f;
+		fc.speed_mid_prefabs = 0.6f;
+		fc.speed_fore_prefabs = 1f;
+		Transform layers = Obj ("backgrounds", cam.transform).transform;
+		fc.bg_prefabs = new Transform[3];
+		for (int i = 0; i < 3; i++)
+			fc.bg_prefabs [i] = Spr ("bg_" + i, layers, new Vector3 (i * 27.3f, 0, 20)).transform;
+		fc.back_prefab_bgs = Strip ("back", layers, 10.24f, 15);
+		fc.mid_prefabs = Strip ("mid", layers, 5.12f, 12);
+		fc.fore_prefabs = Strip ("fore", layers, 7.68f, 10);
+	}
+
+	// A strip of background tiles, left to right, each with a texture switcher.
+	static BGsTextureSwitcher[] Strip (string name, Transform parent, float width, float z)
+	{
+		BGsTextureSwitcher[] tiles = new BGsTextureSwitcher[4];
+		for (int i = 0; i < tiles.Length; i++) {
+			tiles [i] = Spr (name + "_" + i, parent, new Vector3 ((i - 1) * width, 0, z)).AddComponent<BGsTextureSwitcher> ();
+			tiles [i].sprites = new Sprite[] { blank, blank };
+		}
+		return tiles;
+	}
+
+	static Player BuildPlayer ()
+	{
+		// The body: collider, rigidbody and sound source that Player reads from itself
+		GameObject go = Root ("Player");
+		go.tag = "Player";
+		go.transform.position = new Vector3 (0, -3.5f, 0);
+		Transform t = go.transform;
+		Obj<BoxCollider2D> ("front_collider", t);
+		go.AddComponent<PolygonCollider2D> ();
+		go.AddComponent<Rigidbody2D> ();
+		go.AddComponent<AudioSource> ();
+		Player p = go.AddComponent<Player> ();
+		p.object_flysound = Obj ("flysound", t);
+		p.object_flysound.AddComponent<AudioSource> ();
+		p.osfx_slideloop = Obj ("slideloop", t, false);
+		p.osfx_slideloop.AddComponent<AudioSource> ();
+
+		// Graphics: the runner, the vehicles (one per control type) and the effects around them
+		p.gfx_model = Spr ("gfx", t, Vector3.zero);
+		p.gfx_model.AddComponent<Animator> ();
+		Transform vehicles = Obj ("vehicles", t).transform;
+		p.ctrl_Jetpack = Vehicle ("jetpack", vehicles);
+		p.ctrl_Stealth = Vehicle ("stealth", vehicles);
+		p.ctrl_UFO = Vehicle ("ufo", vehicles);
+		p.ctrl_Heli = Vehicle ("heli", vehicles);
+		p.ctrl_Rocket = Vehicle ("rocket", vehicles);
+		p.ctrl_Robot = p.ctrl_Rocket;
+		p.stealth_items = new SpriteRenderer[] { p.gfx_model.GetComponent<SpriteRenderer> () };
+		// stealth_arrow is a private serialized field: set it as the scene loader would
+		typeof (Player).GetField ("stealth_arrow", BindingFlags.NonPublic | BindingFlags.Instance)
+			.SetValue (p, Spr ("stealth_arrow", t, Vector3.zero, false).transform);
+		p.gfx_shield = Spr ("shield", t, Vector3.zero, false);
+		p.gfx_supershield = Spr ("supershield", t, Vector3.zero, false);
+		p.gfx_shootingshield = Spr ("shootingshield", t, Vector3.zero, false);
+		p.gfx_magnet_effect = Spr ("magnet_effect", t, Vector3.zero, false);
+		p.helmet = Spr ("helmet", t, Vector3.zero, false);
+		p.weapon = Spr ("weapon", t, Vector3.zero, false);
+		p.death_explosion_particles = new GameObject[] { Fx ("death_explosion", t, false).gameObject };
+		p.effect_giant = Fx ("effect_giant", t);
+		p.effect_coins = Fx ("effect_coins", t);
+		p.effect_fly = Fx ("effect_fly", t);
+		p.effect_run = Fx ("effect_run", t);
+		p.effect_jump_single = Fx ("effect_jump_single", t);
+		p.effect_land = Fx ("effect_land", t);
+		p.effect_slide = Fx ("effect_slide", t);
+		p.effect_lost_shield = Fx ("effect_lost_shield", t);
+		p.effect_lost_supershield = Fx ("effect_lost_supershield", t);
+		p.effect_lost_shootshield = Fx ("effect_lost_shootshield", t);
+
+		// Shooting stage: launcher, three weapons (bullet prefab, fire rate, sound, muzzle effect)
+		p.launcherpos = new Transform[] { Obj ("launcher", t).transform };
+		p.launcherpos [0].localPosition = new Vector3 (1, 0.2f, 0);
+		p.prefab_bullets = new GameObject[3];
+		p.fireeffect = new GameObject[3];
+		p.sfx_fire = new AudioClip[3];
+		for (int i = 0; i < 3; i++) {
+			p.prefab_bullets [i] = Prefab ("bullet_" + i);
+			p.prefab_bullets [i].AddComponent<SpriteRenderer> ().sprite = blank;
+			p.prefab_bullets [i].AddComponent<BoxCollider2D> ().isTrigger = true;
+			p.prefab_bullets [i].AddComponent<Bullet> ();
+			p.fireeffect [i] = Fx ("fire_" + i, t, false).gameObject;
+			p.sfx_fire [i] = Clip ("sfx_fire_" + i);
+		}
+		p.RateOfFire = new float[] { 0.15f, 0.25f, 0.3f };
+		p.one_time_sfx = new bool[] { false, false, true };
+		p.jump_single = 12;
+		p.jump_enemy = 10;
+
+		// Animation clips (their names are the animator states) and sounds
+		p.anm_run = Anim ("run");
+		p.anm_enemy_dead = Anim ("enemy_dead");
+		p.anm_fly = Anim ("fly");
+		p.anm_knock = Anim ("knock");
+		p.anm_shoot_fly = Anim ("shoot_fly");
+		p.anm_shoot_up = Anim ("shoot_up");
+		p.anm_shoot_down = Anim ("shoot_down");
+		p.anm_shoot_die = Anim ("shoot_die");
+		p.anm_shoot_finaldie = Anim ("shoot_finaldie");
+		p.anm_shoot_w3_fly = Anim ("shoot_w3_fly");
+		p.anm_shoot_w3_up = Anim ("shoot_w3_up");
+		p.anm_shoot_w3_down = Anim ("shoot_w3_down");
+		p.anm_shoot_hurray = Anim ("shoot_hurray");
+		foreach (FieldInfo f in typeof (Player).GetFields ())
+			if (f.FieldType == typeof (AudioClip))
+				f.SetValue (p, Clip (f.Name));
+		p.sfx_say_good = new AudioClip[] { Clip ("sfx_say_good") };
+		p.sfx_say_dead = new AudioClip[] { Clip ("sfx_say_dead") };
+		return p;
+	}
+
+	// A vehicle model (inactive until chosen) with its propulsor and launch effects.
+	static Player.ControlType Vehicle (string name, Transform parent)
+	{
+		GameObject model = Spr (name, parent, Vector3.zero, false);
+		model.AddComponent<Animator> ();
+		Player.ControlType c = new Player.ControlType ();
+		c.gfx_model = model;
+		c.effect_propulsors = new ParticleSystem[] { Fx ("propulsor", model.transform) };
+		c.effect_launchpropulsors = new ParticleSystem[] { Fx ("launch_propulsor", model.transform) };
+		return c;
+	}
+
+	static void BuildHud (Hud hud, Camera guiCam, Player player, ChallengeManager cm)
+	{
+		Transform h = hud.transform;
+		// Counters and indicators
+		hud.btn_pause = Button ("btn_pause", h, hud.gameObject, "Pause").gameObject;
+		hud.distance_to_finish_go = Obj ("distance_to_finish", h);
+		Text ("txt_distance", hud.distance_to_finish_go.transform);
+		hud.shoots = Text ("shoots", h, "0");
+		hud.buy_shoots_icon = Spr ("buy_shoots_icon", h, Vector3.zero, false);
+
+		// Controls: jetpack on Space (right) and Up (left), boosters shoot through the player
+		Transform controls = Obj ("controls", h).transform;
+		controls.gameObject.AddComponent<AudioSource> ();
+		hud.gamebutton_Jet_left = GButton ("jet_left", controls, guiCam, "up", null, null);
+		hud.gamebutton_Jet_right = GButton ("jet_right", controls, guiCam, "space", null, null);
+		hud.gamebutton_Shoot_Booster_left = GButton ("shoot_left", controls, guiCam, "left ctrl", player.gameObject, "ShootBooster");
+		hud.gamebutton_Shoot_Booster_right = GButton ("shoot_right", controls, guiCam, "right ctrl", player.gameObject, "ShootBooster");
+		hud.gamebutton_Up = GButton ("up", controls, guiCam, "w", null, null);
+		hud.gamebutton_Down = GButton ("down", controls, guiCam, "s", null, null);
+
+		// Tutorial hints, one per step
+		hud.tutor_pops = Obj ("tutor_pops", h, false);
+		for (int i = 0; i < 8; i++)
+			Text ("tutorial_text_0" + i, hud.tutor_pops.transform, "@tutorial_0" + i).gameObject.SetActive (false);
+
+		// Popups: status, "let's run" (resumes after a shop), shop, gold and gem popups, reward, shared, connecting
+		PopupStatus status = Obj<PopupStatus> ("popup_status", h, false);
+		status.statusText = Obj<UnityEngine.UI.Text> ("txt", status.transform);
+		status.closeButton = Button ("btn_close", status.transform, status.gameObject, "Close").gameObject;
+		GameObject letsRun = Button ("lets_run", h, hud.gameObject, "Continue").gameObject;
+		letsRun.SetActive (false);
+		hud.shop = Shop (h, status, letsRun);
+		hud.popup_gold = PopupBuy ("popup_gold", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GOLD);
+		hud.pop_buygem = PopupBuy ("pop_buygem", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GEM).gameObject;
+		hud.menu_reward = Reward (h);
+		hud.pop_facebookshared = Obj ("pop_facebookshared", h, false);
+		hud.pop_facebookshared.AddComponent<MenuPopFacebookshared> ();
+		hud.pop_conn = Obj ("pop_conn", h, false);
+		Text ("txt", hud.pop_conn.transform, "@connecting...");
+
+		// Minishops: each sells its power-up prefab (named PUP_<power-up>)
+		hud.minishop_weapon2 = Minishop ("weapon2", h, hud.popup_gold);
+		hud.minishop_weapon3 = Minishop ("weapon3", h, hud.popup_gold);
+		hud.minishop_giant = Minishop ("giant", h, hud.popup_gold);
+		hud.minishop_magnet = Minishop ("magnet", h, hud.popup_gold);
+		hud.minishop_headstart = Minishop ("headstart", h, hud.popup_gold);
+		hud.minishop_shield = Minishop ("shield", h, hud.popup_gold);
+
+		// Pause menu: tip, its own shop, Continue / Restart / Menu
+		GameObject pause = Obj ("pause", h, false);
+		Pause pm = pause.AddComponent<Pause> ();
+		pm.txt_tip = Text ("txt_tip", pause.transform);
+		pm.shop = Shop (pause.transform, status, letsRun);
+		Button ("btn_continue", pause.transform, pause, "Continue");
+		Button ("btn_restart", pause.transform, pause, "Restart");
+		Button ("btn_menu", pause.transform, pause, "Menu");
+
+		// Challenges: the start popup, the progress panel and the reward popup
+		Transform ch = Obj ("challenges", h).transform;
+		cm.challengePopup = Obj ("challenge_popup", ch, false);
+		Transform pop = cm.challengePopup.transform;
+		cm.challengeDescriptionFirst = Text ("description_first", pop);
+		cm.challengeDescriptionSecond = Text ("description_second", pop);
+		cm.challengeReward = Text ("reward", pop);
+		cm.challengeCoin = Spr ("coin", pop, Vector3.zero);
+		cm.challengeGem = Spr ("gem", pop, Vector3.zero, false);
+		cm.challengeDone = Spr ("done", pop, Vector3.zero, false);
+		cm.challengeAspect = Obj ("challenge_aspect", ch, false);
+		Transform asp = cm.challengeAspect.transform;
+		cm.firstChallengeSprite = Spr ("first_sprite", asp, Vector3.zero).GetComponent<SpriteRenderer> ();
+		cm.secondChallengeSprite = Spr ("second_sprite", asp, Vector3.zero).GetComponent<SpriteRenderer> ();
+		cm.firstChallengeProgress = Text ("first_progress", asp);
+		cm.secondChallengeProgress = Text ("second_progress", asp);
+		cm.firstChallengeDone = Spr ("first_done", asp, Vector3.zero, false);
+		cm.secondChallengeDone = Spr ("second_done", asp, Vector3.zero, false);
+		cm.challengeSprites = new Sprite[] { blank, blank, blank, blank, blank };
+		cm.challengeRewardPopup = Obj ("challenge_reward_popup", ch, false);
+		Transform rp = cm.challengeRewardPopup.transform;
+		cm.challengeRewardCoin = Spr ("coin", rp, Vector3.zero);
+		cm.challengeRewardGem = Spr ("gem", rp, Vector3.zero, false);
+		cm.challengeRewardToGive = Text ("reward", rp);
+	}
+
+	// A shop popup (inactive): gems / coins / hearts pages and the price labels of the packs.
+	static MenuShop Shop (Transform parent, PopupStatus status, GameObject letsRun)
+	{
+		GameObject go = Obj ("shop", parent, false);
+		MenuShop s = go.AddComponent<MenuShop> ();
+		s.shop_gems = Obj ("shop_gems", go.transform);
+		s.shop_coins = Obj ("shop_coins", go.transform);
+		s.shop_hearts = Obj ("shop_hearts", go.transform);
+		s.popup_nogem = Obj ("popup_nogem", go.transform, false);
+		s.RemoveAdBtn = Obj ("btn_removead", go.transform);
+		s.free_gems_Btn = Obj ("btn_free_gems", go.transform, false);
+		s.prices = new TextMesh[6];
+		for (int i = 0; i < s.prices.Length; i++)
+			s.prices [i] = Text ("price_" + i, s.shop_gems.transform, "$" + (i + 1) + ".99");
+		s.popup_status = status;
+		s.lets_run = letsRun;
+		return s;
+	}
+
+	static MenuPopupBuy PopupBuy (string name, Transform parent, MenuShop shop, GameObject letsRun, MenuPopupBuy.TYPE type)
+	{
+		MenuPopupBuy b = Obj<MenuPopupBuy> (name, parent, false);
+		b.shop = shop;
+		b.lets_run = letsRun;
+		b.type = type;
+		Button ("btn_back", b.transform, b.gameObject, "Back");
+		Button ("btn_shop", b.transform, b.gameObject, "Shop");
+		return b;
+	}
+
+	static MenuReward Reward (Transform parent)
+	{
+		MenuReward r = Obj<MenuReward> ("menu_reward", parent, false);
+		Transform t = r.transform;
+		r.coins = Spr ("coins", t, Vector3.zero, false);
+		r.gems = Spr ("gems", t, Vector3.zero, false);
+		r.hearts = Spr ("hearts", t, Vector3.zero, false);
+		r.rank = Spr ("rank", t, Vector3.zero, false);
+		r.items = Spr ("items", t, Vector3.zero, false);
+		r.ads_image = Spr ("ads_image", t, Vector3.zero, false);
+		r.effect = Fx ("effect", t);
+		r.effect.gameObject.AddComponent<AudioSource> ();
+		r.txt = Text ("txt", t);
+		r.txt_s = Text ("txt_s", t);
+		r.rank_txt = Text ("rank_txt", t);
+		r.rank_txt_s = Text ("rank_txt_s", t);
+		return r;
+	}
+
+	// A minishop popup (inactive) with its buy button and its power-up prefab.
+	static GameObject Minishop (string pup, Transform parent, MenuPopupBuy gold)
+	{
+		Minishop m = Obj<Minishop> ("minishop_" + pup, parent, false);
+		m.popup_buy_coins = gold;
+		m.prefab_pup = Prefab ("PUP_" + pup);
+		m.prefab_pup.AddComponent<SpriteRenderer> ().sprite = blank;
+		m.prefab_pup.AddComponent<BoxCollider2D> ().isTrigger = true;
+		m.prefab_pup.AddComponent<Collectible> ();
+		Button ("btn_buy", m.transform, m.gameObject, "Buy", "500");
+		return m.gameObject;
+	}
+
+	// A GameButton on the GUI layer: a sprite, a collider the touch can hit, and a hot key.
+	static GameButton GButton (string name, Transform parent, Camera cam, string key, GameObject target, string function)
+	{
+		GameObject go = Spr (name, parent, Vector3.zero);
+		go.layer = LayerMask.NameToLayer ("GUI");
+		go.AddComponent<BoxCollider> ();
+		GameButton b = go.AddComponent<GameButton> ();
+		b.cam = cam;
+		b.normal = blank;
+		b.PC_key = key;
+		b.targetObject = target;
+		b.targetFunction = function ?? string.Empty;
+		return b;
+	}
+
+	static GameObject Spr (string name, Transform parent, Vector3 local, bool active = true)
+	{
+		GameObject go = Obj (name, parent, active);
+		go.transform.localPosition = local;
+		go.AddComponent<SpriteRenderer> ().sprite = blank;
+		return go;
+	}
+
+	static ParticleSystem Fx (string name, Transform parent, bool active = true)
+	{
+		return Obj<ParticleSystem> (name, parent, active);
+	}
+
+	static AudioClip Clip (string name)
+	{
+		return new AudioClip { name = name };
+	}
+
+	static AnimationClip Anim (string name)
+	{
+		return new AnimationClip { name = name };
+	}
+}

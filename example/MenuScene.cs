@@ -1,0 +1,348 @@
+// The menu scene (1): the main menu, the screens and pop-ups it opens, and the prefabs it copies.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	static void BuildMenu ()
+	{
+		// Managers first, so they are awake before the menu's OnEnable reads them.
+		Transform sys = Root ("menu_managers").transform;
+		Obj<TextManager> ("TextManager", sys).Default_language = "en";
+		Obj<MissionManager> ("MissionManager", sys);
+		GameObject music = Obj ("music", sys);
+		music.AddComponent<AudioSource> ();
+		music.AddComponent<MusicController> ().nextAudioClip = MenuClip ("menu_music");
+
+		Transform root = Root ("menu").transform;
+		Camera cam = Obj<Camera> ("Main Camera", root);
+		cam.gameObject.tag = "MainCamera";
+		cam.orthographic = true;
+		cam.gameObject.AddComponent<Control> ().iGUICam = cam;
+		AspectRatioCamera arc = cam.gameObject.AddComponent<AspectRatioCamera> ();
+		arc.fov_osize_4_3 = arc.fov_osize_3_2 = arc.fov_osize_16_10 = arc.fov_osize_16_9 = 5f;
+
+		GameObject main = Obj ("main_menu", root);
+		MenuMain m = main.AddComponent<MenuMain> ();
+		Transform mt = main.transform;
+
+		// Pop-ups beside main_menu, so they show over any screen.
+		m.popupStatus = Obj<PopupStatus> ("popup_status", root, false);
+		m.popupStatus.statusText = Obj<Text> ("text", m.popupStatus.transform);
+		m.popupStatus.closeButton = Button ("btn_close", m.popupStatus.transform, m.popupStatus.gameObject, "Close").gameObject;
+		m.menu_reward = MenuRewardPopup (root);
+
+		// Shop: three tabs of five packs; the gem packs carry store prices, the last label is the remove-ads one.
+		MenuShop shop = MenuPage<MenuShop> ("shop", root);
+		m.shop = shop;
+		shop.popup_status = m.popupStatus;
+		Transform st = shop.transform;
+		foreach (string tab in new[] { "Gems", "Coins", "Hearts" })
+			Button ("btn_tab_" + tab.ToLower (), st, shop.gameObject, "Show" + tab);
+		shop.shop_gems = MenuPacks ("shop_gems", st, shop.gameObject, "BuyItem");
+		shop.shop_coins = MenuPacks ("shop_coins", st, shop.gameObject, "BuyItem");
+		shop.shop_hearts = MenuPacks ("shop_hearts", st, shop.gameObject, "BuyItem");
+		shop.RemoveAdBtn = Obj ("btn_removead", st);
+		List<TextMesh> prices = new List<TextMesh> ();
+		for (int i = 1; i <= 5; i++)
+			prices.Add (Text ("price", shop.shop_gems.transform.Find ("btn_pack_" + i), "$" + (i * 2 - 1) + ".99"));
+		prices.Add (Text ("price", shop.RemoveAdBtn.transform, "$1.99"));
+		shop.prices = prices.ToArray ();
+		shop.free_gems_Btn = Button ("btn_freegems", st, shop.gameObject, "FreeGems").gameObject;
+		shop.popup_nogem = MenuPopup ("popup_nogem", st, shop, null, MenuPopupBuy.TYPE.POP_GEM).gameObject;
+
+		m.popup_heart = MenuPopup ("popup_heart", root, shop, main, MenuPopupBuy.TYPE.POP_HEART);
+		m.popup_gold = MenuPopup ("popup_gold", root, shop, main, MenuPopupBuy.TYPE.POP_GOLD);
+		m.popup_gem = MenuPopup ("popup_gem", root, shop, main, MenuPopupBuy.TYPE.POP_GEM);
+
+		// The remove-ads offer.
+		m.popremovead = MenuPage<MenuBuyRemovead> ("popremovead", root);
+		Button ("btn_buy", m.popremovead.transform, m.popremovead.gameObject, "Buy");
+
+		// Main menu: a button per handler, the texts, the status bar, the friends leaderboard.
+		List<MenuButton> buttons = new List<MenuButton> ();
+		foreach (string h in new[] { "Play", "OpenShop", "OpenShopADs", "OpenOptions", "OpenCharacters", "ShowMissions",
+			"Stats", "OpenMapMenu", "GetDailyBonus", "ResetAll", "ShowAch", "ShowGlobalScore", "InviteFriends", "ShowSelfies", "CameraPermission" })
+			buttons.Add (Button ("btn_" + h.ToLower (), mt, main, h));
+		buttons.Add (Button ("btn_luckyspin", mt, main, "LuckySpin"));
+		buttons.Add (Button ("btn_luckyspin_free", mt, main, "LuckySpin"));
+		buttons.Add (Button ("facebook_login", mt, main, "LoginFacebook"));
+		m.disableBeforeGame = buttons.ToArray ();
+		m.btn_luckyspin = mt.Find ("btn_luckyspin").gameObject;
+		m.btn_luckyspin_free = mt.Find ("btn_luckyspin_free").gameObject;
+		m.facebook_login = mt.Find ("facebook_login").gameObject;
+		m.daily_reward_button = mt.Find ("btn_getdailybonus").gameObject;
+		m.txt_bestscore = Text ("txt_bestscore", mt, "0");
+		m.rank_text = Text ("rank_text", mt, "1");
+		m.points = Obj ("points", mt);
+		m.garfield_fb_rank = Obj ("fb_rank", mt);
+		m.go = Obj ("go", mt);
+		m.status = Obj<MenuStatus> ("status", mt);
+		m.status.hearts = Text ("hearts", m.status.transform);
+		m.status.coins = Text ("coins", m.status.transform);
+		m.status.gems = Text ("gems", m.status.transform);
+		m.status.heart_anim = Obj<Animation> ("heart", m.status.transform);
+		m.highscore = Obj ("highscore", mt);
+		ScrollBox scroll = Obj<ScrollBox> ("scroll_bg", m.highscore.transform);
+		scroll.list = Obj ("scroll_list", m.highscore.transform).transform;
+		m.prefab_scoreitems = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+			m.prefab_scoreitems [i] = MenuScoreRow ("scoreitem_" + (i + 1));
+		m.heart_send = MenuHeartPopup ("heart_send", mt, false);
+		m.heart_recv = MenuHeartPopup ("heart_recv", mt, true);
+		m.objsActivateOnBack = new[] { main };
+		m.selfies_manager_pref = MenuSelfies ();
+
+		GameObject daily = Prefab ("daily_reward");
+		daily.AddComponent<MenuDailyBonus> ();
+		m.daily_reward_prefab = daily;
+
+		GameObject rate = Prefab ("rate_me");
+		MenuRateMe rm = rate.AddComponent<MenuRateMe> ();
+		rm.stars = new GameObject[5];
+		for (int i = 1; i <= 5; i++) {
+			Button ("btn_star_" + i, rate.transform, rate, "SetStars", i.ToString ());
+			rm.stars [i - 1] = Obj ("star", rate.transform.Find ("btn_star_" + i));
+		}
+		Button ("btn_rate", rate.transform, rate, "Rate");
+		Button ("btn_back", rate.transform, rate, "Back");
+
+		// House ad: nothing opens it, kept inactive.
+		MenuOurAds ads = Obj<MenuOurAds> ("our_ads", root, false);
+		ads.main_menu = main;
+		ads.adImage = Obj<SpriteRenderer> ("image", ads.transform);
+		Button ("btn_open", ads.transform, ads.gameObject, "OpenLink");
+		Button ("btn_close", ads.transform, ads.gameObject, "Close");
+
+		// Ad prints shop (found by name "shop_ADs" by the Facebook manager).
+		MenuShopADs sa = MenuPage<MenuShopADs> ("shop_ADs", root);
+		m.shopADs = sa.gameObject;
+		sa.main = main;
+		sa.shop = shop;
+		sa.popup_nogem = m.popup_gem;
+		sa.popupStatus = m.popupStatus;
+		sa.popup_conn = Obj ("popup_conn", sa.transform, false);
+		sa.content_go = MenuPacks ("content", sa.transform, sa.gameObject, "BuyItem");
+		sa.user_pics = new[] { Obj<SpriteRenderer> ("user_pic_1", sa.content_go.transform).gameObject,
+			Obj<SpriteRenderer> ("user_pic_2", sa.content_go.transform).gameObject };
+		sa.dialog_go = Obj ("dialog", sa.transform, false);
+		sa.dialog_text = Text ("text", sa.dialog_go.transform);
+		Button ("btn_share", sa.dialog_go.transform, sa.gameObject, "FacebookShare");
+		Button ("btn_close", sa.dialog_go.transform, sa.gameObject, "CloseSharing");
+		GameObject card = Prefab ("share_card");
+		StarringYouAdFbShare share = card.AddComponent<StarringYouAdFbShare> ();
+		share.users_pics = new[] { Obj<SpriteRenderer> ("user_pic", card.transform).gameObject };
+		share.fb_names = new[] { Text ("fb_name", card.transform) };
+		sa.share_prefab = card;
+
+		// Options: sound and music toggles.
+		MenuOptions opt = MenuPage<MenuOptions> ("options", root);
+		opt.main = main;
+		m.options = opt.gameObject;
+		MenuToggle ("btn_sound", opt.transform, "sound");
+		MenuToggle ("btn_music", opt.transform, "music");
+
+		// Characters: the chosen figure, shown by MenuPlayerInitializer.
+		MenuOptions chars = MenuPage<MenuOptions> ("characters", root);
+		chars.main = main;
+		m.characters = chars.gameObject;
+		MenuPlayerInitializer mpi = chars.gameObject.AddComponent<MenuPlayerInitializer> ();
+		mpi.localSize = Vector3.one;
+		mpi.prefab_players = new GameObject[3];
+		string[] figures = { "cat", "dog", "kitten" };
+		for (int i = 0; i < 3; i++) {
+			mpi.prefab_players [i] = Prefab ("player_" + figures [i]);
+			mpi.prefab_players [i].AddComponent<SpriteRenderer> ().sprite = MenuSprite (figures [i]);
+		}
+
+		// Invite friends.
+		MenuOptions invite = MenuPage<MenuOptions> ("invite_friends", root);
+		invite.main = main;
+		m.invite_friends = invite.gameObject;
+
+		// Missions: three lines with their in-progress, completed and collect parts.
+		MenuMission mis = MenuPage<MenuMission> ("missions", root);
+		m.missions = mis.gameObject;
+		mis.reward = m.menu_reward;
+		mis.stars = new[] { Obj ("star_1", mis.transform), Obj ("star_2", mis.transform), Obj ("star_3", mis.transform) };
+		mis.rank_texts = new[] { Text ("rank", mis.transform) };
+		mis.rankname = Text ("rankname", mis.transform);
+		mis.rankname_s = Text ("rankname_s", mis.transform);
+		MenuMenuMission mmm = mis.gameObject.AddComponent<MenuMenuMission> ();
+		mmm.popup_gold = m.popup_gold;
+		mmm.shop = shop;
+		for (int i = 1; i <= 3; i++) {
+			GameObject line = Obj ("mission_" + i, mis.transform);
+			line.AddComponent<MenuMissionLine> ();
+			Transform comp = Obj ("comp", line.transform).transform;
+			Text ("text", comp);
+			Text ("status", comp);
+			Transform uncomp = Obj ("uncomp", line.transform).transform;
+			Text ("text", uncomp);
+			Text ("status", uncomp);
+			Obj ("mission_ok_slider", uncomp);
+			Text ("text", Button ("btn_skip", uncomp, line, "Skip").transform);
+			Text ("text", Button ("collect", line.transform, line, "Collect").transform);
+		}
+
+		// Lucky wheel: free and paid spin, the lose prompt with respin.
+		MenuSpinner spin = MenuPage<MenuSpinner> ("luckyspin", root);
+		m.luckyspin = spin.gameObject;
+		spin.gameObject.AddComponent<AudioSource> ();
+		spin.sfx_spin = MenuClip ("spin");
+		spin.sfx_loose = MenuClip ("loose");
+		spin.popbuy = m.popup_gem;
+		spin.reward = m.menu_reward;
+		spin.main = main;
+		spin.shop = shop;
+		spin.popup_status = m.popupStatus;
+		spin.wheel = Obj ("wheel", spin.transform);
+		spin.btn_free = Button ("btn_spinfree", spin.transform, spin.gameObject, "SpinFree").gameObject;
+		spin.btn_buy = Button ("btn_spinbuy", spin.transform, spin.gameObject, "SpinBuy").gameObject;
+		spin.loose_menu = Obj ("loose_menu", spin.transform, false);
+		Button ("btn_respin", spin.loose_menu.transform, spin.gameObject, "LooseRespin");
+		Button ("btn_close", spin.loose_menu.transform, spin.gameObject, "LooseClose");
+
+		// Statistics.
+		MenuResultStat stat = MenuPage<MenuResultStat> ("stats", root);
+		m.stats = stat.gameObject;
+		stat.main_menu = main;
+		stat.txt_stat_distance_all = Text ("distance_all", stat.transform);
+		stat.txt_stat_distance_best = Text ("distance_best", stat.transform);
+		stat.txt_stat_total_gold = Text ("total_gold", stat.transform);
+
+		// Map: district 1 plays; 2..5 show play, or a price with gems, or a padlock.
+		MenuMap map = MenuPage<MenuMap> ("map", root);
+		m.map = map.gameObject;
+		map.menu_main = main;
+		map.popup_gem = m.popup_gem;
+		map.ms = shop;
+		map.buttonsBuy = new GameObject[4];
+		map.padlocks = new GameObject[4];
+		map.buttons_gems = new GameObject[4];
+		map.buttonsBuyPrices = new TextMesh[4];
+		map.buttonsPlay = new GameObject[4];
+		for (int d = 1; d <= 5; d++) {
+			Transform e = Obj ("district_" + d, map.transform).transform;
+			GameObject play = Button ("btn_play", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
+			if (d == 1)
+				continue;
+			map.buttonsPlay [d - 2] = play;
+			map.buttonsBuy [d - 2] = Button ("btn_buy", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
+			map.buttons_gems [d - 2] = Obj ("gems", map.buttonsBuy [d - 2].transform);
+			map.buttonsBuyPrices [d - 2] = Text ("price", map.buttonsBuy [d - 2].transform);
+			map.padlocks [d - 2] = Obj ("padlock", e);
+		}
+	}
+
+	/// <summary>An inactive screen with its component and a Back button sending "Back" to it.</summary>
+	static T MenuPage<T> (string name, Transform parent) where T : Component
+	{
+		GameObject go = Obj (name, parent, false);
+		Button ("btn_back", go.transform, go, "Back");
+		return go.AddComponent<T> ();
+	}
+
+	/// <summary>A buy pop-up with Back and Shop buttons.</summary>
+	static MenuPopupBuy MenuPopup (string name, Transform parent, MenuShop shop, GameObject main, MenuPopupBuy.TYPE type)
+	{
+		MenuPopupBuy p = MenuPage<MenuPopupBuy> (name, parent);
+		p.shop = shop;
+		p.main = main;
+		p.type = type;
+		Button ("btn_shop", p.transform, p.gameObject, "Shop");
+		return p;
+	}
+
+	/// <summary>A row of five pack buttons sending function with "1".."5".</summary>
+	static GameObject MenuPacks (string name, Transform parent, GameObject target, string function)
+	{
+		GameObject row = Obj (name, parent);
+		for (int i = 1; i <= 5; i++)
+			Button ("btn_pack_" + i, row.transform, target, function, i.ToString ());
+		return row;
+	}
+
+	/// <summary>A toggle kept in a preference: the button's own look when off, its "on" child when on.</summary>
+	static void MenuToggle (string name, Transform parent, string preference)
+	{
+		MenuButton b = Button (name, parent, null, "");
+		b.gameObject.AddComponent<SpriteRenderer> ().sprite = MenuSprite (name);
+		b.ArrowTogglemode = MenuButton.ToggleMode.SingleToggle;
+		b.PreferenceValue = preference;
+		Obj<SpriteRenderer> ("on", b.transform).sprite = MenuSprite (name + "_on");
+	}
+
+	static MenuReward MenuRewardPopup (Transform parent)
+	{
+		MenuReward r = Obj<MenuReward> ("menu_reward", parent, false);
+		Transform t = r.transform;
+		r.items = Obj ("items", t);
+		r.coins = Obj ("coins", r.items.transform);
+		r.gems = Obj ("gems", r.items.transform);
+		r.hearts = Obj ("hearts", r.items.transform);
+		r.txt = Text ("txt", r.items.transform);
+		r.txt_s = Text ("txt_s", r.items.transform);
+		r.rank = Obj ("rank", t);
+		r.rank_txt = Text ("rank_txt", r.rank.transform);
+		r.rank_txt_s = Text ("rank_txt_s", r.rank.transform);
+		r.ads_image = Obj ("ads_image", t);
+		r.effect = Obj<ParticleSystem> ("effect", t);
+		r.effect.gameObject.AddComponent<AudioSource> ().clip = MenuClip ("reward");
+		Button ("btn_collect", t, r.gameObject, "Collect");
+		return r;
+	}
+
+	/// <summary>A friends-leaderboard row: name, score, rank, picture and the heart sender.</summary>
+	static GameObject MenuScoreRow (string name)
+	{
+		GameObject row = Prefab (name);
+		Transform t = row.transform;
+		foreach (string n in new[] { "user_name", "user_score", "user_score_shadow", "user_rank" })
+			Text (n, t);
+		Obj<SpriteRenderer> ("user_pic", t).sprite = MenuSprite ("user_pic");
+		MenuHeartSentTimer timer = row.AddComponent<MenuHeartSentTimer> ();
+		timer.btn_heart = Button ("btn_heart", t, null, "SendHeart").gameObject;
+		timer.txt_timer = Text ("txt_timer", t);
+		return row;
+	}
+
+	static MenuHeartPop MenuHeartPopup (string name, Transform parent, bool received)
+	{
+		MenuHeartPop p = Obj<MenuHeartPop> (name, parent, false);
+		p.received = received;
+		p.friend_name = Text ("friend_name", p.transform);
+		p.friend_pic = Obj<SpriteRenderer> ("friend_pic", p.transform);
+		Button ("btn_close", p.transform, p.gameObject, "Close");
+		return p;
+	}
+
+	/// <summary>The selfie camera prefab: the component with the least it needs; its UI is filled elsewhere.</summary>
+	static GameObject MenuSelfies ()
+	{
+		GameObject sm = Prefab ("selfies_manager");
+		WebCamPhotoCamera cam = Obj<WebCamPhotoCamera> ("SelfieMainCamera", sm.transform);
+		cam.selfies_manager = sm;
+		cam.labelsToLocalize = new Text[0];
+		cam.hideBeforeScreenshot = new GameObject[0];
+		cam.psnui = Obj<PopupStatusNewUI> ("popup_status", cam.transform, false);
+		cam.psnui.statusText = Obj<Text> ("text", cam.psnui.transform);
+		cam.psnui.closeButton = Obj ("btn_close", cam.psnui.transform);
+		return sm;
+	}
+
+	/// <summary>Blank art: a small empty picture.</summary>
+	static Sprite MenuSprite (string name)
+	{
+		Sprite s = Sprite.Create (new Texture2D (4, 4), new Rect (0, 0, 4, 4), new Vector2 (0.5f, 0.5f));
+		s.name = name;
+		return s;
+	}
+
+	/// <summary>Blank sound.</summary>
+	static AudioClip MenuClip (string name)
+	{
+		return new AudioClip { name = name };
+	}
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+using Billing;
+
+/// <summary>
+/// Android in-app purchases: gem packs (ANDROID_GEMPACK + pack number) and the remove-ads
+/// product. The store's prices are shown in the shop; a paid answer credits the product.
+/// </summary>
+public class GooglePaymentManager : MonoBehaviour 
+{
+	public const string ANDROID_GEMPACK = "gem_pack_";
+	private const string google_store_base64EncodedPublicKey = "";
+	
+	static bool _isInitialized = false;
+	
+	public const string REMOVE_ADS = "remove_ads";
+
+	public static GooglePaymentManager Instance;
+
+	void Awake ()
+	{
+		if (Instance == null) {
+			Instance = this;
+			_isInitialized = true;
+			DontDestroyOnLoad (gameObject);
+		} else {
+			Destroy (gameObject);
+		}
+	}
+
+	// The store's price text, or defaultPrice when the store has none.
+	public string GetItemPrice (string sku, string defaultPrice)
+	{
+		return BillingStore.GetPrice (sku) ?? defaultPrice;
+	}
+
+	public static void Purchase (string sku)
+	{
+		BillingStore.Purchase (sku, OnPurchased);
+	}
+
+	static void OnPurchased (string sku, bool paid)
+	{
+		if (!paid)
+			return;
+		if (sku == REMOVE_ADS) {
+			PlayerPrefsM.setInt ("removead", 1);
+			return;
+		}
+		if (sku.StartsWith (ANDROID_GEMPACK)) {
+			int pack;
+			if (int.TryParse (sku.Substring (ANDROID_GEMPACK.Length), out pack) && pack >= 1 && pack <= Constants.gem_packs.Length)
+				ShopManager.ModGems (Constants.gem_packs [pack - 1]);
+		}
+	}
+}

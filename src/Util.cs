@@ -1,0 +1,83 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Facebook.MiniJSON;
+
+/// <summary>
+/// Static helpers: connectivity, time, server replies, shuffling and Facebook picture queries.
+/// </summary>
+public class Util
+{
+	public static bool IsInternetConnection ()
+	{
+		return Application.internetReachability != NetworkReachability.NotReachable;
+	}
+
+	// Unix time in whole seconds.
+	public static int GetTimeSec ()
+	{
+		return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds ();
+	}
+
+	/// <summary>
+	/// The JSON object inside a server reply that has other text around it (from the first '{' to
+	/// the last '}'); empty when there is none.
+	/// </summary>
+	public static string ClearResponse (string response)
+	{
+		if (string.IsNullOrEmpty (response))
+			return string.Empty;
+		int start = response.IndexOf ('{');
+		int end = response.LastIndexOf ('}');
+		if (start < 0 || end < start)
+			return string.Empty;
+		return response.Substring (start, end - start + 1);
+	}
+
+	// In-place shuffle (Fisher-Yates).
+	public static void ShuffleArray<T> (T[] array)
+	{
+		for (int i = array.Length - 1; i > 0; i--) {
+			int j = UnityEngine.Random.Range (0, i + 1);
+			T tmp = array [i];
+			array [i] = array [j];
+			array [j] = tmp;
+		}
+	}
+
+	/// <summary>
+	/// Graph API path of a user's picture, asking for the picture data (url) instead of a redirect.
+	/// </summary>
+	public static string GetPictureURL (string facebookID, int? width = null, int? height = null, string type = null)
+	{
+		List<string> args = new List<string> ();
+		if (width != null)
+			args.Add ("width=" + width.Value);
+		if (height != null)
+			args.Add ("height=" + height.Value);
+		if (!string.IsNullOrEmpty (type))
+			args.Add ("type=" + type);
+		args.Add ("redirect=false");
+		return "/" + facebookID + "/picture?" + string.Join ("&", args);
+	}
+
+	/// <summary>
+	/// The data.url of a picture query's reply; empty when the reply has none.
+	/// </summary>
+	public static string DeserializePictureURLString (string response)
+	{
+		if (string.IsNullOrEmpty (response))
+			return string.Empty;
+		Dictionary<string, object> reply = Json.Deserialize (response) as Dictionary<string, object>;
+		if (reply == null)
+			return string.Empty;
+		object data;
+		if (!reply.TryGetValue ("data", out data))
+			return string.Empty;
+		Dictionary<string, object> picture = data as Dictionary<string, object>;
+		object url;
+		if (picture == null || !picture.TryGetValue ("url", out url) || url == null)
+			return string.Empty;
+		return url.ToString ();
+	}
+}
