@@ -100,6 +100,7 @@ public static partial class Scenes
 
 		GameObject rate = Prefab ("rate_me");
 		MenuRateMe rm = rate.AddComponent<MenuRateMe> ();
+		m.rate_me_prefab = rate;
 		rm.stars = new GameObject[5];
 		for (int i = 1; i <= 5; i++) {
 			Button ("btn_star_" + i, rate.transform, rate, "SetStars", i.ToString ());

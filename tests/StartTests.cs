@@ -16,7 +16,10 @@ public class StartTests
 		EngineHost.Run (3f);
 		Assert.Equal (Scenes.DISTRICT + 1, Application.loadedLevelName);
 		Assert.Equal (1, Player.Instance.CurrentLvl);
-		// TODO start the run as the game does, then check the distance grows
+		float d = Player.Instance.distance;
+		EngineHost.Run (1f);
+		Assert.True (Player.Instance.distance > d + 5);
+		Assert.Equal (0, Debug.errorCount);
 	}
 
 	[Fact]
@@ -25,7 +28,6 @@ public class StartTests
 		TestWorld.Boot ();
 		Host.Tap ("main_menu/btn_play");
 		Assert.Equal (1, Application.loadedLevel);
-		Assert.True (TestWorld.Find<MenuMain> ("main_menu") == null || true);
 		Assert.True (Object.FindObjectOfType<MenuMain> ().popup_heart.gameObject.activeInHierarchy);
 	}
 
@@ -37,5 +39,6 @@ public class StartTests
 		Assert.Equal ("@no_such_key", t.GetLoc ("@no_such_key"));
 		Assert.Equal ("1,234,005", t.FormatNum (1234005));
 		Assert.Equal ("0", t.FormatNum (0));
+		Assert.Contains ("\n", t.GetLoc ("@shooting_won_mid_text"));
 	}
 }
