@@ -17,7 +17,7 @@ public static partial class Scenes
 		Obj<TextManager> ("TextManager", managers).Default_language = "en";
 		Obj<MissionManager> ("MissionManager", managers);
 		ChallengeManager challenges = Obj<ChallengeManager> ("ChallengeManager", managers);
-		Obj<Game> ("Game", managers);
+		Game game = Obj<Game> ("Game", managers);
 		Obj<CollectibleManager> ("CollectibleManager", managers);
 		GameObject music = Obj ("music", managers);
 		music.AddComponent<AudioSource> ();
@@ -28,6 +28,13 @@ public static partial class Scenes
 		gui.transform.position = new Vector3 (0, 100, -10);
 		Camera guiCam = gui.AddComponent<Camera> ();
 		guiCam.orthographic = true;
+		// The HUD keeps its width on every screen ratio.
+		AspectRatioCamera arc = gui.AddComponent<AspectRatioCamera> ();
+		arc.fov_osize_4_3 = 6.667f;
+		arc.fov_osize_3_2 = 5.926f;
+		arc.fov_osize_16_10 = 5.556f;
+		arc.fov_osize_16_9 = 5f;
+		gui.AddComponent<FPSCounter> ();
 		GameObject cam = Root ("Main Camera");
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3 (0, 0, -10);
@@ -43,8 +50,17 @@ public static partial class Scenes
 		ground.AddComponent<BoxCollider2D> ();
 		ground.transform.localScale = new Vector3 (40, 1, 1);
 
+		// Far clouds that keep up with the camera
+		GameObject sky = Root ("sky_clouds");
+		sky.transform.position = new Vector3 (0, 3, 30);
+		sky.AddComponent<ParticleSystem> ();
+		sky.AddComponent<FollowMainCamera> ();
+
 		Player player = BuildPlayer ();
+		BuildLevel (game, cam.transform, player);
 		BuildHud (gui.AddComponent<Hud> (), guiCam, player, challenges);
+		BuildDistrictEnd (gui.GetComponent<Hud> (), gui.transform);
+		HeroRanked (gui.GetComponent<Hud> ().game_result_pref.transform.Find ("missions"));
 	}
 
 	static void BuildFollowCamera (GameObject cam)
@@ -62,6 +78,9 @@ public static partial class Scenes
 		fc.back_prefab_bgs = Strip ("back", layers, 10.24f, 15);
 		fc.mid_prefabs = Strip ("mid", layers, 5.12f, 12);
 		fc.fore_prefabs = Strip ("fore", layers, 7.68f, 10);
+		// The billboard showing ad prints, between the mid and fore tiles.
+		fc.speed_bill_prefabs = 0.8f;
+		fc.bill_prefabs = Spr ("billboard", layers, new Vector3 (0, 2, 11)).AddComponent<FBRandomPicture> ();
 	}
 
 	// A strip of background tiles, left to right, each with a texture switcher.
@@ -87,6 +106,9 @@ public static partial class Scenes
 		go.AddComponent<Rigidbody2D> ();
 		go.AddComponent<AudioSource> ();
 		Player p = go.AddComponent<Player> ();
+		ForceSortLayer sort = go.AddComponent<ForceSortLayer> ();
+		sort.sortLayer = "Player";
+		sort.changeOrder = false;
 		p.object_flysound = Obj ("flysound", t);
 		p.object_flysound.AddComponent<AudioSource> ();
 		p.osfx_slideloop = Obj ("slideloop", t, false);
@@ -134,6 +156,7 @@ public static partial class Scenes
 			p.prefab_bullets [i] = Prefab ("bullet_" + i);
 			p.prefab_bullets [i].AddComponent<SpriteRenderer> ().sprite = blank;
 			p.prefab_bullets [i].AddComponent<BoxCollider2D> ().isTrigger = true;
+			p.prefab_bullets [i].AddComponent<Rigidbody2D> ();
 			p.prefab_bullets [i].AddComponent<Bullet> ();
 			p.fireeffect [i] = Fx ("fire_" + i, t, false).gameObject;
 			p.sfx_fire [i] = Clip ("sfx_fire_" + i);
@@ -182,7 +205,16 @@ public static partial class Scenes
 		Transform h = hud.transform;
 		// Counters and indicators
 		hud.btn_pause = Button ("btn_pause", h, hud.gameObject, "Pause").gameObject;
-		hud.distance_to_finish_go = Obj ("distance_to_finish", h);
+		Aligner corner = hud.btn_pause.AddComponent<Aligner> ();
+		corner.align_camera = guiCam;
+		corner.horizontal_align = Aligner.ALIGNS_H.RIGHT;
+		corner.vertical_align = Aligner.ALIGNS_V.TOP;
+		corner.offsetH = corner.offsetV = 1;
+		hud.distance_to_finish_go = Obj ("distance_to_finish", h, false);
+		AspectRatioObject top = hud.distance_to_finish_go.AddComponent<AspectRatioObject> ();
+		top.align_camera = guiCam;
+		top.vertical_align = AspectRatioObject.ALIGNS_V.TOP;
+		top.offsetV = 1.5f;
 		Text ("txt_distance", hud.distance_to_finish_go.transform);
 		hud.shoots = Text ("shoots", h, "0");
 		hud.buy_shoots_icon = Spr ("buy_shoots_icon", h, Vector3.zero, false);
@@ -190,6 +222,12 @@ public static partial class Scenes
 		// Controls: jetpack on Space (right) and Up (left), boosters shoot through the player
 		Transform controls = Obj ("controls", h).transform;
 		controls.gameObject.AddComponent<AudioSource> ();
+		// Smaller controls on narrower screens
+		AspectRatioObject cs = controls.gameObject.AddComponent<AspectRatioObject> ();
+		cs.need_scale = true;
+		cs.scale_4_3 = 0.75f;
+		cs.scale_3_2 = 0.85f;
+		cs.scale_16_10 = 0.9f;
 		hud.gamebutton_Jet_left = GButton ("jet_left", controls, guiCam, "up", null, null);
 		hud.gamebutton_Jet_right = GButton ("jet_right", controls, guiCam, "space", null, null);
 		hud.gamebutton_Shoot_Booster_left = GButton ("shoot_left", controls, guiCam, "left ctrl", player.gameObject, "ShootBooster");
@@ -206,27 +244,29 @@ public static partial class Scenes
 		PopupStatus status = Obj<PopupStatus> ("popup_status", h, false);
 		status.statusText = Obj<UnityEngine.UI.Text> ("txt", status.transform);
 		status.closeButton = Button ("btn_close", status.transform, status.gameObject, "Close").gameObject;
-		GameObject letsRun = Button ("lets_run", h, hud.gameObject, "Continue").gameObject;
-		letsRun.SetActive (false);
+		GameObject letsRun = Obj ("lets_run", h, false);
+		hud.lets_run = letsRun;
 		hud.shop = Shop (h, status, letsRun);
 		hud.popup_gold = PopupBuy ("popup_gold", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GOLD);
 		hud.pop_buygem = PopupBuy ("pop_buygem", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GEM).gameObject;
 		hud.menu_reward = Reward (h);
 		hud.pop_facebookshared = Obj ("pop_facebookshared", h, false);
 		hud.pop_facebookshared.AddComponent<MenuPopFacebookshared> ();
+		Button ("btn_back", hud.pop_facebookshared.transform, hud.pop_facebookshared, "Back");
 		hud.pop_conn = Obj ("pop_conn", h, false);
 		Text ("txt", hud.pop_conn.transform, "@connecting...");
 
 		// Minishops: each sells its power-up prefab (named PUP_<power-up>)
-		hud.minishop_weapon2 = Minishop ("weapon2", h, hud.popup_gold);
-		hud.minishop_weapon3 = Minishop ("weapon3", h, hud.popup_gold);
-		hud.minishop_giant = Minishop ("giant", h, hud.popup_gold);
-		hud.minishop_magnet = Minishop ("magnet", h, hud.popup_gold);
-		hud.minishop_headstart = Minishop ("headstart", h, hud.popup_gold);
-		hud.minishop_shield = Minishop ("shield", h, hud.popup_gold);
+		hud.minishop_weapon2 = Minishop ("weapon2", h, hud.popup_gold, Collectible.Collectables.SHOOT_POWERUP_WEAPON2);
+		hud.minishop_weapon3 = Minishop ("weapon3", h, hud.popup_gold, Collectible.Collectables.SHOOT_POWERUP_WEAPON3);
+		hud.minishop_giant = Minishop ("giant", h, hud.popup_gold, Collectible.Collectables.POWERUP_GIANT);
+		hud.minishop_magnet = Minishop ("magnet", h, hud.popup_gold, Collectible.Collectables.POWERUP_MAGNET);
+		hud.minishop_headstart = Minishop ("headstart", h, hud.popup_gold, Collectible.Collectables.POWERUP_GLIDE);
+		hud.minishop_shield = Minishop ("shield", h, hud.popup_gold, Collectible.Collectables.POWERUP_SHIELD);
 
 		// Pause menu: tip, its own shop, Continue / Restart / Menu
 		GameObject pause = Obj ("pause", h, false);
+		hud.pause_menu = pause;
 		Pause pm = pause.AddComponent<Pause> ();
 		pm.txt_tip = Text ("txt_tip", pause.transform);
 		pm.shop = Shop (pause.transform, status, letsRun);
@@ -258,6 +298,24 @@ public static partial class Scenes
 		cm.challengeRewardCoin = Spr ("coin", rp, Vector3.zero);
 		cm.challengeRewardGem = Spr ("gem", rp, Vector3.zero, false);
 		cm.challengeRewardToGive = Text ("reward", rp);
+
+		BuildRunHud (hud, h, status);
+	}
+
+	// The ranked hero beside the rank in the result's mission panel: the chosen figure, idling at random.
+	static void HeroRanked (Transform missions)
+	{
+		MenuRankPlayerInitializer r = Obj<MenuRankPlayerInitializer> ("HeroRanked", missions);
+		r.localSize = Vector3.one;
+		string[] figures = { "cat", "dog", "kitten" };
+		r.prefab_players = new GameObject[figures.Length];
+		for (int i = 0; i < figures.Length; i++) {
+			GameObject hero = Prefab ("hero_" + figures [i]);
+			hero.AddComponent<SpriteRenderer> ().sprite = blank;
+			hero.AddComponent<Animator> ();
+			hero.AddComponent<RandomAnimPlayer> ().anims = new[] { "idle_look", "idle_wave" };
+			r.prefab_players [i] = hero;
+		}
 	}
 
 	// A shop popup (inactive): gems / coins / hearts pages and the price labels of the packs.
@@ -310,14 +368,14 @@ public static partial class Scenes
 	}
 
 	// A minishop popup (inactive) with its buy button and its power-up prefab.
-	static GameObject Minishop (string pup, Transform parent, MenuPopupBuy gold)
+	static GameObject Minishop (string pup, Transform parent, MenuPopupBuy gold, Collectible.Collectables type)
 	{
 		Minishop m = Obj<Minishop> ("minishop_" + pup, parent, false);
 		m.popup_buy_coins = gold;
 		m.prefab_pup = Prefab ("PUP_" + pup);
 		m.prefab_pup.AddComponent<SpriteRenderer> ().sprite = blank;
 		m.prefab_pup.AddComponent<BoxCollider2D> ().isTrigger = true;
-		m.prefab_pup.AddComponent<Collectible> ();
+		m.prefab_pup.AddComponent<Collectible> ().type = type;
 		Button ("btn_buy", m.transform, m.gameObject, "Buy", "500");
 		return m.gameObject;
 	}
@@ -358,5 +416,226 @@ public static partial class Scenes
 	static AnimationClip Anim (string name)
 	{
 		return new AnimationClip { name = name };
+	}
+
+	// The level: pieces that Game lays ahead of the player, the save cloud, the flash, the pet.
+	static void BuildLevel (Game game, Transform cam, Player player)
+	{
+		GameObject kill = Prefab ("kill_effect");
+		kill.AddComponent<ParticleSystem> ();
+
+		// Coins on the running line (five of them a group with a bonus), fly coins above, a bacterium
+		GameObject coins = Prefab ("piece_coins");
+		Transform group = Obj ("coin_group", coins.transform).transform;
+		for (int i = 0; i < 5; i++)
+			Pickup ("coin", group, 3 + i * 2, -3.8f, Collectible.Collectables.COIN_BRONZE).group_bonus = 10;
+		Pickup ("coin_silver", coins.transform, 14, -3.8f, Collectible.Collectables.COIN_SILVER);
+		Pickup ("coin_gold", coins.transform, 16, -3.8f, Collectible.Collectables.COIN_GOLD);
+		Pickup ("coin_gold_hole", coins.transform, 18, -3.8f, Collectible.Collectables.COIN_GOLD_HOLE);
+		Pickup ("coin_extra", coins.transform, 20, -3.8f, Collectible.Collectables.COIN_EXTRA);
+		Pickup ("fly_silver", coins.transform, 10, 3, Collectible.Collectables.FLY_SILVER_COIN);
+		Pickup ("fly_gold", coins.transform, 14, 3, Collectible.Collectables.FLY_GOLD_COIN);
+		Pickup ("big_fly_coin", coins.transform, 18, 3, Collectible.Collectables.BIG_FLY_COIN);
+		Foe ("bacteria", coins.transform, 27, -3.8f, Enemy.Enemies.ENEMY_NORMAL, kill);
+
+		// Power-ups: the magnet on the running line, the others above
+		GameObject pups = Prefab ("piece_powerups");
+		Pickup ("magnet", pups.transform, 15, -3.8f, Collectible.Collectables.POWERUP_MAGNET);
+		Pickup ("shield", pups.transform, 8, 3, Collectible.Collectables.POWERUP_SHIELD);
+		Pickup ("supershield", pups.transform, 12, 3, Collectible.Collectables.POWERUP_SUPERSHIELD);
+		Pickup ("giant", pups.transform, 20, 3, Collectible.Collectables.POWERUP_GIANT);
+		Pickup ("glide", pups.transform, 25, 3, Collectible.Collectables.POWERUP_GLIDE);
+
+		// Enemies: spikes on the running line, a laser, a roof item, a fireball, a breakable wall
+		GameObject enemies = Prefab ("piece_enemies");
+		Foe ("spikes", enemies.transform, 10, -3.8f, Enemy.Enemies.ENEMY_SPIKES, kill);
+		Foe ("laser", enemies.transform, 20, 2, Enemy.Enemies.ENEMY_SPIKES, kill);
+		Foe ("roof_item", enemies.transform, 15, 4, Enemy.Enemies.ENEMY_ROOF_ITEM, kill);
+		Foe ("fireball", enemies.transform, 25, 1, Enemy.Enemies.ENEMY_FIREBALL, kill).fireball_marker = Prefab ("fireball_marker");
+		Foe ("breakable", enemies.transform, 28, -1, Enemy.Enemies.ENEMY_BREAKABLE, kill);
+
+		// Objects: a spring over a police car (solid: it stops the player), a floating platform, a
+		// bacterium flying along (Moover), a teleport
+		GameObject objects = Prefab ("piece_objects");
+		Thing ("spring", objects.transform, 3, -3.8f, Objects.Objtypes.SPRING);
+		Foe ("police_car", objects.transform, 15, -3.8f, Enemy.Enemies.ENEMY_OBSTACLE, kill).GetComponent<BoxCollider2D> ().isTrigger = false;
+		Platform ("platform", objects.transform, new Vector3 (12, -1, 0));
+		Foe ("flying_bacteria", objects.transform, 22, 2, Enemy.Enemies.ENEMY_NORMAL, kill).gameObject.AddComponent<Moover> ().velocity = new Vector3 (-3, 0, 0);
+		Thing ("teleport", objects.transform, 27, -3.8f, Objects.Objtypes.TELEPORT);
+
+		// Smoking pipes: they slide in around the player and puff gas clouds across
+		GameObject tubes = Prefab ("piece_tubes");
+		Enemy pipes = Foe ("smoking_pipes", tubes.transform, 15, 1, Enemy.Enemies.ENEMY_TUBES, kill);
+		pipes.left_tube = Spr ("left_tube", pipes.transform, Vector3.zero).transform;
+		pipes.right_tube = Spr ("right_tube", pipes.transform, Vector3.zero).transform;
+		pipes.tube_lights = new GameObject[] { Spr ("light", pipes.left_tube, Vector3.zero), Spr ("light", pipes.right_tube, Vector3.zero) };
+		pipes.fireball_marker = Prefab ("pipes_marker");
+		pipes.gas_effects = new GameObject[3];
+		for (int i = 0; i < 3; i++) {
+			GameObject gas = Prefab ("gas_" + i);
+			gas.AddComponent<SpriteRenderer> ().sprite = blank;
+			gas.AddComponent<BoxCollider2D> ().isTrigger = true;
+			gas.AddComponent<AudioSource> ();
+			gas.AddComponent<Enemy> ().type = Enemy.Enemies.GAS_CLOUD;
+			pipes.gas_effects [i] = gas;
+		}
+
+		game.pieces = new GameObject[] { coins, pups, enemies, objects, tubes };
+
+		// The first run's tutorial: a checkpoint a step, a screen apart, as tall as the play area
+		game.tutorial_piece = Prefab ("piece_tutorial");
+		for (int i = 0; i < 8; i++) {
+			BoxCollider2D box = Obj<BoxCollider2D> ("tutorial_0" + i, game.tutorial_piece.transform);
+			box.transform.localPosition = new Vector3 (i * 40, 0, 0);
+			box.size = new Vector2 (1, 14);
+			box.isTrigger = true;
+			box.gameObject.AddComponent<TutorialBox> ();
+		}
+		game.save_cloud = Platform ("save_cloud", Prefab ("clouds").transform, Vector3.zero);
+		game.flash = Spr ("flash", cam, new Vector3 (0, 0, 1), false);
+		game.music_won = Clip ("music_won");
+		game.music_lost = Clip ("music_lost");
+
+		Pet pet = Spr ("pet", Root ("pets").transform, Vector3.zero).AddComponent<Pet> ();
+		pet.target = player.gfx_model;
+		pet.effect_coins = Fx ("effect_coins", pet.transform);
+		pet.fun = 1;
+	}
+
+	static Collectible Pickup (string name, Transform parent, float x, float y, Collectible.Collectables type)
+	{
+		GameObject go = Spr (name, parent, new Vector3 (x, y, 0));
+		go.AddComponent<BoxCollider2D> ().isTrigger = true;
+		Collectible c = go.AddComponent<Collectible> ();
+		c.type = type;
+		return c;
+	}
+
+	static Enemy Foe (string name, Transform parent, float x, float y, Enemy.Enemies type, GameObject kill)
+	{
+		GameObject go = Spr (name, parent, new Vector3 (x, y, 0));
+		go.AddComponent<BoxCollider2D> ().isTrigger = true;
+		go.AddComponent<AudioSource> ();
+		Enemy e = go.AddComponent<Enemy> ();
+		e.type = type;
+		e.kill_effect = kill;
+		return e;
+	}
+
+	static void Thing (string name, Transform parent, float x, float y, Objects.Objtypes type)
+	{
+		GameObject go = Spr (name, parent, new Vector3 (x, y, 0));
+		go.AddComponent<BoxCollider2D> ().isTrigger = true;
+		go.AddComponent<AudioSource> ();
+		go.AddComponent<Objects> ().type = type;
+	}
+
+	// A floating platform: its collider, then its picture as the first child.
+	static GameObject Platform (string name, Transform parent, Vector3 local)
+	{
+		GameObject go = Obj (name, parent);
+		go.transform.localPosition = local;
+		go.AddComponent<BoxCollider2D> ().size = new Vector2 (4, 0.5f);
+		go.AddComponent<AudioSource> ();
+		Spr ("gfx", go.transform, Vector3.zero);
+		go.AddComponent<FloatingPlatform> ().disappear_timer = 3;
+		return go;
+	}
+
+	// The HUD's run part: counters, the run-start panel with the screens it opens, notices, the gives-gems popup.
+	static void BuildRunHud (Hud hud, Transform h, PopupStatus status)
+	{
+		hud.txt_score = Text ("txt_score", h, "0");
+		hud.txt_distance = Text ("txt_meters", h, "0");
+		hud.txt_to_finish = hud.distance_to_finish_go.transform.Find ("txt_distance").GetComponent<TextMesh> ();
+
+		Transform lr = hud.lets_run.transform;
+		Button ("btn_run", lr, hud.gameObject, "LetsRun");
+		Button ("btn_luckywheel", lr, hud.gameObject, "OpenLuckyWheel");
+		Button ("btn_pizza", lr, hud.gameObject, "OpenPizzaScratchers");
+		Button ("btn_starring_you", lr, hud.gameObject, "OpenStarringYou");
+
+		MenuPopupBuy popGem = hud.pop_buygem.GetComponent<MenuPopupBuy> ();
+		MenuSpinner spin = MenuPage<MenuSpinner> ("luckywheel", h);
+		hud.luckywheel = spin.gameObject;
+		spin.gameObject.AddComponent<AudioSource> ();
+		spin.popbuy = popGem;
+		spin.reward = hud.menu_reward;
+		spin.shop = hud.shop;
+		spin.popup_status = status;
+		spin.wheel = Obj ("wheel", spin.transform);
+		spin.btn_free = Button ("btn_spinfree", spin.transform, spin.gameObject, "SpinFree").gameObject;
+		spin.btn_buy = Button ("btn_spinbuy", spin.transform, spin.gameObject, "SpinBuy").gameObject;
+		spin.loose_menu = Obj ("loose_menu", spin.transform, false);
+		Button ("btn_respin", spin.loose_menu.transform, spin.gameObject, "LooseRespin");
+		Button ("btn_close", spin.loose_menu.transform, spin.gameObject, "LooseClose");
+
+		// Named as FacebookManager finds it.
+		MenuShopADs ads = MenuPage<MenuShopADs> ("shop_ADs", h);
+		hud.starring_you = ads.gameObject;
+		ads.shop = hud.shop;
+		ads.popup_nogem = popGem;
+		ads.popupStatus = status;
+		ads.popup_conn = hud.pop_conn;
+		ads.content_go = Obj ("content", ads.transform);
+		for (int i = 1; i <= 5; i++)
+			Button ("btn_pack_" + i, ads.content_go.transform, ads.gameObject, "BuyItem", i.ToString ());
+		ads.user_pics = new[] { Spr ("user_pic", ads.content_go.transform, Vector3.zero) };
+		ads.dialog_go = Obj ("dialog", ads.transform, false);
+		ads.dialog_text = Text ("text", ads.dialog_go.transform);
+		Button ("btn_share", ads.dialog_go.transform, ads.gameObject, "FacebookShare");
+		Button ("btn_close", ads.dialog_go.transform, ads.gameObject, "CloseSharing");
+		GameObject card = Prefab ("share_card");
+		StarringYouAdFbShare share = card.AddComponent<StarringYouAdFbShare> ();
+		share.users_pics = new[] { Spr ("user_pic", card.transform, Vector3.zero) };
+		share.fb_names = new[] { Text ("fb_name", card.transform) };
+		ads.share_prefab = card;
+
+		// Pizza scratchers: five cards, each a pizza to open over its present
+		GameObject pizza = Prefab ("pizza_scratchers");
+		MenuPizzaScratchers ps = pizza.AddComponent<MenuPizzaScratchers> ();
+		hud.pizza_scratchers_pref = pizza;
+		ps.shop = hud.shop;
+		ps.popup_buy_coins = hud.popup_gold;
+		ps.pizzasButtons = new MenuButton[5];
+		ps.pizzas = new SpriteRenderer[5];
+		ps.presents = new SpriteRenderer[5];
+		for (int i = 0; i < 5; i++) {
+			Transform c = Obj ("card_" + (i + 1), pizza.transform).transform;
+			ps.presents [i] = Spr ("present", c, Vector3.zero).GetComponent<SpriteRenderer> ();
+			ps.pizzasButtons [i] = Button ("pizza", c, pizza, "OpenPizza", (i + 1).ToString ());
+			ps.pizzas [i] = ps.pizzasButtons [i].gameObject.AddComponent<SpriteRenderer> ();
+			ps.pizzas [i].sprite = blank;
+		}
+		string[] prizes = { "headstart", "magnet", "shield", "super_shield", "second_chance", "lucky_charm" };
+		ps.prizes = new Sprite[prizes.Length];
+		for (int i = 0; i < prizes.Length; i++)
+			ps.prizes [i] = MenuSprite (prizes [i]);
+		ps.gemSprite = MenuSprite ("gem");
+		ps.wonText = Text ("won", pizza.transform);
+		ps.wonTextS = Text ("won_s", pizza.transform);
+		ps.prizeText = Text ("prize", pizza.transform);
+		ps.prizeTextS = Text ("prize_s", pizza.transform);
+		ps.scratchText = Text ("scratch", pizza.transform);
+		ps.scratchTextS = Text ("scratch_s", pizza.transform);
+		ps.tryAgainButton = Button ("btn_try_again", pizza.transform, pizza, "TryAgain").gameObject;
+		Button ("btn_back", pizza.transform, pizza, "Back");
+
+		hud.gives_gems_popup = Obj ("gives_gems", h, false);
+		hud.gives_gems_text = Text ("txt", hud.gives_gems_popup.transform);
+		Button ("btn_close", hud.gives_gems_popup.transform, hud.gameObject, "CloseGivesGemsPopup");
+
+		Transform notices = Obj ("notices", h).transform;
+		hud.message_top = Text ("message_top", notices);
+		hud.mission_finished = Text ("mission_finished", notices);
+		hud.bonus_group = Text ("bonus_group", notices);
+		foreach (Transform n in notices)
+			n.gameObject.SetActive (false);
+		hud.dishes_collected = Spr ("dishes_collected", notices, Vector3.zero, false);
+		hud.minus_gem = Spr ("minus_gem", notices, Vector3.zero, false);
+		hud.bonus_great = Spr ("great", notices, Vector3.zero, false);
+		hud.bonus_super = Spr ("super", notices, Vector3.zero, false);
+		hud.bonus_perfect = Spr ("perfect", notices, Vector3.zero, false);
+		hud.speed_up = Spr ("speed_up", notices, Vector3.zero, false);
 	}
 }

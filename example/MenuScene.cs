@@ -22,6 +22,17 @@ public static partial class Scenes
 		cam.gameObject.AddComponent<Control> ().iGUICam = cam;
 		AspectRatioCamera arc = cam.gameObject.AddComponent<AspectRatioCamera> ();
 		arc.fov_osize_4_3 = arc.fov_osize_3_2 = arc.fov_osize_16_10 = arc.fov_osize_16_9 = 5f;
+		// The buttons' sounds play through the camera's source, at the sound setting's volume.
+		cam.gameObject.AddComponent<AudioSource> ();
+		cam.gameObject.AddComponent<SfxController> ();
+		cam.gameObject.AddComponent<GUIH> ();
+
+		// The city background scrolling behind the menu, and the figure running across it.
+		Obj<MeshRenderer> ("background", root).gameObject.AddComponent<MenuScroller> ().speed = 0.01f;
+		GameObject runner = Obj ("running_figure", root);
+		runner.transform.position = new Vector3 (-12, -3, 0);
+		runner.AddComponent<SpriteRenderer> ().sprite = MenuSprite ("runner");
+		runner.AddComponent<MenuPlayer> ();
 
 		GameObject main = Obj ("main_menu", root);
 		MenuMain m = main.AddComponent<MenuMain> ();
@@ -69,6 +80,8 @@ public static partial class Scenes
 		buttons.Add (Button ("btn_luckyspin_free", mt, main, "LuckySpin"));
 		buttons.Add (Button ("facebook_login", mt, main, "LoginFacebook"));
 		m.disableBeforeGame = buttons.ToArray ();
+		// A swipe to the left opens the map.
+		mt.Find ("btn_openmapmenu").GetComponent<MenuButton> ().swipe_activate = Control.SWIPES.RIGHT_2_LEFT;
 		m.btn_luckyspin = mt.Find ("btn_luckyspin").gameObject;
 		m.btn_luckyspin_free = mt.Find ("btn_luckyspin_free").gameObject;
 		m.facebook_login = mt.Find ("facebook_login").gameObject;
@@ -85,6 +98,7 @@ public static partial class Scenes
 		m.status.heart_anim = Obj<Animation> ("heart", m.status.transform);
 		m.highscore = Obj ("highscore", mt);
 		ScrollBox scroll = Obj<ScrollBox> ("scroll_bg", m.highscore.transform);
+		scroll.gameObject.AddComponent<BoxCollider> ();
 		scroll.list = Obj ("scroll_list", m.highscore.transform).transform;
 		m.prefab_scoreitems = new GameObject[5];
 		for (int i = 0; i < 5; i++)
@@ -109,10 +123,12 @@ public static partial class Scenes
 		Button ("btn_rate", rate.transform, rate, "Rate");
 		Button ("btn_back", rate.transform, rate, "Back");
 
-		// House ad: nothing opens it, kept inactive.
+		// House ad, shown by AdmobGameManager when no video ad can be had.
 		MenuOurAds ads = Obj<MenuOurAds> ("our_ads", root, false);
 		ads.main_menu = main;
+		ads.link = "https://example.com/";
 		ads.adImage = Obj<SpriteRenderer> ("image", ads.transform);
+		ads.adImage.sprite = MenuSprite ("our_ad");
 		Button ("btn_open", ads.transform, ads.gameObject, "OpenLink");
 		Button ("btn_close", ads.transform, ads.gameObject, "Close");
 
@@ -141,6 +157,8 @@ public static partial class Scenes
 		MenuOptions opt = MenuPage<MenuOptions> ("options", root);
 		opt.main = main;
 		m.options = opt.gameObject;
+		MenuFrame (opt.transform, new Vector3 (13, 9, 1));
+		MenuButtonLooks (opt.transform.Find ("btn_back").GetComponent<MenuButton> ());
 		MenuToggle ("btn_sound", opt.transform, "sound");
 		MenuToggle ("btn_music", opt.transform, "music");
 
@@ -161,6 +179,7 @@ public static partial class Scenes
 		MenuOptions invite = MenuPage<MenuOptions> ("invite_friends", root);
 		invite.main = main;
 		m.invite_friends = invite.gameObject;
+		Button ("btn_invite", invite.transform, FacebookManager.Instance.gameObject, "InviteFriend");
 
 		// Missions: three lines with their in-progress, completed and collect parts.
 		MenuMission mis = MenuPage<MenuMission> ("missions", root);
@@ -191,6 +210,7 @@ public static partial class Scenes
 		MenuSpinner spin = MenuPage<MenuSpinner> ("luckyspin", root);
 		m.luckyspin = spin.gameObject;
 		spin.gameObject.AddComponent<AudioSource> ();
+		spin.gameObject.AddComponent<SfxController> ();
 		spin.sfx_spin = MenuClip ("spin");
 		spin.sfx_loose = MenuClip ("loose");
 		spin.popbuy = m.popup_gem;
@@ -215,6 +235,8 @@ public static partial class Scenes
 
 		// Map: district 1 plays; 2..5 show play, or a price with gems, or a padlock.
 		MenuMap map = MenuPage<MenuMap> ("map", root);
+		// A swipe to the right goes back.
+		map.transform.Find ("btn_back").GetComponent<MenuButton> ().swipe_activate = Control.SWIPES.LEFT_2_RIGHT;
 		m.map = map.gameObject;
 		map.menu_main = main;
 		map.popup_gem = m.popup_gem;
@@ -243,6 +265,39 @@ public static partial class Scenes
 		GameObject go = Obj (name, parent, false);
 		Button ("btn_back", go.transform, go, "Back");
 		return go.AddComponent<T> ();
+	}
+
+	/// <summary>A framed panel, scaled to size: frame and mask of nine pieces each, and the tiled background.</summary>
+	static void MenuFrame (Transform parent, Vector3 size)
+	{
+		GameObject go = Obj ("frame", parent);
+		go.transform.localScale = size;
+		Frame f = go.AddComponent<Frame> ();
+		f.frame = MenuFramePieces ("frame", go.transform, new Texture2D (12, 12));
+		f.frame_mask = MenuFramePieces ("frame_mask", go.transform, new Texture2D (12, 12));
+		f.bg = Obj<MeshRenderer> ("bg", go.transform).gameObject;
+		f.tex_bg = new Texture2D (4, 4);
+		f.mat_framebg = new Material ();
+		f.bg_texscale = new Vector2 (1, 1);
+		f.sortid = 10;
+	}
+
+	static FrameTexture MenuFramePieces (string name, Transform parent, Texture2D tex)
+	{
+		FrameTexture ft = Obj<FrameTexture> (name, parent);
+		for (int i = 0; i < 9; i++)
+			Obj<MeshRenderer> ("piece_" + i, ft.transform);
+		ft.framemat = new Material ();
+		ft.tex = tex;
+		return ft;
+	}
+
+	/// <summary>Texture looks: the button's framed face shows the normal or the pushed texture.</summary>
+	static void MenuButtonLooks (MenuButton b)
+	{
+		b.texNormal = new Texture2D (12, 12);
+		b.texPush = new Texture2D (12, 12);
+		MenuFramePieces ("face", b.transform, b.texNormal);
 	}
 
 	/// <summary>A buy pop-up with Back and Shop buttons.</summary>
@@ -282,6 +337,9 @@ public static partial class Scenes
 		r.items = Obj ("items", t);
 		r.coins = Obj ("coins", r.items.transform);
 		r.gems = Obj ("gems", r.items.transform);
+		// The big prize's jingle, played when the gems show.
+		r.gems.AddComponent<AudioSource> ().clip = MenuClip ("mega_prize");
+		r.gems.AddComponent<MenuMegaPrize> ();
 		r.hearts = Obj ("hearts", r.items.transform);
 		r.txt = Text ("txt", r.items.transform);
 		r.txt_s = Text ("txt_s", r.items.transform);
@@ -290,7 +348,10 @@ public static partial class Scenes
 		r.rank_txt_s = Text ("rank_txt_s", r.rank.transform);
 		r.ads_image = Obj ("ads_image", t);
 		r.effect = Obj<ParticleSystem> ("effect", t);
-		r.effect.gameObject.AddComponent<AudioSource> ().clip = MenuClip ("reward");
+		Obj<SpriteRenderer> ("rays", t).gameObject.AddComponent<RotateAround> ().zRotation = -30;
+		AudioClip sound = MenuClip ("reward");
+		r.effect.gameObject.AddComponent<AudioSource> ().clip = sound;
+		r.effect.gameObject.AddComponent<SfxController> ().sfx = sound;
 		Button ("btn_collect", t, r.gameObject, "Collect");
 		return r;
 	}
@@ -317,20 +378,6 @@ public static partial class Scenes
 		p.friend_pic = Obj<SpriteRenderer> ("friend_pic", p.transform);
 		Button ("btn_close", p.transform, p.gameObject, "Close");
 		return p;
-	}
-
-	/// <summary>The selfie camera prefab: the component with the least it needs; its UI is filled elsewhere.</summary>
-	static GameObject MenuSelfies ()
-	{
-		GameObject sm = Prefab ("selfies_manager");
-		WebCamPhotoCamera cam = Obj<WebCamPhotoCamera> ("SelfieMainCamera", sm.transform);
-		cam.selfies_manager = sm;
-		cam.labelsToLocalize = new Text[0];
-		cam.hideBeforeScreenshot = new GameObject[0];
-		cam.psnui = Obj<PopupStatusNewUI> ("popup_status", cam.transform, false);
-		cam.psnui.statusText = Obj<Text> ("text", cam.psnui.transform);
-		cam.psnui.closeButton = Obj ("btn_close", cam.psnui.transform);
-		return sm;
 	}
 
 	/// <summary>Blank art: a small empty picture.</summary>

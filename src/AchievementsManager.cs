@@ -33,13 +33,12 @@ public class AchievementsManager : MonoBehaviour
 
 	void Awake ()
 	{
-		if (Instance == null) {
-			Instance = this;
-			DontDestroyOnLoad (gameObject);
-		} else {
+		if (Instance != null) {
 			Destroy (gameObject);
 			return;
 		}
+		Instance = this;
+		DontDestroyOnLoad (gameObject);
 
 		achs = new Ach[] {
 			new Ach (Constants.ACH_BRONZETRAVELER, METERS, 10000),
@@ -49,12 +48,11 @@ public class AchievementsManager : MonoBehaviour
 			new Ach (Constants.ACH_SILVERGUARDIAN, BACTERIAS, 500),
 			new Ach (Constants.ACH_GOLDGUARDIAN, BACTERIAS, 2000),
 			new Ach (Constants.ACH_GOLD_DIGGER, POINTS, 100000),
-			new Ach (Constants.ACH_TREASURE_CHEST, POINTS, 1000000),
 			new Ach (Constants.ACH_CHALLENGE_ERA, CHALLENGES, 50),
 			new Ach (Constants.ACH_RESPECTED, STEPS + Constants.ACH_RESPECTED, 10),
 			new Ach (Constants.ACH_VIP, STEPS + Constants.ACH_VIP, 50),
 			// Steps = the highest boss level beaten, one boss per district.
-			new Ach (Constants.ACH_HERO_OF_BIG_APPLE, STEPS + Constants.ACH_HERO_OF_BIG_APPLE, 5),
+			new Ach (Constants.ACH_HERO_OF_BIG_APPLE, STEPS + Constants.ACH_HERO_OF_BIG_APPLE, Constants.district_prices.Length),
 		};
 	}
 
@@ -85,14 +83,14 @@ public class AchievementsManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One more step of the achievement; with a level, the step count is the highest level given.
+	/// One more step of the achievement; with a level, the steps are the highest level given.
 	/// </summary>
 	public void AddAchievementStep (string id, int level = -1)
 	{
 		string key = STEPS + id;
-		if (level < 0) {
+		if (level < 0)
 			Add (key, 1);
-		} else if (level > PlayerPrefs.GetInt (key, 0)) {
+		else if (level > PlayerPrefs.GetInt (key, 0)) {
 			PlayerPrefs.SetInt (key, level);
 			PlayerPrefs.Save ();
 		}
@@ -100,20 +98,15 @@ public class AchievementsManager : MonoBehaviour
 
 	public void SyncAchs ()
 	{
-		if (!Util.IsInternetConnection ())
-			return;
-
-		bool google = PlayerDataManager.Instance == null || PlayerDataManager.Instance.useGooglePlayServices;
-		for (int i = 0; i < achs.Length; i++) {
-			int n = System.Math.Min (PlayerPrefs.GetInt (achs [i].key, 0), achs [i].max);
+		bool google = PlayerDataManager.Instance.useGooglePlayServices;
+		foreach (Ach a in achs) {
+			int n = System.Math.Min (PlayerPrefs.GetInt (a.key, 0), a.max);
 			if (n <= 0)
 				continue;
-			if (google) {
-				if (GooglePlayCenter.Instance != null)
-					GooglePlayCenter.Instance.SetAchivmentStep (achs [i].id, n);
-			} else if (iOSPlayCenter.Instance != null) {
-				iOSPlayCenter.Instance.SetAchivmentStep (achs [i].id, n, achs [i].max);
-			}
+			if (google)
+				GooglePlayCenter.Instance.SetAchivmentStep (a.id, n);
+			else
+				iOSPlayCenter.Instance.SetAchivmentStep (a.id, n, a.max);
 		}
 	}
 }

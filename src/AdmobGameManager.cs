@@ -3,9 +3,9 @@ using UnityEngine.Advertisements;
 using System.Collections;
 
 /// <summary>
-/// Interstitial ads on returning to the menu, for players who have not removed ads: a video ad
-/// when one is ready, else the house ad (once per request). After an ad the menu offers
-/// remove-ads (needpop).
+/// Interstitial ads on coming back to the menu, for players who have not removed ads: the video ad
+/// when one is ready and an ad is due (showOnLoad), else the house ad, once per request. After an
+/// ad the menu offers remove-ads (needpop).
 /// </summary>
 public class AdmobGameManager : MonoBehaviour
 {
@@ -14,14 +14,10 @@ public class AdmobGameManager : MonoBehaviour
 
 	const string PLACEMENT = "video";
 
-	// Seconds to wait for a video ad before the house ad is shown instead.
-	public float readyWait = 3f;
 	[HideInInspector]
 	public bool wasOurTry;
 	[HideInInspector]
 	public bool showOnLoad;
-
-	MenuOurAds ourAd;
 
 	void Awake ()
 	{
@@ -35,38 +31,29 @@ public class AdmobGameManager : MonoBehaviour
 
 	public void StartIntersialAd ()
 	{
-		if (PlayerPrefsM.removead != 0 || !showOnLoad)
-			return;
-		StopAllCoroutines ();
-		StartCoroutine (RequestAd ());
+		if (PlayerPrefsM.removead == 0)
+			StartCoroutine (RequestInterstitial ());
 	}
 
-	IEnumerator RequestAd ()
+	// The request answers on the next frame.
+	IEnumerator RequestInterstitial ()
 	{
-		float waited = 0;
-		while (!Advertisement.IsReady (PLACEMENT) && waited < readyWait) {
-			waited += Time.unscaledDeltaTime;
-			yield return null;
-		}
-		if (!showOnLoad)
-			yield break;
-		showOnLoad = false;
-
+		yield return null;
 		if (Advertisement.IsReady (PLACEMENT)) {
-			Advertisement.Show (PLACEMENT, new ShowOptions { resultCallback = result => needpop = true });
+			if (showOnLoad) {
+				showOnLoad = false;
+				Advertisement.Show (PLACEMENT, new ShowOptions { resultCallback = OnAdClosed });
+			}
 		} else if (!wasOurTry && MenuOurAds.Instance != null) {
 			wasOurTry = true;
-			ourAd = MenuOurAds.Instance;
-			ourAd.Show ();
+			MenuOurAds.Instance.Show ();
+			needpop = true;
 		}
 	}
 
-	void Update ()
+	void OnAdClosed (ShowResult result)
 	{
-		// The house ad counts as seen once it is closed.
-		if (ourAd != null && !ourAd.gameObject.activeSelf) {
-			ourAd = null;
+		if (result != ShowResult.Failed)
 			needpop = true;
-		}
 	}
 }

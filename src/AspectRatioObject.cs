@@ -53,9 +53,9 @@ public class AspectRatioObject : MonoBehaviour {
 
     /// <summary>
     /// Returns the supported ratio closest to width/height. Example: 2560/1440 = 1.778 gives
-    /// AR_169, and 1024/768 = 1.333 gives AR_43. When two distances tie, or when none is strictly
-    /// smallest, the result is AR_32. Portrait screens have a ratio below 1, so they resolve to
-    /// AR_43.
+    /// AR_169, and 1024/768 = 1.333 gives AR_43. A tie between 16:10 and 16:9 gives AR_1610; any
+    /// other tie includes 3:2 and gives AR_32. Portrait screens have a ratio below 1, so they
+    /// resolve to AR_43.
     /// </summary>
     public static int CalculateAspect() {
         int aspectRatio = AR_43;
@@ -71,7 +71,7 @@ public class AspectRatioObject : MonoBehaviour {
 
         if (eps_43_delta < eps_169_delta && eps_43_delta < eps_1610_delta && eps_43_delta < eps_32_delta) {
             aspectRatio = AR_43;
-        } else if (eps_1610_delta < eps_169_delta && eps_1610_delta < eps_43_delta && eps_1610_delta < eps_32_delta) {
+        } else if (eps_1610_delta <= eps_169_delta && eps_1610_delta < eps_43_delta && eps_1610_delta < eps_32_delta) {
             aspectRatio = AR_1610;
         } else if (eps_169_delta < eps_43_delta && eps_169_delta < eps_1610_delta && eps_169_delta < eps_32_delta) {
             aspectRatio = AR_169;

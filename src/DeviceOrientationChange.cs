@@ -8,7 +8,12 @@ public class DeviceOrientationChange : MonoBehaviour
 {
 	public static event Action<DeviceOrientation> OnOrientationChange;
 
-	DeviceOrientation last = DeviceOrientation.Unknown;
+	DeviceOrientation last;
+
+	void Start ()
+	{
+		last = Input.deviceOrientation;
+	}
 
 	void Update ()
 	{

@@ -20,11 +20,11 @@ public class FBRandomPicture : MonoBehaviour
 	public void OnRelocate ()
 	{
 		PlayerDataManager pdm = PlayerDataManager.Instance;
-		if (pdm == null || pdm.adsUserList.Count == 0)
+		if (pdm.adsUserList.Count == 0)
 			return;
 
 		AdUserData owner = pdm.adsUserList [Random.Range (0, pdm.adsUserList.Count)];
-		if (rend != null && ImageCache.Instance != null && !string.IsNullOrEmpty (owner.pic_url)) {
+		if (!string.IsNullOrEmpty (owner.pic_url)) {
 			ImageCache.Instance.GetImageURL (owner.pic_url, rend.material);
 		}
 		owner.clicks++;

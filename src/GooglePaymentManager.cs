@@ -5,13 +5,9 @@ using Billing;
 /// Android in-app purchases: gem packs (ANDROID_GEMPACK + pack number) and the remove-ads
 /// product. The store's prices are shown in the shop; a paid answer credits the product.
 /// </summary>
-public class GooglePaymentManager : MonoBehaviour 
+public class GooglePaymentManager : MonoBehaviour
 {
 	public const string ANDROID_GEMPACK = "gem_pack_";
-	private const string google_store_base64EncodedPublicKey = "";
-	
-	static bool _isInitialized = false;
-	
 	public const string REMOVE_ADS = "remove_ads";
 
 	public static GooglePaymentManager Instance;
@@ -20,7 +16,6 @@ public class GooglePaymentManager : MonoBehaviour
 	{
 		if (Instance == null) {
 			Instance = this;
-			_isInitialized = true;
 			DontDestroyOnLoad (gameObject);
 		} else {
 			Destroy (gameObject);

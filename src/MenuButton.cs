@@ -201,7 +201,7 @@ public class MenuButton : MonoBehaviour
 
 		playtimer = -1;
 		if (ArrowTogglemode!=ToggleMode.NoToggle) {
-			Toggle(PlayerPrefs.GetInt(PreferenceValue,0)>0);
+			Toggle(PlayerPrefs.GetInt(PreferenceValue,1)>0);
 		}
 		SetSwitchOff(cachedTransform, switchoff);
 	}

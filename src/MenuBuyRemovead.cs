@@ -1,30 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Remove-ads offer shown by the main menu after an ad; closes itself once ads are removed.
+/// Remove-ads offer that the main menu opens after an ad.
 /// </summary>
 public class MenuBuyRemovead : MonoBehaviour
 {
 	[HideInInspector]
 	public GameObject mainmenu;
 
-	public void Buy ()
+	void Buy ()
 	{
 		GooglePaymentManager.Purchase (GooglePaymentManager.REMOVE_ADS);
 	}
 
-	public void Back ()
+	void Back ()
 	{
 		gameObject.SetActive (false);
-		if (mainmenu != null) {
-			mainmenu.SetActive (true);
-		}
-	}
-
-	void Update ()
-	{
-		if (PlayerPrefsM.removead != 0) {
-			Back ();
-		}
+		mainmenu.SetActive (true);
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Daily reward, instantiated by the main menu: gives the day's coins once per world-time day
-/// through the reward screen, or says why not; then removes itself.
+/// through the reward screen, or says that today's is taken; then removes itself.
 /// </summary>
 public class MenuDailyBonus : MonoBehaviour
 {
@@ -19,17 +19,9 @@ public class MenuDailyBonus : MonoBehaviour
 	// Start, not Awake: the menu sets the fields right after instantiating.
 	void Start ()
 	{
-		DateTime now = UnbiasedTime.Instance.Now ();
-		int today = (int)(now.Date.Ticks / TimeSpan.TicksPerDay);
-		string refusal = null;
-		// The menu checks the world time before; without it a day cannot be judged.
-		if (now == DateTime.MinValue) {
-			refusal = "@time_is_syncing_with_server";
-		} else if (PlayerPrefs.GetInt (DAY_KEY, 0) == today) {
-			refusal = "@daily_bonus_taken";
-		}
-
-		if (refusal == null) {
+		// The menu has checked that the world time is known.
+		int today = (int)(UnbiasedTime.Instance.Now ().Date.Ticks / TimeSpan.TicksPerDay);
+		if (PlayerPrefs.GetInt (DAY_KEY, 0) != today) {
 			PlayerPrefs.SetInt (DAY_KEY, today);
 			PlayerPrefs.Save ();
 			// The reward screen credits the coins on Collect and shows the menu again.
@@ -37,7 +29,7 @@ public class MenuDailyBonus : MonoBehaviour
 			reward.Show (MenuReward.TYPE.GOLD, Constants.DAILY_BONUS_COINS, main);
 		} else {
 			main.SetActive (true);
-			popupStatus.ShowStatus (TextManager.Instance.GetLoc (refusal));
+			popupStatus.ShowStatus (TextManager.Instance.GetLoc ("@daily_bonus_taken"));
 		}
 		Destroy (gameObject);
 	}

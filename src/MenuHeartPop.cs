@@ -11,12 +11,8 @@ public class MenuHeartPop : MonoBehaviour
 
 	public void Setup (string name, string id)
 	{
-		if (friend_name != null) {
-			friend_name.text = name;
-		}
-		if (friend_pic != null && ImageCache.Instance != null) {
-			ImageCache.Instance.GetImage (id, friend_pic.material);
-		}
+		friend_name.text = name;
+		ImageCache.Instance.GetImage (id, friend_pic.material);
 	}
 
 	public void Close ()

@@ -17,43 +17,37 @@ public class MenuKey : MonoBehaviour
 		ShowButtons ();
 	}
 
+	public bool CanContinue ()
+	{
+		return Player.Instance.haveSecondChance || PlayerPrefsM.key > 0 || CanWatchVideo ();
+	}
+
+	bool CanWatchVideo ()
+	{
+		return AdvertisementUnity.Instance != null && AdvertisementUnity.Instance.CanShowAds ();
+	}
+
 	void ShowButtons ()
 	{
-		Player pl = Player.Instance;
-		SetActive (btn_second_chance, pl != null && pl.haveSecondChance);
-		SetActive (btn_key, PlayerPrefs.GetInt ("key") > 0);
-		SetActive (btn_video, AdvertisementUnity.Instance != null && AdvertisementUnity.Instance.CanShowAds ());
+		btn_second_chance.SetActive (Player.Instance.haveSecondChance);
+		btn_key.SetActive (PlayerPrefsM.key > 0);
+		btn_video.SetActive (CanWatchVideo ());
 	}
 
-	static void SetActive (GameObject go, bool on)
+	void SecondChance ()
 	{
-		if (go != null) {
-			go.SetActive (on);
-		}
-	}
-
-	public void SecondChance ()
-	{
-		Player pl = Player.Instance;
-		if (pl == null || !pl.haveSecondChance)
-			return;
-		pl.haveSecondChance = false;
+		Player.Instance.haveSecondChance = false;
 		Continue ();
 	}
 
-	public void UseKey ()
+	void UseKey ()
 	{
-		int keys = PlayerPrefs.GetInt ("key");
-		if (keys <= 0)
-			return;
-		PlayerPrefsM.setInt ("key", keys - 1);
+		PlayerPrefsM.setInt ("key", PlayerPrefsM.key - 1);
 		Continue ();
 	}
 
-	public void WatchVideo ()
+	void WatchVideo ()
 	{
-		if (AdvertisementUnity.Instance == null)
-			return;
 		// The ads manager answers with ContinueAfterVideoAdsWatch or ContinueAfterVideoAdsError.
 		AdvertisementUnity.Instance.continueMenu = this;
 		AdvertisementUnity.Instance.SendMessage ("ShowVideoAdsContinue");
@@ -70,14 +64,11 @@ public class MenuKey : MonoBehaviour
 		ShowButtons ();
 	}
 
-	public void No ()
+	void No ()
 	{
 		gameObject.SetActive (false);
 		Time.timeScale = 1f;
-		if (Player.Instance != null) {
-			Player.Instance.isGameEnded = true;
-		}
-		Hud.Instance.CreateGameResultWindow ();
+		Hud.Instance.EndRun ();
 	}
 
 	// Revives the player where it fell, flying for a moment.
@@ -92,8 +83,6 @@ public class MenuKey : MonoBehaviour
 			pl.timer_fly = safeFlyTime;
 		}
 		pl.PlayIdleAnimation ();
-		if (MissionManager.Instance != null) {
-			MissionManager.Instance.AddUseSecondChance ();
-		}
+		MissionManager.Instance.AddUseSecondChance ();
 	}
 }

@@ -123,6 +123,8 @@ public class MenuMain : MonoBehaviour {
 		if (Util.IsInternetConnection()) {
 			if (PlayerDataManager.Instance.useGooglePlayServices) {
 				GooglePlayCenter.Instance.ShowAchivments ();
+			} else {
+				iOSPlayCenter.Instance.ShowAchivments ();
 			}
 		} else {
 			popupStatus.ShowStatus(TextManager.Instance.GetLoc("@no_internet"));
@@ -137,6 +139,8 @@ public class MenuMain : MonoBehaviour {
 		}
 		if (PlayerDataManager.Instance.useGooglePlayServices) {
 			GooglePlayCenter.Instance.ShowLeaderBoard ();
+		} else {
+			iOSPlayCenter.Instance.ShowLeaderBoard ();
 		}
 	}
 
@@ -209,11 +213,6 @@ public class MenuMain : MonoBehaviour {
 			txt_bestscore.text = txt;
 		}
 		points.SetActive(true);
-
-		// Players who have not bought ad removal stop here, so they skip achievement sync, the
-		// rate-me prompt and the refresh below.
-		if (PlayerPrefsM.removead == 0)
-			return;
 		
 		if (Util.IsInternetConnection())
 			AchievementsManager.Instance.SyncAchs ();

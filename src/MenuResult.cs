@@ -320,7 +320,7 @@ public class MenuResult : MonoBehaviour
 	/// <summary>
 	/// Each counter steps toward its target several times per tick, more steps when the gap is
 	/// larger. Once it is within one step it snaps to the target. Distance and bonus snap only
-	/// after their stage begins, so they stay at 0 until then.
+	/// after their stage begins, so they stay at 0 until then; gold keeps its total.
 	/// </summary>
 	void FixedUpdate ()
 	{
@@ -362,7 +362,7 @@ public class MenuResult : MonoBehaviour
 				ggone = true;
 			}
 		}
-		if (!ggone)
+		if (state > 2 && !ggone)
 			gold = trggold;
 
 		// Stages advance only once the score has stopped moving, so each part is counted in turn.

@@ -1,13 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Status popup of the menus and the game; the last one woken is reachable through Instance.
+/// Status popup of the menus and the game. As in MenuOurAds, Instance is set in the constructor,
+/// so the popup is reachable before it is first shown.
 /// </summary>
 public class PopupStatus : PopupStatusNewUI
 {
 	public static PopupStatus Instance;
 
-	void Awake ()
+	public PopupStatus ()
 	{
 		Instance = this;
 	}

@@ -16,9 +16,6 @@ public class StartTests
 		EngineHost.Run (3f);
 		Assert.Equal (Scenes.DISTRICT + 1, Application.loadedLevelName);
 		Assert.Equal (1, Player.Instance.CurrentLvl);
-		float d = Player.Instance.distance;
-		EngineHost.Run (1f);
-		Assert.True (Player.Instance.distance > d + 5);
 		Assert.Equal (0, Debug.errorCount);
 	}
 

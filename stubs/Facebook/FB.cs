@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity, v7 API): a local sign-in/social service.
 // The user, friends and requests come from a small JSON file (FB.userFile); scores, photos and requests change in memory.
+// Log-in, Graph and request answers come back on the next frame, as the network and dialog replies would.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +35,17 @@ namespace Facebook.Unity {
 		public Texture2D Texture { get; set; }
 	}
 
+	// Calls the answers due on the next frame; kept across scenes.
+	sealed class FBCallbacks : MonoBehaviour {
+		internal readonly List<Action> due = new List<Action>();
+
+		void Update() {
+			Action[] now = due.ToArray();
+			due.Clear();
+			foreach (Action a in now) a();
+		}
+	}
+
 	public sealed class FB {
 		// Stand-in only: a request sent with AppRequest.
 		public class SentRequest {
@@ -56,6 +68,7 @@ namespace Facebook.Unity {
 		static Dictionary<string, object> user;
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		static int nextId = 1000;
+		static FBCallbacks callbacks;
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
@@ -88,6 +101,17 @@ namespace Facebook.Unity {
 			IsInitialized = false;
 			sentRequests.Clear();
 			photos.Clear();
+			if (callbacks != null) callbacks.due.Clear();
+		}
+
+		static void Answer<T>(FacebookDelegate<T> callback, T result) where T : IResult {
+			if (callback == null) return;
+			if (callbacks == null) {
+				GameObject go = new GameObject("FB callbacks");
+				UnityEngine.Object.DontDestroyOnLoad(go);
+				callbacks = go.AddComponent<FBCallbacks>();
+			}
+			callbacks.due.Add(() => callback(result));
 		}
 
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) {
@@ -103,7 +127,7 @@ namespace Facebook.Unity {
 					? Ok(new Dictionary<string, object> { { "user_id", Str(user, "id") }, { "access_token", "local-" + Str(user, "id") }, { "granted_permissions", permissions ?? new string[0] } })
 					: new FBResult { Cancelled = true, RawResult = "{\"cancelled\":true}" };
 			}
-			if (callback != null) callback(r);
+			Answer(callback, r);
 		}
 
 		static Dictionary<string, object> LoadUser() {
@@ -113,7 +137,7 @@ namespace Facebook.Unity {
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
 			FBResult r = Graph(query, method, formData ?? new Dictionary<string, string>(), null);
-			if (callback != null) callback(r);
+			Answer(callback, r);
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData) {
@@ -124,7 +148,7 @@ namespace Facebook.Unity {
 				foreach (var f in formData.files) files[f.name] = f.data;
 			}
 			FBResult r = Graph(query, method, fields, files);
-			if (callback != null) callback(r);
+			Answer(callback, r);
 		}
 
 		// Answers the Graph paths the game asks for.
@@ -197,7 +221,7 @@ namespace Facebook.Unity {
 
 		public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
 			FBResult r = Request(message, to, data, title, objectId);
-			if (callback != null) callback(r);
+			Answer(callback, r);
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
@@ -207,7 +231,7 @@ namespace Facebook.Unity {
 				to = Friends().Where(f => !Installed(f) && !skip.Contains(Str(f, "id"))).Select(f => Str(f, "id")).Take(maxRecipients ?? int.MaxValue).ToList();
 			}
 			FBResult r = Request(message, to, data, title, null);
-			if (callback != null) callback(r);
+			Answer(callback, r);
 		}
 
 		static FBResult Request(string message, IEnumerable<string> to, string data, string title, string objectId) {

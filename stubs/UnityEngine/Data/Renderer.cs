@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's renderers and materials: Renderer, SpriteRenderer and Material keep
+// Stand-in for the Unity engine's renderers and materials: Renderer, MeshRenderer, SpriteRenderer and Material keep
 // what is set; nothing is drawn.
 namespace UnityEngine
 {
@@ -46,6 +46,8 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 	}
+
+	public sealed class MeshRenderer : Renderer { }
 
 	public sealed class SpriteRenderer : Renderer
 	{
