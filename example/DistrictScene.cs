@@ -60,6 +60,7 @@ public static partial class Scenes
 		BuildLevel (game, cam.transform, player);
 		BuildHud (gui.AddComponent<Hud> (), guiCam, player, challenges);
 		BuildDistrictEnd (gui.GetComponent<Hud> (), gui.transform);
+		BuildShooting (game, gui.GetComponent<Hud> ());
 		HeroRanked (gui.GetComponent<Hud> ().game_result_pref.transform.Find ("missions"));
 	}
 

@@ -143,7 +143,7 @@ public class Game : MonoBehaviour
 	public void CreateShootLevel (int shootLevel, PlayerTransformation transformation)
 	{
 		bool finale = transformation == PlayerTransformation.JETPACK_SHOOTING;
-		int groups = finale ? shoot_groups.Length : Mathf.Clamp (shootLevel, 1, shoot_groups.Length);
+		int groups = finale || shootLevel > shoot_groups.Length ? shoot_groups.Length : shootLevel;
 		float x = Player.Instance.cachedTransform.position.x + shoot_start;
 		for (int i = 0; i < groups; i++) {
 			ShootObject (shoot_groups [i], x);

@@ -378,9 +378,9 @@ public class MenuResult : MonoBehaviour
 
 				state++;
 
-				// Posted only when the stored best is at least this run's total. This check runs
-				// before the new best is saved lower down.
-				if (FacebookManager.Instance != null && best >= allscore) {
+				// Posted only when this run's total beats the stored best. This check runs before
+				// the new best is saved lower down.
+				if (FacebookManager.Instance != null && best < allscore) {
 					FacebookManager.Instance.PublishMyScore (allscore);
 				}
 				break;

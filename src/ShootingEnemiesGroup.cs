@@ -19,8 +19,10 @@ public class ShootingEnemiesGroup : MonoBehaviour
 	public float hold_ahead = 9;
 	public float come_speed = 8;
 	public float follow_speed = 3;
-	// A shot (moving by itself) fired from one of its enemies every fire_rate seconds.
+	// A shot (a Moover carried along by the player's speed) aimed at the player from one of its
+	// enemies every fire_rate seconds.
 	public GameObject shot;
+	public float shot_speed = 8;
 	public float fire_rate = 1.5f;
 	public float hit_range = 0.7f;
 	public float hurray_time = 2;
@@ -55,16 +57,21 @@ public class ShootingEnemiesGroup : MonoBehaviour
 				return;
 			}
 			current = this;
+			fire_timer = fire_rate;
 		}
 
-		pos.x = Mathf.MoveTowards (pos.x + pl.speed * Time.deltaTime, ppos.x + hold_ahead, come_speed * Time.deltaTime);
-		pos.y = Mathf.MoveTowards (pos.y, ppos.y, follow_speed * Time.deltaTime);
+		pos.x = Toward (pos.x + pl.speed * Time.deltaTime, ppos.x + hold_ahead, come_speed * Time.deltaTime);
+		pos.y = Toward (pos.y, ppos.y, follow_speed * Time.deltaTime);
 		transform.position = pos;
 
 		UpdateShots (ppos);
 
 		enemies.RemoveAll (e => e == null);
 		if (enemies.Count == 0) {
+			// Its shots go with the group.
+			for (int i = shots.Count - 1; i >= 0; i--) {
+				RemoveShot (i);
+			}
 			cleared = true;
 			current = null;
 			if (boss) {
@@ -79,6 +86,7 @@ public class ShootingEnemiesGroup : MonoBehaviour
 			fire_timer = fire_rate;
 			Enemy e = enemies [Random.Range (0, enemies.Count)];
 			GameObject go = (GameObject)Instantiate (shot, e.transform.position, Quaternion.identity);
+			go.GetComponent<Moover> ().velocity = (ppos - e.transform.position).normalized * shot_speed;
 			Game.Instance.shoot_objects.Add (go);
 			shots.Add (go.transform);
 		}
@@ -93,11 +101,21 @@ public class ShootingEnemiesGroup : MonoBehaviour
 				pl.EnemyBulletHit ();
 			}
 			if (hit || s.position.x < ppos.x - hold_ahead) {
-				Game.Instance.shoot_objects.Remove (s.gameObject);
-				Destroy (s.gameObject);
-				shots.RemoveAt (i);
+				RemoveShot (i);
 			}
 		}
+	}
+
+	void RemoveShot (int i)
+	{
+		Game.Instance.shoot_objects.Remove (shots [i].gameObject);
+		Destroy (shots [i].gameObject);
+		shots.RemoveAt (i);
+	}
+
+	static float Toward (float from, float to, float step)
+	{
+		return from < to ? System.Math.Min (from + step, to) : System.Math.Max (from - step, to);
 	}
 
 	IEnumerator BossDown ()

@@ -8,8 +8,6 @@ public class EndTests
 	// The ads stand-in and the menu's remove-ads flag are statics other tests leave set.
 	static Player Run (params (string, int)[] prefs)
 	{
-		Advertisement.Reset ();
-		AdmobGameManager.needpop = false;
 		TestWorld.Boot (System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Concat (prefs,
 			new[] { ("hearts", 1), ("tutorial_finished", 1), ("gems", 3) })));
 		Host.Tap ("main_menu/btn_play");

@@ -178,17 +178,24 @@ public class FacebookTests : IDisposable
 	public void SharingFromTheResultPostsAPhoto ()
 	{
 		User (Friend ("20", "Ann", 3000));
-		TestWorld.Boot (("hearts", 1), ("facebook_first_login", 1), ("tutorial_finished", 1));
+		TestWorld.Boot (("hearts", 1), ("gems", 3), ("facebook_first_login", 1), ("tutorial_finished", 1));
 		EngineHost.Run (3f);
 		Host.Tap ("main_menu/btn_play");
-		EngineHost.Run (3f);
-		Host.Find ("Player").SendMessage ("EnemyDead");
 		EngineHost.Run (4f);
-		System.Console.WriteLine ("DBG " + Host.Show ("GUICamera"));
+		Host.Tap ("GUICamera/lets_run/btn_run");
+		Host.Find ("Player").SendMessage ("EnemyDead");
+		EngineHost.Run (2.5f);
+		Host.Tap ("GUICamera/menu_key/btn_no");
+		EngineHost.Run (3f);
+		string scores = null;
+		FB.API ("me/scores", HttpMethod.GET, r => scores = r.RawResult);
+		EngineHost.Run (0.1f);
+		Assert.Contains ("\"score\":" + PlayerPrefs.GetInt ("best_score"), scores);
 		Host.Tap ("game_result/btn_share");
 		EngineHost.Run (1f);
 		Assert.Single (FB.photos);
-		Assert.Contains (PlayerDataManager.Instance.share_url, FB.photos [0].message);
+		Assert.EndsWith ("\n" + Stubs.Server.GameServer.shareUrl, FB.photos [0].message);
+		Assert.NotEmpty (FB.photos [0].image);
 		Assert.True (Hud.Instance.pop_facebookshared.activeSelf);
 		Assert.False (MenuResult.Instance.btn_share.activeSelf);
 		Assert.False (MenuResult.Instance.popup_status.gameObject.activeSelf);

@@ -9,19 +9,10 @@ public class MenuTests
 	static string Status () => TestWorld.Find<PopupStatus> ("popup_status").statusText.text;
 	static string Loc (string key) => TextManager.Instance.GetLoc (key);
 
-	// The last test's world is ended first: its MissionManager saves on destroy and would
-	// overwrite the prefs given here. Ads are filled again.
-	static void Boot (params (string, int)[] prefs)
-	{
-		EngineHost.Reset ();
-		UnityEngine.Advertisements.Advertisement.Reset ();
-		TestWorld.Boot (prefs);
-	}
-
 	[Fact]
 	public void ShopSellsPacksForGemsAndGoesBack ()
 	{
-		Boot (("gems", 10));
+		TestWorld.Boot (("gems", 10));
 		Host.Tap ("main_menu/btn_openshop");
 		Assert.False (Active ("main_menu"));
 		Host.Tap ("shop/shop_coins/btn_pack_1");
@@ -51,7 +42,7 @@ public class MenuTests
 	[Fact]
 	public void BuyPopupGoesBackOrOpensTheShopOnItsTab ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		Host.Tap ("main_menu/btn_play");
 		Host.Tap ("popup_heart/btn_back");
 		Assert.False (Active ("popup_heart"));
@@ -68,7 +59,7 @@ public class MenuTests
 	[Fact]
 	public void OptionsToggleMusicAndSound ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		AudioSource music = TestWorld.Find<AudioSource> ("menu_managers/music");
 		AudioSource sfx = Camera.main.GetComponent<AudioSource> ();
 		Assert.True (music.isPlaying);
@@ -95,7 +86,7 @@ public class MenuTests
 	[Fact]
 	public void StatsShowTheStoredTotals ()
 	{
-		Boot (("distance_all", 123456), ("distance_best", 2000), ("gold_all", 7005));
+		TestWorld.Boot (("distance_all", 123456), ("distance_best", 2000), ("gold_all", 7005));
 		Host.Tap ("main_menu/btn_stats");
 		Assert.Equal ("123,456 m", Text ("stats/distance_all"));
 		Assert.Equal ("2,000 m", Text ("stats/distance_best"));
@@ -108,7 +99,7 @@ public class MenuTests
 	[Fact]
 	public void CharactersShowTheStoredOneOrTheFirst ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		PlayerPrefs.SetString ("character", "dog");
 		Host.Tap ("main_menu/btn_opencharacters");
 		Assert.True (Active ("characters/player_dog"));
@@ -124,7 +115,7 @@ public class MenuTests
 	public void MissionsCollectSkipAndRankReward ()
 	{
 		// Mission 0 finished, 1 and 2 running (3 is added); one star short of rank 2.
-		Boot (("biggest_mission_idx", 3), ("mission_state_0", 2), ("mission_cnt_0", 1),
+		TestWorld.Boot (("biggest_mission_idx", 3), ("mission_state_0", 2), ("mission_cnt_0", 1),
 			("mission_state_1", 1), ("mission_state_2", 1), ("collected_stars", 2), ("coins", 1000));
 		Host.Tap ("main_menu/btn_showmissions");
 		Assert.True (Active ("missions/mission_1/comp") && Active ("missions/mission_1/collect"));
@@ -158,7 +149,7 @@ public class MenuTests
 	[Fact]
 	public void LuckyWheelFreeOncePaidAfterAndRefusedOffline ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		Host.Tap ("main_menu/btn_luckyspin");
 		Assert.False (Active ("luckyspin/btn_spinbuy"));
 		Host.Tap ("luckyspin/btn_spinfree");
@@ -188,7 +179,7 @@ public class MenuTests
 	[Fact]
 	public void MapBuysTheNextDistrictAndPlaysIt ()
 	{
-		Boot (("gems", 15), ("hearts", 1), ("district_opened_2", 1));
+		TestWorld.Boot (("gems", 15), ("hearts", 1), ("district_opened_2", 1));
 		Host.Tap ("main_menu/btn_openmapmenu");
 		Assert.True (Active ("map/district_2/btn_play"));
 		Assert.Equal ("20", Text ("map/district_3/btn_buy/price"));
@@ -218,7 +209,7 @@ public class MenuTests
 	[Fact]
 	public void DailyBonusOncePerWorldDay ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		// The game started offline: the world time is not known.
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Stubs.Server.GameServer.timeOffsetSeconds = 3 * 86400;
@@ -251,7 +242,7 @@ public class MenuTests
 	[Fact]
 	public void RateMeShownWhenAskedStarsChooseStoreOrMail ()
 	{
-		Boot (("show_rate_me", 1));
+		TestWorld.Boot (("show_rate_me", 1));
 		Assert.False (Active ("main_menu"));
 		Assert.True (Active ("rate_me(Clone)/btn_star_4/star"));
 		Assert.False (Active ("rate_me(Clone)/btn_star_5/star"));
@@ -275,7 +266,7 @@ public class MenuTests
 	[Fact]
 	public void ResetAllClearsTheProgress ()
 	{
-		Boot (("gems", 5), ("best_score", 100), ("district_opened_2", 1));
+		TestWorld.Boot (("gems", 5), ("best_score", 100), ("district_opened_2", 1));
 		Host.Tap ("main_menu/btn_resetall");
 		Assert.Equal (0, PlayerPrefsM.gems);
 		Assert.False (PlayerPrefs.HasKey ("best_score") || PlayerPrefs.HasKey ("district_opened_2"));
@@ -287,7 +278,7 @@ public class MenuTests
 	[Fact]
 	public void MissionSlotsRefillAndStatesChange ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		MissionManager ms = MissionManager.Instance;
 		Assert.Equal (new[] { 0, 1, 2 }, new[] { ms.GetMissionLine (0), ms.GetMissionLine (1), ms.GetMissionLine (2) });
 		Assert.Equal (MissionManager.STATE_INACTIVE, ms.getMissionState (3));
@@ -313,7 +304,7 @@ public class MenuTests
 	[Fact]
 	public void WheelQueueIsBuiltOnceSavedAndReadBackInOrder ()
 	{
-		Boot ();
+		TestWorld.Boot ();
 		Host.Tap ("main_menu/btn_luckyspin");
 		string queue = PlayerPrefs.GetString ("queued_rewards_str");
 		string[] q = queue.Split (',');

@@ -7,8 +7,6 @@ public class RunTests
 	// waits at the run-start panel. The ads statics are left set by other tests.
 	static Player StartDistrict (params (string, int)[] prefs)
 	{
-		UnityEngine.Advertisements.Advertisement.Reset ();
-		AdmobGameManager.needpop = false;
 		TestWorld.Boot (System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Concat (
 			new[] { ("hearts", 1), ("tutorial_finished", 1), ("gems", 3) }, prefs)));
 		Host.Tap ("main_menu/btn_play");

@@ -1,41 +1,99 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class TutorialTests
 {
-	readonly ITestOutputHelper o;
-	public TutorialTests (ITestOutputHelper o) { this.o = o; }
-
-	void S (string w) { Player p = Player.Instance; o.WriteLine (w + " tut " + Game.Instance.tutorial + " mm " + p.menumode + " x " + p.transform.position.x + " y " + p.transform.position.y + " ts " + Time.timeScale + " err " + Debug.errorCount + " pops " + (Hud.Instance.tutor_pops ? Hud.Instance.tutor_pops.activeSelf : false)); }
-
-	[Fact]
-	public void Explore ()
+	// A first run (tutorial not finished) of district 1, running from the start.
+	static Player StartTutorial (params (string, int)[] prefs)
 	{
-		TestWorld.Boot (("hearts", 1), ("gems", 3));
+		TestWorld.Boot (System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Concat (
+			new[] { ("hearts", 2), ("gems", 3) }, prefs)));
 		Host.Tap ("main_menu/btn_play");
 		EngineHost.Run (4f);
-		S ("start");
-		KeyCode[][] keys = { new[] { KeyCode.Space }, new[] { KeyCode.UpArrow }, new[] { KeyCode.Space }, new[] { KeyCode.Space, KeyCode.UpArrow }, new[] { KeyCode.Space, KeyCode.UpArrow } };
+		return Player.Instance;
+	}
+
+	static void Hold (params KeyCode[] keys)
+	{
+		foreach (KeyCode k in keys)
+			Input.SetKey (k, true);
+		EngineHost.Run (0.1f);
+		foreach (KeyCode k in keys)
+			Input.SetKey (k, false);
+	}
+
+	[Fact]
+	public void FirstRunMeetsEachCheckpointInOrderAndTheNextRunSkipsThem ()
+	{
+		Player p = StartTutorial ();
+		Assert.True (Game.Instance.tutorial);
+		Assert.False (Hud.Instance.gamebutton_Jet_right.gameObject.activeSelf);
 		for (int i = 0; i < 8; i++) {
-			int n = 0;
-			while (Time.timeScale > 0 && n++ < 1000) EngineHost.Frame ();
-			S ("met " + i + " after " + n);
-			o.WriteLine (Host.Show ("GUICamera/controls"));
+			for (int n = 0; Time.timeScale > 0 && n < 300; n++)
+				EngineHost.Frame ();
+			Assert.True (Hud.Instance.tutor_pops.transform.Find ("tutorial_text_0" + i).gameObject.activeInHierarchy);
+			float x = p.transform.position.x;
 			EngineHost.Run (1.5f);
-			S ("wait");
-			if (i < 5) {
-				foreach (var k in keys [i]) Input.SetKey (k, true);
-				EngineHost.Run (0.1f);
-				foreach (var k in keys [i]) Input.SetKey (k, false);
-			} else if (i == 5) Host.Tap ("GUICamera/controls/shoot_right");
-			else if (i == 6) Host.Tap ("GUICamera/controls/shoot_left");
-			else Host.Tap ("GUICamera/tutor_pops/tutorial_text_07");
-			S ("after");
+			Assert.Equal (0f, Time.timeScale);
+			Assert.Equal (x, p.transform.position.x);
+			if (i == 0 || i == 2)
+				Hold (KeyCode.Space);
+			else if (i == 1)
+				Hold (KeyCode.UpArrow);
+			else if (i < 5) {
+				// These steps teach both jetpack buttons at once
+				Hold (KeyCode.Space);
+				Assert.Equal (0f, Time.timeScale);
+				Hold (KeyCode.Space, KeyCode.UpArrow);
+			} else if (i == 5)
+				Host.Tap ("GUICamera/controls/shoot_right");
+			else if (i == 6)
+				Host.Tap ("GUICamera/controls/shoot_left");
+			else
+				Host.Tap ("GUICamera/tutor_pops/tutorial_text_07");
+			Assert.Equal (1f, Time.timeScale);
 		}
-		EngineHost.Run (3f);
-		S ("end");
-		o.WriteLine (Host.Show ("GUICamera/lets_run"));
-		o.WriteLine ("" + PlayerPrefs.GetInt ("tutorial_finished") + Hud.Instance.distance_to_finish_go.activeSelf + ChallengeManager.Instance.challengeAspect.activeSelf);
+		Assert.Equal (1, PlayerPrefs.GetInt ("tutorial_finished"));
+		Assert.False (Game.Instance.tutorial);
+		Assert.True (Hud.Instance.distance_to_finish_go.activeSelf);
+		Assert.True (ChallengeManager.Instance.challengeAspect.activeSelf);
+		Assert.True (Hud.Instance.tutor_pops == null);
+
+		// The district's level follows from here, after the run-start panel
+		Host.Tap ("GUICamera/lets_run/btn_run");
+		EngineHost.Run (2f);
+		Assert.NotNull (GameObject.Find ("piece_coins(Clone)"));
+		Assert.Null (GameObject.Find ("piece_tutorial(Clone)"));
+
+		Host.Tap ("GUICamera/btn_pause");
+		Host.Tap ("GUICamera/pause/btn_menu");
+		EngineHost.Run (1f);
+		Host.Tap ("main_menu/btn_play");
+		EngineHost.Run (4f);
+		Assert.False (Game.Instance.tutorial);
+		Assert.True (Hud.Instance.lets_run.activeSelf);
+		Assert.Null (GameObject.Find ("piece_tutorial(Clone)"));
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void TutorialRunHasNoStartMenuNoDeathNoBoosterCost ()
+	{
+		Player p = StartTutorial (("Player_shots", 0), ("coins", 0));
+		Assert.False (p.menumode);
+		Assert.False (Hud.Instance.lets_run.activeSelf);
+		Assert.False (Hud.Instance.distance_to_finish_go.activeSelf);
+		Assert.True (p.distance > 0);
+
+		p.EnemyDead ();
+		p.EnemyBulletHit ();
+		Assert.False (p.isDead);
+
+		p.ShootBooster ();
+		Assert.NotEmpty (Object.FindObjectsOfType<Bullet> ());
+		Assert.Equal ("0", Hud.Instance.shoots.text);
+		Assert.False (Hud.Instance.popup_gold.gameObject.activeSelf);
+		Assert.Equal (1f, Time.timeScale);
+		Assert.Equal (0, Debug.errorCount);
 	}
 }
