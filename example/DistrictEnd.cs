@@ -46,7 +46,7 @@ public static partial class Scenes
 		for (int i = 0; i < r.friends.Length; i++)
 			r.friends [i] = Spr ("friend_" + (i + 1), t, Vector3.zero, false);
 		r.fireworks_particles = Fx ("fireworks", t, false).gameObject;
-		r.mission = ResultMissions (t);
+		r.mission = MissionPanel (Obj<MenuMission> ("missions", t));
 		r.btn_share = Button ("btn_share", t, go, "FacebookShare").gameObject;
 		Button ("btn_ready", t, go, "Ready");
 		Button ("btn_stats", t, go, "ShowStat");
@@ -55,31 +55,6 @@ public static partial class Scenes
 		r.image_for_share_pref.AddComponent<SpriteRenderer> ().sprite = blank;
 		r.new_record_prefab = NewRecord ();
 		hud.game_result_pref = go;
-	}
-
-	// The mission panel: rank, stars and three lines with their in-progress, completed and collect parts.
-	static MenuMission ResultMissions (Transform parent)
-	{
-		MenuMission mis = Obj<MenuMission> ("missions", parent);
-		Transform t = mis.transform;
-		mis.stars = new[] { Obj ("star_1", t), Obj ("star_2", t), Obj ("star_3", t) };
-		mis.rank_texts = new[] { Text ("rank", t) };
-		mis.rankname = Text ("rankname", t);
-		mis.rankname_s = Text ("rankname_s", t);
-		for (int i = 1; i <= 3; i++) {
-			GameObject line = Obj ("mission_" + i, t);
-			line.AddComponent<MenuMissionLine> ();
-			Transform comp = Obj ("comp", line.transform).transform;
-			Text ("text", comp);
-			Text ("status", comp);
-			Transform uncomp = Obj ("uncomp", line.transform).transform;
-			Text ("text", uncomp);
-			Text ("status", uncomp);
-			Obj ("mission_ok_slider", uncomp);
-			Text ("text", Button ("btn_skip", uncomp, line, "Skip").transform);
-			Text ("text", Button ("collect", line.transform, line, "Collect").transform);
-		}
-		return mis;
 	}
 
 	// The new-record popup: the run's score, distance and total (with its shadow), share and close.

@@ -10,7 +10,7 @@ public static partial class Scenes
 
 	static void BuildDistrict (int district)
 	{
-		blank = Sprite.Create (new Texture2D (4, 4), new Rect (0, 0, 4, 4), new Vector2 (0.5f, 0.5f));
+		blank = BlankSprite ("");
 
 		// Managers: texts, missions, challenges, game flow, collectibles, music
 		Transform managers = Root ("managers").transform;
@@ -167,23 +167,12 @@ public static partial class Scenes
 		p.jump_single = 12;
 		p.jump_enemy = 10;
 
-		// Animation clips (their names are the animator states) and sounds
-		p.anm_run = Anim ("run");
-		p.anm_enemy_dead = Anim ("enemy_dead");
-		p.anm_fly = Anim ("fly");
-		p.anm_knock = Anim ("knock");
-		p.anm_shoot_fly = Anim ("shoot_fly");
-		p.anm_shoot_up = Anim ("shoot_up");
-		p.anm_shoot_down = Anim ("shoot_down");
-		p.anm_shoot_die = Anim ("shoot_die");
-		p.anm_shoot_finaldie = Anim ("shoot_finaldie");
-		p.anm_shoot_w3_fly = Anim ("shoot_w3_fly");
-		p.anm_shoot_w3_up = Anim ("shoot_w3_up");
-		p.anm_shoot_w3_down = Anim ("shoot_w3_down");
-		p.anm_shoot_hurray = Anim ("shoot_hurray");
+		// Animation clips (anm_<animator state>) and sounds
 		foreach (FieldInfo f in typeof (Player).GetFields ())
 			if (f.FieldType == typeof (AudioClip))
 				f.SetValue (p, Clip (f.Name));
+			else if (f.FieldType == typeof (AnimationClip))
+				f.SetValue (p, new AnimationClip { name = f.Name.Substring ("anm_".Length) });
 		p.sfx_say_good = new AudioClip[] { Clip ("sfx_say_good") };
 		p.sfx_say_dead = new AudioClip[] { Clip ("sfx_say_dead") };
 		return p;
@@ -248,8 +237,8 @@ public static partial class Scenes
 		GameObject letsRun = Obj ("lets_run", h, false);
 		hud.lets_run = letsRun;
 		hud.shop = Shop (h, status, letsRun);
-		hud.popup_gold = PopupBuy ("popup_gold", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GOLD);
-		hud.pop_buygem = PopupBuy ("pop_buygem", h, hud.shop, letsRun, MenuPopupBuy.TYPE.POP_GEM).gameObject;
+		hud.popup_gold = MenuPopup ("popup_gold", h, hud.shop, null, MenuPopupBuy.TYPE.POP_GOLD, letsRun);
+		hud.pop_buygem = MenuPopup ("pop_buygem", h, hud.shop, null, MenuPopupBuy.TYPE.POP_GEM, letsRun).gameObject;
 		hud.menu_reward = Reward (h);
 		hud.pop_facebookshared = Obj ("pop_facebookshared", h, false);
 		hud.pop_facebookshared.AddComponent<MenuPopFacebookshared> ();
@@ -338,17 +327,6 @@ public static partial class Scenes
 		return s;
 	}
 
-	static MenuPopupBuy PopupBuy (string name, Transform parent, MenuShop shop, GameObject letsRun, MenuPopupBuy.TYPE type)
-	{
-		MenuPopupBuy b = Obj<MenuPopupBuy> (name, parent, false);
-		b.shop = shop;
-		b.lets_run = letsRun;
-		b.type = type;
-		Button ("btn_back", b.transform, b.gameObject, "Back");
-		Button ("btn_shop", b.transform, b.gameObject, "Shop");
-		return b;
-	}
-
 	static MenuReward Reward (Transform parent)
 	{
 		MenuReward r = Obj<MenuReward> ("menu_reward", parent, false);
@@ -407,16 +385,6 @@ public static partial class Scenes
 	static ParticleSystem Fx (string name, Transform parent, bool active = true)
 	{
 		return Obj<ParticleSystem> (name, parent, active);
-	}
-
-	static AudioClip Clip (string name)
-	{
-		return new AudioClip { name = name };
-	}
-
-	static AnimationClip Anim (string name)
-	{
-		return new AnimationClip { name = name };
 	}
 
 	// The level: pieces that Game lays ahead of the player, the save cloud, the flash, the pet.
@@ -557,40 +525,8 @@ public static partial class Scenes
 		Button ("btn_starring_you", lr, hud.gameObject, "OpenStarringYou");
 
 		MenuPopupBuy popGem = hud.pop_buygem.GetComponent<MenuPopupBuy> ();
-		MenuSpinner spin = MenuPage<MenuSpinner> ("luckywheel", h);
-		hud.luckywheel = spin.gameObject;
-		spin.gameObject.AddComponent<AudioSource> ();
-		spin.popbuy = popGem;
-		spin.reward = hud.menu_reward;
-		spin.shop = hud.shop;
-		spin.popup_status = status;
-		spin.wheel = Obj ("wheel", spin.transform);
-		spin.btn_free = Button ("btn_spinfree", spin.transform, spin.gameObject, "SpinFree").gameObject;
-		spin.btn_buy = Button ("btn_spinbuy", spin.transform, spin.gameObject, "SpinBuy").gameObject;
-		spin.loose_menu = Obj ("loose_menu", spin.transform, false);
-		Button ("btn_respin", spin.loose_menu.transform, spin.gameObject, "LooseRespin");
-		Button ("btn_close", spin.loose_menu.transform, spin.gameObject, "LooseClose");
-
-		// Named as FacebookManager finds it.
-		MenuShopADs ads = MenuPage<MenuShopADs> ("shop_ADs", h);
-		hud.starring_you = ads.gameObject;
-		ads.shop = hud.shop;
-		ads.popup_nogem = popGem;
-		ads.popupStatus = status;
-		ads.popup_conn = hud.pop_conn;
-		ads.content_go = Obj ("content", ads.transform);
-		for (int i = 1; i <= 5; i++)
-			Button ("btn_pack_" + i, ads.content_go.transform, ads.gameObject, "BuyItem", i.ToString ());
-		ads.user_pics = new[] { Spr ("user_pic", ads.content_go.transform, Vector3.zero) };
-		ads.dialog_go = Obj ("dialog", ads.transform, false);
-		ads.dialog_text = Text ("text", ads.dialog_go.transform);
-		Button ("btn_share", ads.dialog_go.transform, ads.gameObject, "FacebookShare");
-		Button ("btn_close", ads.dialog_go.transform, ads.gameObject, "CloseSharing");
-		GameObject card = Prefab ("share_card");
-		StarringYouAdFbShare share = card.AddComponent<StarringYouAdFbShare> ();
-		share.users_pics = new[] { Spr ("user_pic", card.transform, Vector3.zero) };
-		share.fb_names = new[] { Text ("fb_name", card.transform) };
-		ads.share_prefab = card;
+		hud.luckywheel = Spinner ("luckywheel", h, popGem, hud.menu_reward, hud.shop, status).gameObject;
+		hud.starring_you = ShopAds (h, hud.shop, popGem, status, hud.pop_conn, blank, "user_pic").gameObject;
 
 		// Pizza scratchers: five cards, each a pizza to open over its present
 		GameObject pizza = Prefab ("pizza_scratchers");
@@ -611,8 +547,8 @@ public static partial class Scenes
 		string[] prizes = { "headstart", "magnet", "shield", "super_shield", "second_chance", "lucky_charm" };
 		ps.prizes = new Sprite[prizes.Length];
 		for (int i = 0; i < prizes.Length; i++)
-			ps.prizes [i] = MenuSprite (prizes [i]);
-		ps.gemSprite = MenuSprite ("gem");
+			ps.prizes [i] = BlankSprite (prizes [i]);
+		ps.gemSprite = BlankSprite ("gem");
 		ps.wonText = Text ("won", pizza.transform);
 		ps.wonTextS = Text ("won_s", pizza.transform);
 		ps.prizeText = Text ("prize", pizza.transform);

@@ -113,23 +113,7 @@ public static partial class Scenes
 	{
 		GameObject go = Prefab ("map");
 		Button ("btn_back", go.transform, go, "Back");
-		MenuMap map = go.AddComponent<MenuMap> ();
-		map.buttonsBuy = new GameObject[4];
-		map.padlocks = new GameObject[4];
-		map.buttons_gems = new GameObject[4];
-		map.buttonsBuyPrices = new TextMesh[4];
-		map.buttonsPlay = new GameObject[4];
-		for (int d = 1; d <= 5; d++) {
-			Transform e = Obj ("district_" + d, go.transform).transform;
-			GameObject play = Button ("btn_play", e, go, "PlayDistrict", d.ToString ()).gameObject;
-			if (d == 1)
-				continue;
-			map.buttonsPlay [d - 2] = play;
-			map.buttonsBuy [d - 2] = Button ("btn_buy", e, go, "PlayDistrict", d.ToString ()).gameObject;
-			map.buttons_gems [d - 2] = Obj ("gems", map.buttonsBuy [d - 2].transform);
-			map.buttonsBuyPrices [d - 2] = Text ("price", map.buttonsBuy [d - 2].transform);
-			map.padlocks [d - 2] = Obj ("padlock", e);
-		}
+		MapDistricts (go.AddComponent<MenuMap> ());
 		return go;
 	}
 }

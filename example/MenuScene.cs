@@ -13,7 +13,7 @@ public static partial class Scenes
 		Obj<MissionManager> ("MissionManager", sys);
 		GameObject music = Obj ("music", sys);
 		music.AddComponent<AudioSource> ();
-		music.AddComponent<MusicController> ().nextAudioClip = MenuClip ("menu_music");
+		music.AddComponent<MusicController> ().nextAudioClip = Clip ("menu_music");
 
 		Transform root = Root ("menu").transform;
 		Camera cam = Obj<Camera> ("Main Camera", root);
@@ -31,7 +31,7 @@ public static partial class Scenes
 		Obj<MeshRenderer> ("background", root).gameObject.AddComponent<MenuScroller> ().speed = 0.01f;
 		GameObject runner = Obj ("running_figure", root);
 		runner.transform.position = new Vector3 (-12, -3, 0);
-		runner.AddComponent<SpriteRenderer> ().sprite = MenuSprite ("runner");
+		runner.AddComponent<SpriteRenderer> ().sprite = BlankSprite ("runner");
 		runner.AddComponent<MenuPlayer> ();
 
 		GameObject main = Obj ("main_menu", root);
@@ -128,30 +128,14 @@ public static partial class Scenes
 		ads.main_menu = main;
 		ads.link = "https://example.com/";
 		ads.adImage = Obj<SpriteRenderer> ("image", ads.transform);
-		ads.adImage.sprite = MenuSprite ("our_ad");
+		ads.adImage.sprite = BlankSprite ("our_ad");
 		Button ("btn_open", ads.transform, ads.gameObject, "OpenLink");
 		Button ("btn_close", ads.transform, ads.gameObject, "Close");
 
-		// Ad prints shop (found by name "shop_ADs" by the Facebook manager).
-		MenuShopADs sa = MenuPage<MenuShopADs> ("shop_ADs", root);
+		// Ad prints shop.
+		MenuShopADs sa = ShopAds (root, shop, m.popup_gem, m.popupStatus, null, null, "user_pic_1", "user_pic_2");
 		m.shopADs = sa.gameObject;
 		sa.main = main;
-		sa.shop = shop;
-		sa.popup_nogem = m.popup_gem;
-		sa.popupStatus = m.popupStatus;
-		sa.popup_conn = Obj ("popup_conn", sa.transform, false);
-		sa.content_go = MenuPacks ("content", sa.transform, sa.gameObject, "BuyItem");
-		sa.user_pics = new[] { Obj<SpriteRenderer> ("user_pic_1", sa.content_go.transform).gameObject,
-			Obj<SpriteRenderer> ("user_pic_2", sa.content_go.transform).gameObject };
-		sa.dialog_go = Obj ("dialog", sa.transform, false);
-		sa.dialog_text = Text ("text", sa.dialog_go.transform);
-		Button ("btn_share", sa.dialog_go.transform, sa.gameObject, "FacebookShare");
-		Button ("btn_close", sa.dialog_go.transform, sa.gameObject, "CloseSharing");
-		GameObject card = Prefab ("share_card");
-		StarringYouAdFbShare share = card.AddComponent<StarringYouAdFbShare> ();
-		share.users_pics = new[] { Obj<SpriteRenderer> ("user_pic", card.transform).gameObject };
-		share.fb_names = new[] { Text ("fb_name", card.transform) };
-		sa.share_prefab = card;
 
 		// Options: sound and music toggles.
 		MenuOptions opt = MenuPage<MenuOptions> ("options", root);
@@ -172,7 +156,7 @@ public static partial class Scenes
 		string[] figures = { "cat", "dog", "kitten" };
 		for (int i = 0; i < 3; i++) {
 			mpi.prefab_players [i] = Prefab ("player_" + figures [i]);
-			mpi.prefab_players [i].AddComponent<SpriteRenderer> ().sprite = MenuSprite (figures [i]);
+			mpi.prefab_players [i].AddComponent<SpriteRenderer> ().sprite = BlankSprite (figures [i]);
 		}
 
 		// Invite friends.
@@ -181,49 +165,21 @@ public static partial class Scenes
 		m.invite_friends = invite.gameObject;
 		Button ("btn_invite", invite.transform, FacebookManager.Instance.gameObject, "InviteFriend");
 
-		// Missions: three lines with their in-progress, completed and collect parts.
-		MenuMission mis = MenuPage<MenuMission> ("missions", root);
+		// Missions.
+		MenuMission mis = MissionPanel (MenuPage<MenuMission> ("missions", root));
 		m.missions = mis.gameObject;
 		mis.reward = m.menu_reward;
-		mis.stars = new[] { Obj ("star_1", mis.transform), Obj ("star_2", mis.transform), Obj ("star_3", mis.transform) };
-		mis.rank_texts = new[] { Text ("rank", mis.transform) };
-		mis.rankname = Text ("rankname", mis.transform);
-		mis.rankname_s = Text ("rankname_s", mis.transform);
 		MenuMenuMission mmm = mis.gameObject.AddComponent<MenuMenuMission> ();
 		mmm.popup_gold = m.popup_gold;
 		mmm.shop = shop;
-		for (int i = 1; i <= 3; i++) {
-			GameObject line = Obj ("mission_" + i, mis.transform);
-			line.AddComponent<MenuMissionLine> ();
-			Transform comp = Obj ("comp", line.transform).transform;
-			Text ("text", comp);
-			Text ("status", comp);
-			Transform uncomp = Obj ("uncomp", line.transform).transform;
-			Text ("text", uncomp);
-			Text ("status", uncomp);
-			Obj ("mission_ok_slider", uncomp);
-			Text ("text", Button ("btn_skip", uncomp, line, "Skip").transform);
-			Text ("text", Button ("collect", line.transform, line, "Collect").transform);
-		}
 
-		// Lucky wheel: free and paid spin, the lose prompt with respin.
-		MenuSpinner spin = MenuPage<MenuSpinner> ("luckyspin", root);
+		// Lucky wheel, with its sounds.
+		MenuSpinner spin = Spinner ("luckyspin", root, m.popup_gem, m.menu_reward, shop, m.popupStatus);
 		m.luckyspin = spin.gameObject;
-		spin.gameObject.AddComponent<AudioSource> ();
 		spin.gameObject.AddComponent<SfxController> ();
-		spin.sfx_spin = MenuClip ("spin");
-		spin.sfx_loose = MenuClip ("loose");
-		spin.popbuy = m.popup_gem;
-		spin.reward = m.menu_reward;
+		spin.sfx_spin = Clip ("spin");
+		spin.sfx_loose = Clip ("loose");
 		spin.main = main;
-		spin.shop = shop;
-		spin.popup_status = m.popupStatus;
-		spin.wheel = Obj ("wheel", spin.transform);
-		spin.btn_free = Button ("btn_spinfree", spin.transform, spin.gameObject, "SpinFree").gameObject;
-		spin.btn_buy = Button ("btn_spinbuy", spin.transform, spin.gameObject, "SpinBuy").gameObject;
-		spin.loose_menu = Obj ("loose_menu", spin.transform, false);
-		Button ("btn_respin", spin.loose_menu.transform, spin.gameObject, "LooseRespin");
-		Button ("btn_close", spin.loose_menu.transform, spin.gameObject, "LooseClose");
 
 		// Statistics.
 		MenuResultStat stat = MenuPage<MenuResultStat> ("stats", root);
@@ -233,38 +189,14 @@ public static partial class Scenes
 		stat.txt_stat_distance_best = Text ("distance_best", stat.transform);
 		stat.txt_stat_total_gold = Text ("total_gold", stat.transform);
 
-		// Map: district 1 plays; 2..5 show play, or a price with gems, or a padlock.
-		MenuMap map = MenuPage<MenuMap> ("map", root);
+		// Map of the districts.
+		MenuMap map = MapDistricts (MenuPage<MenuMap> ("map", root));
 		// A swipe to the right goes back.
 		map.transform.Find ("btn_back").GetComponent<MenuButton> ().swipe_activate = Control.SWIPES.LEFT_2_RIGHT;
 		m.map = map.gameObject;
 		map.menu_main = main;
 		map.popup_gem = m.popup_gem;
 		map.ms = shop;
-		map.buttonsBuy = new GameObject[4];
-		map.padlocks = new GameObject[4];
-		map.buttons_gems = new GameObject[4];
-		map.buttonsBuyPrices = new TextMesh[4];
-		map.buttonsPlay = new GameObject[4];
-		for (int d = 1; d <= 5; d++) {
-			Transform e = Obj ("district_" + d, map.transform).transform;
-			GameObject play = Button ("btn_play", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
-			if (d == 1)
-				continue;
-			map.buttonsPlay [d - 2] = play;
-			map.buttonsBuy [d - 2] = Button ("btn_buy", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
-			map.buttons_gems [d - 2] = Obj ("gems", map.buttonsBuy [d - 2].transform);
-			map.buttonsBuyPrices [d - 2] = Text ("price", map.buttonsBuy [d - 2].transform);
-			map.padlocks [d - 2] = Obj ("padlock", e);
-		}
-	}
-
-	/// <summary>An inactive screen with its component and a Back button sending "Back" to it.</summary>
-	static T MenuPage<T> (string name, Transform parent) where T : Component
-	{
-		GameObject go = Obj (name, parent, false);
-		Button ("btn_back", go.transform, go, "Back");
-		return go.AddComponent<T> ();
 	}
 
 	/// <summary>A framed panel, scaled to size: frame and mask of nine pieces each, and the tiled background.</summary>
@@ -300,34 +232,14 @@ public static partial class Scenes
 		MenuFramePieces ("face", b.transform, b.texNormal);
 	}
 
-	/// <summary>A buy pop-up with Back and Shop buttons.</summary>
-	static MenuPopupBuy MenuPopup (string name, Transform parent, MenuShop shop, GameObject main, MenuPopupBuy.TYPE type)
-	{
-		MenuPopupBuy p = MenuPage<MenuPopupBuy> (name, parent);
-		p.shop = shop;
-		p.main = main;
-		p.type = type;
-		Button ("btn_shop", p.transform, p.gameObject, "Shop");
-		return p;
-	}
-
-	/// <summary>A row of five pack buttons sending function with "1".."5".</summary>
-	static GameObject MenuPacks (string name, Transform parent, GameObject target, string function)
-	{
-		GameObject row = Obj (name, parent);
-		for (int i = 1; i <= 5; i++)
-			Button ("btn_pack_" + i, row.transform, target, function, i.ToString ());
-		return row;
-	}
-
 	/// <summary>A toggle kept in a preference: the button's own look when off, its "on" child when on.</summary>
 	static void MenuToggle (string name, Transform parent, string preference)
 	{
 		MenuButton b = Button (name, parent, null, "");
-		b.gameObject.AddComponent<SpriteRenderer> ().sprite = MenuSprite (name);
+		b.gameObject.AddComponent<SpriteRenderer> ().sprite = BlankSprite (name);
 		b.ArrowTogglemode = MenuButton.ToggleMode.SingleToggle;
 		b.PreferenceValue = preference;
-		Obj<SpriteRenderer> ("on", b.transform).sprite = MenuSprite (name + "_on");
+		Obj<SpriteRenderer> ("on", b.transform).sprite = BlankSprite (name + "_on");
 	}
 
 	static MenuReward MenuRewardPopup (Transform parent)
@@ -338,7 +250,7 @@ public static partial class Scenes
 		r.coins = Obj ("coins", r.items.transform);
 		r.gems = Obj ("gems", r.items.transform);
 		// The big prize's jingle, played when the gems show.
-		r.gems.AddComponent<AudioSource> ().clip = MenuClip ("mega_prize");
+		r.gems.AddComponent<AudioSource> ().clip = Clip ("mega_prize");
 		r.gems.AddComponent<MenuMegaPrize> ();
 		r.hearts = Obj ("hearts", r.items.transform);
 		r.txt = Text ("txt", r.items.transform);
@@ -349,7 +261,7 @@ public static partial class Scenes
 		r.ads_image = Obj ("ads_image", t);
 		r.effect = Obj<ParticleSystem> ("effect", t);
 		Obj<SpriteRenderer> ("rays", t).gameObject.AddComponent<RotateAround> ().zRotation = -30;
-		AudioClip sound = MenuClip ("reward");
+		AudioClip sound = Clip ("reward");
 		r.effect.gameObject.AddComponent<AudioSource> ().clip = sound;
 		r.effect.gameObject.AddComponent<SfxController> ().sfx = sound;
 		Button ("btn_collect", t, r.gameObject, "Collect");
@@ -363,7 +275,7 @@ public static partial class Scenes
 		Transform t = row.transform;
 		foreach (string n in new[] { "user_name", "user_score", "user_score_shadow", "user_rank" })
 			Text (n, t);
-		Obj<SpriteRenderer> ("user_pic", t).sprite = MenuSprite ("user_pic");
+		Obj<SpriteRenderer> ("user_pic", t).sprite = BlankSprite ("user_pic");
 		MenuHeartSentTimer timer = row.AddComponent<MenuHeartSentTimer> ();
 		timer.btn_heart = Button ("btn_heart", t, null, "SendHeart").gameObject;
 		timer.txt_timer = Text ("txt_timer", t);
@@ -378,19 +290,5 @@ public static partial class Scenes
 		p.friend_pic = Obj<SpriteRenderer> ("friend_pic", p.transform);
 		Button ("btn_close", p.transform, p.gameObject, "Close");
 		return p;
-	}
-
-	/// <summary>Blank art: a small empty picture.</summary>
-	static Sprite MenuSprite (string name)
-	{
-		Sprite s = Sprite.Create (new Texture2D (4, 4), new Rect (0, 0, 4, 4), new Vector2 (0.5f, 0.5f));
-		s.name = name;
-		return s;
-	}
-
-	/// <summary>Blank sound.</summary>
-	static AudioClip MenuClip (string name)
-	{
-		return new AudioClip { name = name };
 	}
 }

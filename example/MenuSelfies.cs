@@ -52,11 +52,11 @@ public static partial class Scenes
 
 		cam.noGemsPanel = Ui ("no_gems_panel", ui, false);
 		UiText ("text", cam.noGemsPanel.transform, "Not enough gems");
-		UiButton ("btn_close", cam.noGemsPanel.transform, null, null).GetComponent<ClickSends> ().hide = cam.noGemsPanel;
+		UiButton ("btn_close", cam.noGemsPanel.transform, cam.noGemsPanel, "SetActive", false);
 
 		cam.backButton = UiButton ("btn_back", ui, cam, "BackToMainMenu").gameObject;
 		cam.closeButton = UiButton ("btn_close", ui, cam, "CloseSM").gameObject;
-		cam.shareBtnGO = UiButton ("btn_share", ui, cam, "FacebookShare", false).gameObject;
+		cam.shareBtnGO = UiButton ("btn_share", ui, cam, "FacebookShare", null, false).gameObject;
 		cam.shareImgGO = Ui<Image> ("sharing", ui, false).gameObject;
 		cam.hideBeforeScreenshot = new[] { cam.backButton, cam.closeButton };
 
@@ -101,36 +101,12 @@ public static partial class Scenes
 		return t;
 	}
 
-	/// <summary>A UI button whose click sends method to target.</summary>
-	static Button UiButton (string name, Transform parent, Component target, string method, bool active = true)
+	/// <summary>A UI button whose click calls target's method (with argument, if given), as the scene keeps it.</summary>
+	static Button UiButton (string name, Transform parent, Object target, string method, object argument = null, bool active = true)
 	{
 		Button b = Ui<Button> (name, parent, active);
 		b.gameObject.AddComponent<Image> ();
-		ClickSends c = b.gameObject.AddComponent<ClickSends> ();
-		c.target = target;
-		c.method = method;
+		b.onClick.AddPersistentListener (target, method, argument);
 		return b;
-	}
-
-	/// <summary>A button's listener as the scene keeps it: each copy of the prefab calls its own copy
-	/// of the target (or hides an object).</summary>
-	public class ClickSends : MonoBehaviour
-	{
-		public Component target;
-		public string method;
-		public GameObject hide;
-
-		void Awake ()
-		{
-			GetComponent<Button> ().onClick.AddListener (Click);
-		}
-
-		void Click ()
-		{
-			if (hide != null)
-				hide.SetActive (false);
-			else
-				target.SendMessage (method);
-		}
 	}
 }

@@ -83,4 +83,141 @@ public static partial class Scenes
 		b.targetParameter = parameter;
 		return b;
 	}
+
+	/// <summary>An inactive screen with its component and a Back button sending "Back" to it.</summary>
+	static T MenuPage<T> (string name, Transform parent) where T : Component
+	{
+		GameObject go = Obj (name, parent, false);
+		Button ("btn_back", go.transform, go, "Back");
+		return go.AddComponent<T> ();
+	}
+
+	/// <summary>A buy pop-up with Back and Shop buttons.</summary>
+	static MenuPopupBuy MenuPopup (string name, Transform parent, MenuShop shop, GameObject main, MenuPopupBuy.TYPE type, GameObject letsRun = null)
+	{
+		MenuPopupBuy p = MenuPage<MenuPopupBuy> (name, parent);
+		p.shop = shop;
+		p.main = main;
+		p.lets_run = letsRun;
+		p.type = type;
+		Button ("btn_shop", p.transform, p.gameObject, "Shop");
+		return p;
+	}
+
+	/// <summary>A row of five pack buttons sending function with "1".."5".</summary>
+	static GameObject MenuPacks (string name, Transform parent, GameObject target, string function)
+	{
+		GameObject row = Obj (name, parent);
+		for (int i = 1; i <= 5; i++)
+			Button ("btn_pack_" + i, row.transform, target, function, i.ToString ());
+		return row;
+	}
+
+	/// <summary>The mission panel's stars, rank and three lines with their in-progress, completed and collect parts.</summary>
+	static MenuMission MissionPanel (MenuMission mis)
+	{
+		Transform t = mis.transform;
+		mis.stars = new[] { Obj ("star_1", t), Obj ("star_2", t), Obj ("star_3", t) };
+		mis.rank_texts = new[] { Text ("rank", t) };
+		mis.rankname = Text ("rankname", t);
+		mis.rankname_s = Text ("rankname_s", t);
+		for (int i = 1; i <= 3; i++) {
+			GameObject line = Obj ("mission_" + i, t);
+			line.AddComponent<MenuMissionLine> ();
+			Transform comp = Obj ("comp", line.transform).transform;
+			Text ("text", comp);
+			Text ("status", comp);
+			Transform uncomp = Obj ("uncomp", line.transform).transform;
+			Text ("text", uncomp);
+			Text ("status", uncomp);
+			Obj ("mission_ok_slider", uncomp);
+			Text ("text", Button ("btn_skip", uncomp, line, "Skip").transform);
+			Text ("text", Button ("collect", line.transform, line, "Collect").transform);
+		}
+		return mis;
+	}
+
+	/// <summary>The lucky wheel: free and paid spin, the lose prompt with respin.</summary>
+	static MenuSpinner Spinner (string name, Transform parent, MenuPopupBuy popbuy, MenuReward reward, MenuShop shop, PopupStatus status)
+	{
+		MenuSpinner spin = MenuPage<MenuSpinner> (name, parent);
+		spin.gameObject.AddComponent<AudioSource> ();
+		spin.popbuy = popbuy;
+		spin.reward = reward;
+		spin.shop = shop;
+		spin.popup_status = status;
+		spin.wheel = Obj ("wheel", spin.transform);
+		spin.btn_free = Button ("btn_spinfree", spin.transform, spin.gameObject, "SpinFree").gameObject;
+		spin.btn_buy = Button ("btn_spinbuy", spin.transform, spin.gameObject, "SpinBuy").gameObject;
+		spin.loose_menu = Obj ("loose_menu", spin.transform, false);
+		Button ("btn_respin", spin.loose_menu.transform, spin.gameObject, "LooseRespin");
+		Button ("btn_close", spin.loose_menu.transform, spin.gameObject, "LooseClose");
+		return spin;
+	}
+
+	/// <summary>The map's five districts: 1 plays; 2..5 show play, or a price with gems, or a padlock.</summary>
+	static MenuMap MapDistricts (MenuMap map)
+	{
+		map.buttonsBuy = new GameObject[4];
+		map.padlocks = new GameObject[4];
+		map.buttons_gems = new GameObject[4];
+		map.buttonsBuyPrices = new TextMesh[4];
+		map.buttonsPlay = new GameObject[4];
+		for (int d = 1; d <= 5; d++) {
+			Transform e = Obj ("district_" + d, map.transform).transform;
+			GameObject play = Button ("btn_play", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
+			if (d == 1)
+				continue;
+			map.buttonsPlay [d - 2] = play;
+			map.buttonsBuy [d - 2] = Button ("btn_buy", e, map.gameObject, "PlayDistrict", d.ToString ()).gameObject;
+			map.buttons_gems [d - 2] = Obj ("gems", map.buttonsBuy [d - 2].transform);
+			map.buttonsBuyPrices [d - 2] = Text ("price", map.buttonsBuy [d - 2].transform);
+			map.padlocks [d - 2] = Obj ("padlock", e);
+		}
+		return map;
+	}
+
+	/// <summary>The ad prints shop (found by name "shop_ADs" by the Facebook manager): packs, the users'
+	/// pictures, the share dialog and its card prefab; a connecting popup of its own unless given one.</summary>
+	static MenuShopADs ShopAds (Transform parent, MenuShop shop, MenuPopupBuy nogem, PopupStatus status, GameObject conn, Sprite pic, params string[] pics)
+	{
+		MenuShopADs sa = MenuPage<MenuShopADs> ("shop_ADs", parent);
+		sa.shop = shop;
+		sa.popup_nogem = nogem;
+		sa.popupStatus = status;
+		sa.popup_conn = conn ?? Obj ("popup_conn", sa.transform, false);
+		sa.content_go = MenuPacks ("content", sa.transform, sa.gameObject, "BuyItem");
+		sa.user_pics = Array.ConvertAll (pics, n => Pic (n, sa.content_go.transform, pic));
+		sa.dialog_go = Obj ("dialog", sa.transform, false);
+		sa.dialog_text = Text ("text", sa.dialog_go.transform);
+		Button ("btn_share", sa.dialog_go.transform, sa.gameObject, "FacebookShare");
+		Button ("btn_close", sa.dialog_go.transform, sa.gameObject, "CloseSharing");
+		GameObject card = Prefab ("share_card");
+		StarringYouAdFbShare share = card.AddComponent<StarringYouAdFbShare> ();
+		share.users_pics = new[] { Pic ("user_pic", card.transform, pic) };
+		share.fb_names = new[] { Text ("fb_name", card.transform) };
+		sa.share_prefab = card;
+		return sa;
+	}
+
+	static GameObject Pic (string name, Transform parent, Sprite sprite)
+	{
+		SpriteRenderer r = Obj<SpriteRenderer> (name, parent);
+		r.sprite = sprite;
+		return r.gameObject;
+	}
+
+	/// <summary>Blank art: a small empty picture.</summary>
+	static Sprite BlankSprite (string name)
+	{
+		Sprite s = Sprite.Create (new Texture2D (4, 4), new Rect (0, 0, 4, 4), new Vector2 (0.5f, 0.5f));
+		s.name = name;
+		return s;
+	}
+
+	/// <summary>Blank sound.</summary>
+	static AudioClip Clip (string name)
+	{
+		return new AudioClip { name = name };
+	}
 }
