@@ -58,10 +58,11 @@ public static partial class Scenes
 
 		Player player = BuildPlayer ();
 		BuildLevel (game, cam.transform, player);
-		BuildHud (gui.AddComponent<Hud> (), guiCam, player, challenges);
-		BuildDistrictEnd (gui.GetComponent<Hud> (), gui.transform);
-		BuildShooting (game, gui.GetComponent<Hud> ());
-		HeroRanked (gui.GetComponent<Hud> ().game_result_pref.transform.Find ("missions"));
+		Hud hud = gui.AddComponent<Hud> ();
+		BuildHud (hud, guiCam, player, challenges);
+		BuildDistrictEnd (hud, gui.transform);
+		BuildShooting (game, hud);
+		HeroRanked (hud.game_result_pref.transform.Find ("missions"));
 	}
 
 	static void BuildFollowCamera (GameObject cam)
@@ -205,7 +206,7 @@ public static partial class Scenes
 		top.align_camera = guiCam;
 		top.vertical_align = AspectRatioObject.ALIGNS_V.TOP;
 		top.offsetV = 1.5f;
-		Text ("txt_distance", hud.distance_to_finish_go.transform);
+		hud.txt_to_finish = Text ("txt_distance", hud.distance_to_finish_go.transform);
 		hud.shoots = Text ("shoots", h, "0");
 		hud.buy_shoots_icon = Spr ("buy_shoots_icon", h, Vector3.zero, false);
 
@@ -516,7 +517,6 @@ public static partial class Scenes
 	{
 		hud.txt_score = Text ("txt_score", h, "0");
 		hud.txt_distance = Text ("txt_meters", h, "0");
-		hud.txt_to_finish = hud.distance_to_finish_go.transform.Find ("txt_distance").GetComponent<TextMesh> ();
 
 		Transform lr = hud.lets_run.transform;
 		Button ("btn_run", lr, hud.gameObject, "LetsRun");

@@ -1,7 +1,6 @@
 // The host's part that the example's commands and the tests share: start the world, touch an
 // object, print a subtree. It holds no game logic.
 using System;
-using System.IO;
 using System.Text;
 using UnityEngine;
 

@@ -29,31 +29,29 @@ public class AchievementsManager : MonoBehaviour
 		}
 	}
 
-	Ach[] achs;
+	Ach[] achs = {
+		new Ach (Constants.ACH_BRONZETRAVELER, METERS, 10000),
+		new Ach (Constants.ACH_SILVERTRAVELER, METERS, 50000),
+		new Ach (Constants.ACH_GOLDTRAVELER, METERS, 200000),
+		new Ach (Constants.ACH_BRONZEGUARDIAN, BACTERIAS, 100),
+		new Ach (Constants.ACH_SILVERGUARDIAN, BACTERIAS, 500),
+		new Ach (Constants.ACH_GOLDGUARDIAN, BACTERIAS, 2000),
+		new Ach (Constants.ACH_GOLD_DIGGER, POINTS, 100000),
+		new Ach (Constants.ACH_CHALLENGE_ERA, CHALLENGES, 50),
+		new Ach (Constants.ACH_RESPECTED, STEPS + Constants.ACH_RESPECTED, 10),
+		new Ach (Constants.ACH_VIP, STEPS + Constants.ACH_VIP, 50),
+		// Steps = the highest boss level beaten, one boss per district.
+		new Ach (Constants.ACH_HERO_OF_BIG_APPLE, STEPS + Constants.ACH_HERO_OF_BIG_APPLE, Constants.district_prices.Length),
+	};
 
 	void Awake ()
 	{
-		if (Instance != null) {
+		if (Instance == null) {
+			Instance = this;
+			DontDestroyOnLoad (gameObject);
+		} else {
 			Destroy (gameObject);
-			return;
 		}
-		Instance = this;
-		DontDestroyOnLoad (gameObject);
-
-		achs = new Ach[] {
-			new Ach (Constants.ACH_BRONZETRAVELER, METERS, 10000),
-			new Ach (Constants.ACH_SILVERTRAVELER, METERS, 50000),
-			new Ach (Constants.ACH_GOLDTRAVELER, METERS, 200000),
-			new Ach (Constants.ACH_BRONZEGUARDIAN, BACTERIAS, 100),
-			new Ach (Constants.ACH_SILVERGUARDIAN, BACTERIAS, 500),
-			new Ach (Constants.ACH_GOLDGUARDIAN, BACTERIAS, 2000),
-			new Ach (Constants.ACH_GOLD_DIGGER, POINTS, 100000),
-			new Ach (Constants.ACH_CHALLENGE_ERA, CHALLENGES, 50),
-			new Ach (Constants.ACH_RESPECTED, STEPS + Constants.ACH_RESPECTED, 10),
-			new Ach (Constants.ACH_VIP, STEPS + Constants.ACH_VIP, 50),
-			// Steps = the highest boss level beaten, one boss per district.
-			new Ach (Constants.ACH_HERO_OF_BIG_APPLE, STEPS + Constants.ACH_HERO_OF_BIG_APPLE, Constants.district_prices.Length),
-		};
 	}
 
 	void Add (string key, int n)

@@ -44,7 +44,7 @@ public class AdmobGameManager : MonoBehaviour
 				showOnLoad = false;
 				Advertisement.Show (PLACEMENT, new ShowOptions { resultCallback = OnAdClosed });
 			}
-		} else if (!wasOurTry && MenuOurAds.Instance != null) {
+		} else if (!wasOurTry) {
 			wasOurTry = true;
 			MenuOurAds.Instance.Show ();
 			needpop = true;

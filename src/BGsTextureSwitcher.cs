@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class BGsTextureSwitcher : MonoBehaviour
 {
+	[HideInInspector]
 	public Transform cachedTransform;
 	public Sprite[] sprites;
 
@@ -18,21 +19,9 @@ public class BGsTextureSwitcher : MonoBehaviour
 
 	public void OnRelocate ()
 	{
-		if (rend == null || sprites == null || sprites.Length == 0)
-			return;
-		int cur = -1;
-		for (int k = 0; k < sprites.Length; k++) {
-			if (sprites [k] == rend.sprite)
-				cur = k;
-		}
-		if (cur < 0) {
-			rend.sprite = sprites [Random.Range (0, sprites.Length)];
-		} else if (sprites.Length > 1) {
-			// One of the others: skip over the current one.
-			int i = Random.Range (0, sprites.Length - 1);
-			if (i >= cur)
-				i++;
-			rend.sprite = sprites [i];
-		}
+		// One of the others: skip over the current one.
+		int cur = System.Array.IndexOf (sprites, rend.sprite);
+		int i = Random.Range (0, sprites.Length - 1);
+		rend.sprite = sprites [i >= cur ? i + 1 : i];
 	}
 }

@@ -24,7 +24,6 @@ public class Constants
 	// Gems of each real-money gem pack, by pack number - 1 (sku GooglePaymentManager.ANDROID_GEMPACK + number).
 	public static int[] gem_packs = { 10, 25, 60, 130, 300 };
 
-	// Coins given by the daily bonus.
 	public static int DAILY_BONUS_COINS = 500;
 
 	// Run speed grows by 1 every SPEED_UP_IN_METERS units, up to MAX_SPEED_UP (base speed is 10).

@@ -13,7 +13,7 @@ public class FacebookUserInfo
 
 	public FacebookUserInfo (string rawResult)
 	{
-		Dictionary<string, object> data = string.IsNullOrEmpty (rawResult) ? null : Json.Deserialize (rawResult) as Dictionary<string, object>;
+		Dictionary<string, object> data = Json.Deserialize (rawResult) as Dictionary<string, object>;
 		if (data == null)
 			return;
 		id = Read (data, "id");

@@ -110,9 +110,7 @@ public class Game : MonoBehaviour
 		}
 		if (!finale_placed && end < x + build_ahead) {
 			finale_placed = true;
-			if (finale != null) {
-				level.Add ((GameObject)Instantiate (finale, new Vector3 (end, 0, 0), Quaternion.identity));
-			}
+			level.Add ((GameObject)Instantiate (finale, new Vector3 (end, 0, 0), Quaternion.identity));
 		}
 
 		for (int i = level.Count - 1; i >= 0; i--) {

@@ -37,14 +37,9 @@ public class GooglePaymentManager : MonoBehaviour
 	{
 		if (!paid)
 			return;
-		if (sku == REMOVE_ADS) {
+		if (sku == REMOVE_ADS)
 			PlayerPrefsM.setInt ("removead", 1);
-			return;
-		}
-		if (sku.StartsWith (ANDROID_GEMPACK)) {
-			int pack;
-			if (int.TryParse (sku.Substring (ANDROID_GEMPACK.Length), out pack) && pack >= 1 && pack <= Constants.gem_packs.Length)
-				ShopManager.ModGems (Constants.gem_packs [pack - 1]);
-		}
+		else
+			ShopManager.ModGems (Constants.gem_packs [int.Parse (sku.Substring (ANDROID_GEMPACK.Length)) - 1]);
 	}
 }

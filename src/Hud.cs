@@ -69,10 +69,10 @@ public class Hud : MonoBehaviour
 	// The popups (MenuShootingPopup) the result window adds after the finale, won or lost.
 	public GameObject shooting_won_pref;
 	public GameObject shooting_lost_pref;
-	bool continue_offered;
-	GameObject minishop_open;
 
 	bool paused;
+	bool continue_offered;
+	GameObject minishop_open;
 
 	void Awake ()
 	{
@@ -205,10 +205,7 @@ public class Hud : MonoBehaviour
 
 	public void CreateGameResultWindow ()
 	{
-		GameObject result = (GameObject)Instantiate (game_result_pref);
-		result.transform.parent = transform;
-		result.transform.localPosition = game_result_pref.transform.localPosition;
-		result.name = game_result_pref.name;
+		CreatePopup (game_result_pref);
 	}
 
 	// The game is paused before this; closing the popup resumes it.

@@ -6,12 +6,13 @@ using System.Collections;
 /// managers are awake; in the loading scene it shows the stored tip and loads the district named
 /// in next_level_str.
 /// </summary>
-public class Loading : MonoBehaviour {
-
+public class Loading : MonoBehaviour
+{
 	public bool boot;
 	public TextMesh txt_tip;
 
-	IEnumerator Start () {
+	IEnumerator Start ()
+	{
 		yield return null;
 		if (boot) {
 			Application.LoadLevel (1);

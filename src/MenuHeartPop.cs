@@ -15,7 +15,7 @@ public class MenuHeartPop : MonoBehaviour
 		ImageCache.Instance.GetImage (id, friend_pic.material);
 	}
 
-	public void Close ()
+	void Close ()
 	{
 		if (received) {
 			ShopManager.ModHearts (1);

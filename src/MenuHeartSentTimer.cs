@@ -13,13 +13,14 @@ public class MenuHeartSentTimer : MonoBehaviour
 	public TextMesh txt_timer;
 
 	string id;
-	GameObject main;
 	float refresh;
 
 	public void Activate (string id, GameObject main)
 	{
 		this.id = id;
-		this.main = main;
+		MenuButton button = btn_heart.GetComponent<MenuButton> ();
+		button.targetObject = main;
+		button.targetParameter = id;
 		Refresh ();
 	}
 
@@ -27,7 +28,7 @@ public class MenuHeartSentTimer : MonoBehaviour
 	{
 		// The time left is redrawn once a second.
 		refresh -= Time.unscaledDeltaTime;
-		if (refresh <= 0 && id != null) {
+		if (refresh <= 0) {
 			Refresh ();
 		}
 	}
@@ -46,11 +47,6 @@ public class MenuHeartSentTimer : MonoBehaviour
 		txt_timer.gameObject.SetActive (left > 0);
 		if (left > 0) {
 			txt_timer.text = string.Format ("{0:00}:{1:00}", left / 3600, left / 60 % 60);
-		} else if (!own) {
-			MenuButton button = btn_heart.GetComponent<MenuButton> ();
-			button.targetObject = main;
-			button.targetFunction = "SendHeart";
-			button.targetParameter = id;
 		}
 	}
 }

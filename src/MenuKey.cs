@@ -24,7 +24,7 @@ public class MenuKey : MonoBehaviour
 
 	bool CanWatchVideo ()
 	{
-		return AdvertisementUnity.Instance != null && AdvertisementUnity.Instance.CanShowAds ();
+		return AdvertisementUnity.Instance.CanShowAds ();
 	}
 
 	void ShowButtons ()

@@ -12,24 +12,14 @@ public class MenuStatus : MonoBehaviour
 
 	void Update ()
 	{
-		Show (hearts, PlayerPrefsM.hearts);
-		Show (coins, PlayerPrefsM.coins);
-		Show (gems, PlayerPrefsM.gems);
-	}
-
-	void Show (TextMesh txt, int num)
-	{
-		if (txt == null)
-			return;
-		string s = TextManager.Instance != null ? TextManager.Instance.FormatNum (num) : num.ToString ();
-		if (txt.text != s)
-			txt.text = s;
+		hearts.text = TextManager.Instance.FormatNum (PlayerPrefsM.hearts);
+		coins.text = TextManager.Instance.FormatNum (PlayerPrefsM.coins);
+		gems.text = TextManager.Instance.FormatNum (PlayerPrefsM.gems);
 	}
 
 	// The heart spent on starting a run.
 	public void PlayHearthAnim ()
 	{
-		if (heart_anim != null)
-			heart_anim.Play ();
+		heart_anim.Play ();
 	}
 }

@@ -78,10 +78,7 @@ public class PlayerDataManager : MonoBehaviour
 		IList data = ServerData (request);
 		if (data != null) {
 			adsUserList.Clear ();
-			foreach (object o in data) {
-				IDictionary d = o as IDictionary;
-				if (d == null || d ["user_fb_id"] == null)
-					continue;
+			foreach (IDictionary d in data) {
 				// Clicks count from 0 here: the server is sent what was added since.
 				adsUserList.Add (new AdUserData { id = d ["user_fb_id"].ToString (), pic_url = Convert.ToString (d ["pic_url"]) });
 			}
@@ -99,7 +96,7 @@ public class PlayerDataManager : MonoBehaviour
 		WWW request = new WWW (Constants.SERVER_URL + "getShareUrl.php");
 		yield return request;
 		IList data = ServerData (request);
-		if (data != null && data.Count > 0 && data [0] is IDictionary) {
+		if (data != null) {
 			share_url = Convert.ToString (((IDictionary)data [0]) ["url"]);
 		}
 		request.Dispose ();
@@ -111,8 +108,7 @@ public class PlayerDataManager : MonoBehaviour
 	/// </summary>
 	public void SetLocalClickResults ()
 	{
-		for (int i = 0; i < adsUserList.Count; i++) {
-			AdUserData user = adsUserList [i];
+		foreach (AdUserData user in adsUserList) {
 			if (user.synced) {
 				localUnsyncedADsData.RemoveAll (l => l.id == user.id);
 			} else if (user.clicks > 0) {
@@ -132,15 +128,10 @@ public class PlayerDataManager : MonoBehaviour
 	// Stored as "id:clicks;id:clicks".
 	void ReadLocalClicks ()
 	{
-		localUnsyncedADsData.Clear ();
-		string saved = PlayerPrefs.GetString (UNSYNCED_KEY);
-		if (string.IsNullOrEmpty (saved))
-			return;
-		foreach (string entry in saved.Split (';')) {
+		foreach (string entry in PlayerPrefs.GetString (UNSYNCED_KEY).Split (';')) {
 			string[] parts = entry.Split (':');
-			int clicks;
-			if (parts.Length == 2 && int.TryParse (parts [1], out clicks)) {
-				localUnsyncedADsData.Add (new AdUserData { id = parts [0], clicks = clicks });
+			if (parts.Length == 2) {
+				localUnsyncedADsData.Add (new AdUserData { id = parts [0], clicks = int.Parse (parts [1]) });
 			}
 		}
 	}

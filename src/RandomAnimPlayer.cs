@@ -12,12 +12,10 @@ public class RandomAnimPlayer : MonoBehaviour
 
 	float timer;
 	Animator animator;
-	Animation anim;
 
 	void Awake ()
 	{
 		animator = GetComponent<Animator> ();
-		anim = GetComponent<Animation> ();
 		timer = Random.Range (min_interval, max_interval);
 	}
 
@@ -27,12 +25,7 @@ public class RandomAnimPlayer : MonoBehaviour
 		if (timer > 0f)
 			return;
 		timer = Random.Range (min_interval, max_interval);
-		if (!playBrakeAnim || anims == null || anims.Length == 0)
-			return;
-		string name = anims [Random.Range (0, anims.Length)];
-		if (animator != null)
-			animator.Play (name);
-		else if (anim != null)
-			anim.Play (name);
+		if (playBrakeAnim)
+			animator.Play (anims [Random.Range (0, anims.Length)]);
 	}
 }

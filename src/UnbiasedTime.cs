@@ -40,9 +40,8 @@ public class UnbiasedTime : MonoBehaviour
 				WWW request = new WWW (Constants.SERVER_URL + "getServerTime.php");
 				yield return request;
 				IList data = PlayerDataManager.ServerData (request);
-				IDictionary d = (data != null && data.Count > 0) ? data [0] as IDictionary : null;
-				long sec;
-				if (d != null && d ["time"] != null && long.TryParse (d ["time"].ToString (), out sec)) {
+				if (data != null) {
+					long sec = Convert.ToInt64 (((IDictionary)data [0]) ["time"]);
 					serverTime = DateTimeOffset.FromUnixTimeSeconds (sec).LocalDateTime;
 					syncedAt = Time.realtimeSinceStartup;
 				}

@@ -48,36 +48,16 @@ public class Util
 	/// <summary>
 	/// Graph API path of a user's picture, asking for the picture data (url) instead of a redirect.
 	/// </summary>
-	public static string GetPictureURL (string facebookID, int? width = null, int? height = null, string type = null)
+	public static string GetPictureURL (string facebookID, int width, int height)
 	{
-		List<string> args = new List<string> ();
-		if (width != null)
-			args.Add ("width=" + width.Value);
-		if (height != null)
-			args.Add ("height=" + height.Value);
-		if (!string.IsNullOrEmpty (type))
-			args.Add ("type=" + type);
-		args.Add ("redirect=false");
-		return "/" + facebookID + "/picture?" + string.Join ("&", args);
+		return "/" + facebookID + "/picture?width=" + width + "&height=" + height + "&redirect=false";
 	}
 
-	/// <summary>
-	/// The data.url of a picture query's reply; empty when the reply has none.
-	/// </summary>
+	// The data.url of a picture query's reply.
 	public static string DeserializePictureURLString (string response)
 	{
-		if (string.IsNullOrEmpty (response))
-			return string.Empty;
-		Dictionary<string, object> reply = Json.Deserialize (response) as Dictionary<string, object>;
-		if (reply == null)
-			return string.Empty;
-		object data;
-		if (!reply.TryGetValue ("data", out data))
-			return string.Empty;
-		Dictionary<string, object> picture = data as Dictionary<string, object>;
-		object url;
-		if (picture == null || !picture.TryGetValue ("url", out url) || url == null)
-			return string.Empty;
-		return url.ToString ();
+		Dictionary<string, object> reply = (Dictionary<string, object>)Json.Deserialize (response);
+		Dictionary<string, object> picture = (Dictionary<string, object>)reply ["data"];
+		return (string)picture ["url"];
 	}
 }

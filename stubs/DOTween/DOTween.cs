@@ -5,10 +5,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace DG.Tweening {
-	public enum LoopType { Restart, Yoyo }
-	public enum RotateMode { Fast }
+	public enum LoopType { Yoyo = 1 }
 
-	public abstract class Tween {
+	public sealed class Tweener {
 		internal Transform target;
 		internal float duration, elapsed;
 		internal int loops = 1;
@@ -32,14 +31,10 @@ namespace DG.Tweening {
 		}
 	}
 
-	public abstract class Tweener : Tween {}
-
-	sealed class TransformTweener : Tweener {}
-
 	// Updates every live tween once a frame; kept across scene loads, made again if destroyed.
 	sealed class DOTweenRunner : MonoBehaviour {
 		static DOTweenRunner runner;
-		static readonly List<Tween> tweens = new List<Tween>();
+		static readonly List<Tweener> tweens = new List<Tweener>();
 
 		internal static Tweener Add(Transform target, float duration, Action<float> apply) {
 			if (runner == null) {
@@ -47,16 +42,15 @@ namespace DG.Tweening {
 				UnityEngine.Object.DontDestroyOnLoad(go);
 				runner = go.AddComponent<DOTweenRunner>();
 			}
-			TransformTweener t = new TransformTweener { target = target, duration = duration, apply = apply };
+			Tweener t = new Tweener { target = target, duration = duration, apply = apply };
 			tweens.Add(t);
 			return t;
 		}
 
-		internal static int Kill(Component target, bool complete) {
+		internal static int Kill(Component target) {
 			int n = 0;
-			foreach (Tween t in tweens) {
+			foreach (Tweener t in tweens) {
 				if (t.dead || !ReferenceEquals(t.target, target)) continue;
-				if (complete && t.target != null) t.apply(t.loopType == LoopType.Yoyo && t.loops > 1 && t.loops % 2 == 0 ? 0f : 1f);
 				t.dead = true;
 				n++;
 			}
@@ -66,7 +60,7 @@ namespace DG.Tweening {
 
 		void Update() {
 			float dt = Time.deltaTime;
-			foreach (Tween t in tweens.ToArray()) {
+			foreach (Tweener t in tweens.ToArray()) {
 				if (!t.Step(dt)) t.dead = true;
 			}
 			tweens.RemoveAll(t => t.dead);
@@ -107,15 +101,15 @@ namespace DG.Tweening {
 			return DOTweenRunner.Add(target, duration, f => target.localScale = Lerp(from, endValue, f));
 		}
 
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) {
+		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) {
 			Vector3 from = target.localEulerAngles;
-			// Fast mode: each angle turns the short way round.
+			// Each angle turns the short way round (DOTween's Fast mode).
 			Vector3 to = new Vector3(from.x + Delta(from.x, endValue.x), from.y + Delta(from.y, endValue.y), from.z + Delta(from.z, endValue.z));
 			return DOTweenRunner.Add(target, duration, f => target.localEulerAngles = Lerp(from, to, f));
 		}
 
-		public static int DOKill(this Component target, bool complete = false) {
-			return DOTweenRunner.Kill(target, complete);
+		public static int DOKill(this Component target) {
+			return DOTweenRunner.Kill(target);
 		}
 
 		static Vector3 Lerp(Vector3 a, Vector3 b, float f) {
@@ -132,7 +126,7 @@ namespace DG.Tweening {
 
 	public static class TweenSettingsExtensions {
 		// loops: how many times it runs (-1 = forever); Yoyo goes back on every other run.
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween {
+		public static Tweener SetLoops(this Tweener t, int loops, LoopType loopType) {
 			t.loops = loops == 0 ? 1 : loops;
 			t.loopType = loopType;
 			return t;

@@ -49,12 +49,11 @@ namespace Facebook.Unity {
 	public sealed class FB {
 		// Stand-in only: a request sent with AppRequest.
 		public class SentRequest {
-			public string id, message, data, title, objectId;
 			public List<string> to;
 		}
 		// Stand-in only: a photo posted to me/photos.
 		public class Photo {
-			public string id, message;
+			public string message;
 			public byte[] image;
 		}
 
@@ -179,13 +178,12 @@ namespace Facebook.Unity {
 					return Ok(new Dictionary<string, object> { { "success", true } });
 				}
 				if (parts[0] == me && edge == "photos") {
-					string id = (nextId++).ToString();
 					byte[] image = null;
 					if (files != null) files.TryGetValue("image", out image);
 					string message;
 					form.TryGetValue("message", out message);
-					photos.Add(new Photo { id = id, message = message, image = image });
-					return Ok(new Dictionary<string, object> { { "id", id } });
+					photos.Add(new Photo { message = message, image = image });
+					return Ok(new Dictionary<string, object> { { "id", (nextId++).ToString() } });
 				}
 				return Fail("Unsupported post: " + query);
 			}
@@ -220,7 +218,7 @@ namespace Facebook.Unity {
 		}
 
 		public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
-			FBResult r = Request(message, to, data, title, objectId);
+			FBResult r = Request(to);
 			Answer(callback, r);
 		}
 
@@ -230,19 +228,18 @@ namespace Facebook.Unity {
 				HashSet<string> skip = new HashSet<string>(excludeIds ?? new string[0]);
 				to = Friends().Where(f => !Installed(f) && !skip.Contains(Str(f, "id"))).Select(f => Str(f, "id")).Take(maxRecipients ?? int.MaxValue).ToList();
 			}
-			FBResult r = Request(message, to, data, title, null);
+			FBResult r = Request(to);
 			Answer(callback, r);
 		}
 
-		static FBResult Request(string message, IEnumerable<string> to, string data, string title, string objectId) {
+		static FBResult Request(IEnumerable<string> to) {
 			if (!IsLoggedIn) return Fail("User is not logged in");
 			List<string> ids = to == null ? new List<string>() : to.ToList();
 			if (user.ContainsKey("cancel_app_requests") && true.Equals(user["cancel_app_requests"]) || ids.Count == 0) {
 				return new FBResult { Cancelled = true, RawResult = "{\"cancelled\":true}" };
 			}
-			string id = (nextId++).ToString();
-			sentRequests.Add(new SentRequest { id = id, message = message, data = data, title = title, objectId = objectId, to = ids });
-			return Ok(new Dictionary<string, object> { { "request", id }, { "to", ids } });
+			sentRequests.Add(new SentRequest { to = ids });
+			return Ok(new Dictionary<string, object> { { "request", (nextId++).ToString() }, { "to", ids } });
 		}
 
 		static FBResult Ok(object reply) {

@@ -17,7 +17,6 @@ namespace Stubs.Server {
 		public class AdOrder {
 			public string userId, firstName, lastName, picLink;
 			public int prints, printsLeft;
-			public bool forFreeGame;
 		}
 
 		// Take this lock to read or seed the state while the server runs.
@@ -34,7 +33,7 @@ namespace Stubs.Server {
 		// Added to the real time by getServerTime.php.
 		public static long timeOffsetSeconds;
 		public static string shareUrl = "https://example.com/runner/share";
-		public static string selfiesFolder = DefaultSelfiesFolder();
+		static readonly string selfiesFolder = DefaultSelfiesFolder();
 
 		static HttpListener listener;
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -71,15 +70,6 @@ namespace Stubs.Server {
 				HttpListener current = listener;
 				Task.Run(() => Serve(current));
 				return baseUrl;
-			}
-		}
-
-		public static void Stop() {
-			lock (Lock) {
-				if (listener == null) return;
-				listener.Close();
-				listener = null;
-				baseUrl = null;
 			}
 		}
 
@@ -158,7 +148,7 @@ namespace Stubs.Server {
 				int prints = Int(f, "prints_nb");
 				orders.Add(new AdOrder {
 					userId = user, firstName = Field(f, "first_name"), lastName = Field(f, "last_name"),
-					prints = prints, printsLeft = prints, forFreeGame = Int(f, "buy_for_free_game") != 0, picLink = Field(f, "pic_link")
+					prints = prints, printsLeft = prints, picLink = Field(f, "pic_link")
 				});
 				return Ok(new Dictionary<string, string> { { "return", "true" } });
 			case "addAdClick.php": {

@@ -7,9 +7,9 @@ using SA.Common.Models;
 using SA.Common.Pattern;
 using UnityEngine;
 
-public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
-public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { GLOBAL }
 public enum GPAchievementState { STATE_UNLOCKED, STATE_REVEALED, STATE_HIDDEN }
 public enum AndroidDialogTheme { ThemeDeviceDefaultDark, Holo }
 
@@ -42,8 +42,7 @@ public class GPScore {
 }
 
 public class GPLeaderBoard {
-	// Best score submitted by the player (stand-in state).
-	public long best;
+	internal long best;
 
 	public GPScore GetCurrentPlayerScore(GPBoardTimeSpan timeSpan, GPCollectionType collection) {
 		return new GPScore(best);
@@ -51,8 +50,8 @@ public class GPLeaderBoard {
 }
 
 public class GPAchievement {
-	public GPAchievementState State { get; set; } = GPAchievementState.STATE_REVEALED;
-	public int CurrentSteps { get; set; }
+	public GPAchievementState State { get; internal set; } = GPAchievementState.STATE_REVEALED;
+	public int CurrentSteps { get; internal set; }
 }
 
 public class GooglePlayerTemplate {
@@ -187,11 +186,8 @@ public class AndroidCamera : Singleton<AndroidCamera> {
 }
 
 public class SA_StatusBar : MonoBehaviour {
-	static string shown;
-
 	public static string text {
-		get { return shown; }
-		set { shown = value; Debug.Log("Status bar: " + value); }
+		set { Debug.Log("Status bar: " + value); }
 	}
 }
 

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using SA.Common.Models;
 using UnityEngine;
 
-public enum GK_TimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GK_CollectionType { GLOBAL, FRIENDS }
+public enum GK_TimeSpan { ALL_TIME }
+public enum GK_CollectionType { GLOBAL }
 
 public class GK_Score {
 	public GK_Score(string leaderboardId, long score) { LeaderboardId = leaderboardId; LongScore = score; }
@@ -111,11 +111,7 @@ public class GameCenterManager : MonoBehaviour {
 }
 
 public class IOSNativePopUpManager {
-	// Stand-in only: the last popup, "title: message".
-	public static string lastShown;
-
 	public static void showMessage(string title, string message) {
-		lastShown = title + ": " + message;
-		Debug.Log("Popup: " + lastShown);
+		Debug.Log("Popup: " + title + ": " + message);
 	}
 }

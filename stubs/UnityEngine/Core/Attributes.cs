@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu (string menuName) { componentMenu = menuName; }
-		public string componentMenu { get; }
+		public AddComponentMenu (string menuName) { }
 	}
 }

@@ -6,13 +6,10 @@ namespace UnityEngine
 		public float r, g, b, a;
 
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color (float r, float g, float b) : this (r, g, b, 1f) { }
 
 		public static Color white => new Color (1f, 1f, 1f, 1f);
 		public static Color black => new Color (0f, 0f, 0f, 1f);
 		public static Color red => new Color (1f, 0f, 0f, 1f);
-
-		public override string ToString () => string.Format (System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	public struct Rect
@@ -34,11 +31,8 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 
-		public Bounds (Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-		public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
-		public Vector3 min { get => center - extents; set => SetMinMax (value, max); }
-		public Vector3 max { get => center + extents; set => SetMinMax (min, value); }
+		public Vector3 min => center - extents;
+		public Vector3 max => center + extents;
 
 		public void SetMinMax (Vector3 min, Vector3 max)
 		{

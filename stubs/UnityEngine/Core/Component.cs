@@ -11,19 +11,13 @@ namespace UnityEngine
 		internal GameObject m_go;
 		internal bool awoken, started;
 
-		public Component () { }
-
 		public GameObject gameObject => m_go;
 		public Transform transform => m_go?.transform;
 		public override string name { get => m_go != null ? m_go.name : base.name; set { if (m_go != null) m_go.name = value; else base.name = value; } }
 
 		public T GetComponent<T> () => m_go.GetComponent<T> ();
-		public Component GetComponent (string type) => m_go.GetComponent (type);
-		public T[] GetComponents<T> () => m_go.GetComponents<T> ();
 		public T GetComponentInChildren<T> () => m_go.GetComponentInChildren<T> ();
-		public T GetComponentInChildren<T> (bool includeInactive) => m_go.GetComponentInChildren<T> (includeInactive);
 		public T[] GetComponentsInChildren<T> () => m_go.GetComponentsInChildren<T> ();
-		public T[] GetComponentsInChildren<T> (bool includeInactive) => m_go.GetComponentsInChildren<T> (includeInactive);
 		public bool CompareTag (string tag) => m_go.CompareTag (tag);
 		public void SendMessage (string methodName) => m_go.SendMessage (methodName);
 		public void SendMessage (string methodName, object value) => m_go.SendMessage (methodName, value);
@@ -58,8 +52,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal List<Coroutine> routines = new List<Coroutine> ();
-
-		public MonoBehaviour () { }
 
 		/// <summary>Runs the routine up to its first yield now; the frame loop resumes it.</summary>
 		public Coroutine StartCoroutine (IEnumerator routine)

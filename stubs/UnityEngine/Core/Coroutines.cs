@@ -1,40 +1,27 @@
-// Stand-in for the Unity engine: the coroutine yield types (YieldInstruction, Coroutine,
-// WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation) and the scheduler that
-// the frame loop runs.
+// Stand-in for the Unity engine: the coroutine yield types (Coroutine, WaitForSeconds,
+// WaitForEndOfFrame, AsyncOperation) and the scheduler that the frame loop runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds (float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
-	/// <summary>A coroutine that yields one waits while keepWaiting is true.</summary>
-	public abstract class CustomYieldInstruction : IEnumerator
+	public class AsyncOperation
 	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext () => keepWaiting;
-		public void Reset () { }
-	}
-
-	/// <summary>A scene load or other background job; done once isDone is set.</summary>
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
+		internal bool isDone;
 
 		internal static AsyncOperation Done () => new AsyncOperation { isDone = true };
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -92,7 +79,7 @@ namespace UnityEngine
 					co.resumeFrame = inEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
 				} else if (y is WaitForSeconds w) {
 					co.resumeTime = Time.s_time + w.seconds;
-				} else if (y is CustomYieldInstruction || y is AsyncOperation) {
+				} else if (y is AsyncOperation) {
 					co.wait = y;
 				} else if (y is IEnumerator nested) {
 					// A nested routine runs as its own coroutine; this one waits for its end.
@@ -120,14 +107,6 @@ namespace UnityEngine
 			switch (co.wait) {
 			case Coroutine c: return c.done;
 			case AsyncOperation a: return a.isDone;
-			case CustomYieldInstruction cy:
-				try {
-					return !cy.keepWaiting;
-				} catch (Exception e) {
-					Debug.LogException (e);
-					co.Stop ();
-					return false;
-				}
 			}
 			return true;
 		}

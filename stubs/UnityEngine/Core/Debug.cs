@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static int errorCount;
 
 		public static void Log (object message) => Console.WriteLine (Text (message));
-		public static void LogFormat (string format, params object[] args) => Console.WriteLine (string.Format (format, args));
 		public static void LogWarning (object message) => Console.WriteLine ("WARNING: " + Text (message));
 
 		public static void LogError (object message)
@@ -34,9 +33,5 @@ namespace UnityEngine
 		static string Text (object message) => message == null ? "Null" : message.ToString ();
 	}
 
-	public class UnityException : Exception
-	{
-		public UnityException () { }
-		public UnityException (string message) : base (message) { }
-	}
+	public class UnityException : Exception { }
 }

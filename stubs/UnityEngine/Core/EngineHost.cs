@@ -8,15 +8,14 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		/// <summary>Seconds of one frame (unscaled); 0.02 gives one FixedUpdate per frame.</summary>
-		public static float frameTime = 0.02f;
+		// Seconds of one frame (unscaled): one FixedUpdate per frame.
+		const float frameTime = 0.02f;
 
 		static Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)> ();
 		static (int index, AsyncOperation op)? pendingLoad;
 		static bool inFrame;
 		static double fixedAccum;
 
-		/// <summary>A scene: its build index, name, and the code that creates its objects.</summary>
 		public static void RegisterScene (int buildIndex, string name, Action build) => scenes [buildIndex] = (name, build);
 
 		public static AsyncOperation LoadScene (string name)
@@ -59,7 +58,6 @@ namespace UnityEngine
 			op.isDone = true;
 		}
 
-		/// <summary>Runs one frame.</summary>
 		public static void Frame ()
 		{
 			inFrame = true;
@@ -91,7 +89,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames for the given seconds (of frameTime).</summary>
 		public static void Run (float seconds)
 		{
 			int frames = (int)Math.Ceiling (seconds / frameTime - 1e-4);
@@ -109,7 +106,6 @@ namespace UnityEngine
 			Coroutines.Clear ();
 			Physics2DSim.Clear ();
 			fixedAccum = 0;
-			frameTime = 0.02f;
 			Time.Reset ();
 			Input.Reset ();
 			Screen.Reset ();

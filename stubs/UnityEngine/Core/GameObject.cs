@@ -13,9 +13,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject () : this ("New Game Object") { }
-
-		/// <summary>A new active root object with a Transform.</summary>
 		public GameObject (string name)
 		{
 			this.name = name;
@@ -93,7 +90,6 @@ namespace UnityEngine
 			return default;
 		}
 
-		/// <summary>The first component whose type's name is the given one.</summary>
 		public Component GetComponent (string type)
 		{
 			foreach (Component c in comps)
@@ -111,42 +107,39 @@ namespace UnityEngine
 			return list.ToArray ();
 		}
 
-		public T GetComponentInChildren<T> () => GetComponentInChildren<T> (false);
-
-		/// <summary>Depth first, this object included; inactive objects only with includeInactive.</summary>
-		public T GetComponentInChildren<T> (bool includeInactive)
+		/// <summary>Depth first, this object included; active objects only.</summary>
+		public T GetComponentInChildren<T> ()
 		{
-			if (!includeInactive && !activeInHierarchy)
+			if (!activeInHierarchy)
 				return default;
 			T found = GetComponent<T> ();
 			if (found != null)
 				return found;
 			foreach (Transform child in transform.m_children) {
-				found = child.m_go.GetComponentInChildren<T> (includeInactive);
+				found = child.m_go.GetComponentInChildren<T> ();
 				if (found != null)
 					return found;
 			}
 			return default;
 		}
 
-		public T[] GetComponentsInChildren<T> () => GetComponentsInChildren<T> (false);
-
-		public T[] GetComponentsInChildren<T> (bool includeInactive)
+		/// <summary>Active objects only.</summary>
+		public T[] GetComponentsInChildren<T> ()
 		{
 			List<T> list = new List<T> ();
-			Collect (this, includeInactive, list);
+			Collect (this, list);
 			return list.ToArray ();
 		}
 
-		static void Collect<T> (GameObject go, bool includeInactive, List<T> list)
+		static void Collect<T> (GameObject go, List<T> list)
 		{
-			if (!includeInactive && !go.m_active)
+			if (!go.m_active)
 				return;
 			foreach (Component c in go.comps)
 				if (c is T t)
 					list.Add (t);
 			foreach (Transform child in go.transform.m_children)
-				Collect (child.m_go, includeInactive, list);
+				Collect (child.m_go, list);
 		}
 
 		internal T GetComponentInParent<T> ()

@@ -17,8 +17,6 @@ namespace UnityEngine
 		/// <summary>Seeds the generator, so a run can be repeated.</summary>
 		public static void InitState (int seed) => rng = new System.Random (seed);
 
-		public static float value => (float)rng.NextDouble ();
-
 		/// <summary>min to max, both included.</summary>
 		public static float Range (float min, float max) => min + (float)rng.NextDouble () * (max - min);
 

@@ -10,8 +10,6 @@ namespace UnityEngine
 		string m_name = "";
 		internal bool destroyed;
 
-		public Object () { }
-
 		public virtual string name { get => m_name; set => m_name = value; }
 
 		static bool Dead (Object o) => (object)o == null || o.destroyed;

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Collider : Component
-	{
-		public bool enabled { get; set; } = true;
-	}
+	public class Collider : Component { }
 
 	public sealed class BoxCollider : Collider { }
 
@@ -17,18 +14,12 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 	}
 
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-
-		public Ray (Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-	}
+	public struct Ray { }
 
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public static class Physics
@@ -37,20 +28,19 @@ namespace UnityEngine
 
 		public static bool Raycast (Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast (ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 
-		/// <summary>Hits the first enabled Collider of Input.target when that object is active and on a
-		/// layer of the mask; the ray's geometry is not used.</summary>
+		/// <summary>Hits the first Collider of Input.target when that object is active and on a layer
+		/// of the mask; the ray's geometry is not used.</summary>
 		public static bool Raycast (Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit ();
 			GameObject go = Input.target;
 			if (go == null || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
 				return false;
-			foreach (Collider c in go.GetComponents<Collider> ())
-				if (c.enabled) {
-					hitInfo = new RaycastHit { collider = c, point = go.transform.position };
-					return true;
-				}
-			return false;
+			Collider c = go.GetComponent<Collider> ();
+			if (c == null)
+				return false;
+			hitInfo = new RaycastHit { collider = c, point = go.transform.position };
+			return true;
 		}
 	}
 

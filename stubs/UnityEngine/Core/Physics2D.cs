@@ -9,10 +9,9 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
 
 		// The collider's box in its own transform's space.
-		internal virtual Rect LocalBox => new Rect (offset.x - 0.5f, offset.y - 0.5f, 1f, 1f);
+		internal virtual Rect LocalBox => new Rect (-0.5f, -0.5f, 1f, 1f);
 
 		/// <summary>The world box around the transformed local box.</summary>
 		public Bounds bounds {
@@ -35,31 +34,11 @@ namespace UnityEngine
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = new Vector2 (1f, 1f);
-		internal override Rect LocalBox => new Rect (offset.x - size.x / 2f, offset.y - size.y / 2f, size.x, size.y);
+		internal override Rect LocalBox => new Rect (-size.x / 2f, -size.y / 2f, size.x, size.y);
 	}
 
-	/// <summary>Treated as the box around its points (a unit box without points).</summary>
-	public sealed class PolygonCollider2D : Collider2D
-	{
-		public Vector2[] points { get; set; }
-
-		internal override Rect LocalBox {
-			get {
-				if (points == null || points.Length == 0)
-					return base.LocalBox;
-				Rect r = new Rect (points [0].x, points [0].y, 0f, 0f);
-				foreach (Vector2 p in points) {
-					if (p.x < r.xMin) r.xMin = p.x;
-					if (p.x > r.xMax) r.xMax = p.x;
-					if (p.y < r.yMin) r.yMin = p.y;
-					if (p.y > r.yMax) r.yMax = p.y;
-				}
-				r.x += offset.x;
-				r.y += offset.y;
-				return r;
-			}
-		}
-	}
+	/// <summary>Treated as a unit box.</summary>
+	public sealed class PolygonCollider2D : Collider2D { }
 
 	public sealed class Rigidbody2D : Component
 	{
@@ -68,7 +47,6 @@ namespace UnityEngine
 
 	public struct ContactPoint2D
 	{
-		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
 	}
 
@@ -76,9 +54,7 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 		public Vector2 relativeVelocity { get; internal set; }
 	}
@@ -183,8 +159,7 @@ namespace UnityEngine
 
 		static Collision2D Hit (Item other, Vector2 normal, Vector2 rel)
 		{
-			ContactPoint2D cp = new ContactPoint2D { normal = normal, point = other.col.destroyed ? Vector2.zero : (Vector2)other.col.bounds.center };
-			return new Collision2D { collider = other.col, rigidbody = other.body, contacts = new[] { cp }, relativeVelocity = rel };
+			return new Collision2D { collider = other.col, contacts = new[] { new ContactPoint2D { normal = normal } }, relativeVelocity = rel };
 		}
 
 		static void Tell (Item to, string message, object arg)

@@ -29,8 +29,7 @@ namespace UnityEngine
 						if (p.Length != 3)
 							continue;
 						string key = Unescape (p [1]), v = Unescape (p [2]);
-						prefs [key] = p [0] == "int" ? int.Parse (v, CultureInfo.InvariantCulture)
-							: p [0] == "float" ? float.Parse (v, CultureInfo.InvariantCulture) : (object)v;
+						prefs [key] = p [0] == "int" ? int.Parse (v, CultureInfo.InvariantCulture) : (object)v;
 					}
 				return prefs;
 			}
@@ -56,12 +55,10 @@ namespace UnityEngine
 
 		public static int GetInt (string key) => Get (key, 0);
 		public static int GetInt (string key, int defaultValue) => Get (key, defaultValue);
-		public static float GetFloat (string key) => Get (key, 0f);
 		public static float GetFloat (string key, float defaultValue) => Get (key, defaultValue);
 		public static string GetString (string key) => Get (key, "");
 		public static string GetString (string key, string defaultValue) => Get (key, defaultValue);
 		public static void SetInt (string key, int value) => Prefs [key] = value;
-		public static void SetFloat (string key, float value) => Prefs [key] = value;
 		public static void SetString (string key, string value) => Prefs [key] = value ?? "";
 		public static bool HasKey (string key) => Prefs.ContainsKey (key);
 		public static void DeleteKey (string key) => Prefs.Remove (key);
@@ -77,8 +74,8 @@ namespace UnityEngine
 		{
 			StringBuilder sb = new StringBuilder ();
 			foreach (var kv in Prefs) {
-				string type = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
-				string v = kv.Value is float f ? f.ToString ("R", CultureInfo.InvariantCulture) : Convert.ToString (kv.Value, CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "int" : "string";
+				string v = Convert.ToString (kv.Value, CultureInfo.InvariantCulture);
 				sb.Append (type).Append ('\t').Append (Escape (kv.Key)).Append ('\t').Append (Escape (v)).Append ('\n');
 			}
 			Directory.CreateDirectory (Path.GetDirectoryName (Path.GetFullPath (m_path)));

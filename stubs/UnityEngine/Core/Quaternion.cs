@@ -71,26 +71,16 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross (u, v) * 2f;
 			return v + t * q.w + Vector3.Cross (u, t);
 		}
-
-		public static bool operator == (Quaternion a, Quaternion b) => Math.Abs (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
-		public static bool operator != (Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals (object o) => o is Quaternion q && q.x == x && q.y == y && q.z == z && q.w == w;
-		public override int GetHashCode () => HashCode.Combine (x, y, z, w);
 	}
 
+	// Only the entries that are read: x scale and the translation.
 	public struct Matrix4x4
 	{
-		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+		public float m00, m03, m13;
 
 		public static Matrix4x4 TRS (Vector3 pos, Quaternion q, Vector3 s)
 		{
-			Vector3 c0 = q * new Vector3 (s.x, 0f, 0f), c1 = q * new Vector3 (0f, s.y, 0f), c2 = q * new Vector3 (0f, 0f, s.z);
-			return new Matrix4x4 {
-				m00 = c0.x, m01 = c1.x, m02 = c2.x, m03 = pos.x,
-				m10 = c0.y, m11 = c1.y, m12 = c2.y, m13 = pos.y,
-				m20 = c0.z, m21 = c1.z, m22 = c2.z, m23 = pos.z,
-				m33 = 1f
-			};
+			return new Matrix4x4 { m00 = (q * new Vector3 (s.x, 0f, 0f)).x, m03 = pos.x, m13 = pos.y };
 		}
 	}
 }

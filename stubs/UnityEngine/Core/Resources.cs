@@ -10,10 +10,7 @@ namespace UnityEngine
 {
 	public sealed class TextAsset : Object
 	{
-		public TextAsset () { }
-		public TextAsset (string text) { bytes = Encoding.UTF8.GetBytes (text); }
-
-		public byte[] bytes { get; internal set; } = new byte[0];
+		internal byte[] bytes;
 		public string text => Encoding.UTF8.GetString (bytes).TrimStart ('\uFEFF');
 	}
 
@@ -44,20 +41,18 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T[] LoadAll<T> (string path) where T : Object => Array.ConvertAll (LoadAll (path, typeof (T)), o => (T)o);
-
 		/// <summary>Every asset of the type in the folder (and below), by file name order.</summary>
-		public static Object[] LoadAll (string path, Type systemTypeInstance)
+		public static T[] LoadAll<T> (string path) where T : Object
 		{
-			List<Object> list = new List<Object> ();
+			List<T> list = new List<T> ();
 			string dir = Path.Combine (Root, path);
 			if (Directory.Exists (dir)) {
 				string[] files = Directory.GetFiles (dir, "*", SearchOption.AllDirectories);
 				Array.Sort (files, StringComparer.Ordinal);
 				foreach (string file in files) {
-					Object o = FromFile (file, systemTypeInstance);
+					Object o = FromFile (file, typeof (T));
 					if (o != null)
-						list.Add (o);
+						list.Add ((T)o);
 				}
 			}
 			return list.ToArray ();

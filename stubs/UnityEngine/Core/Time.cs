@@ -8,14 +8,12 @@ namespace UnityEngine
 		static float s_delta, s_unscaledDelta;
 		internal static bool inFixedStep;
 
-		public static float time => (float)s_time;
-		public static float unscaledTime => (float)s_unscaled;
 		public static float realtimeSinceStartup => (float)s_unscaled;
 		/// <summary>In FixedUpdate this is fixedDeltaTime, as Unity gives.</summary>
 		public static float deltaTime => inFixedStep ? fixedDeltaTime : s_delta;
 		public static float unscaledDeltaTime => s_unscaledDelta;
 		public static float smoothDeltaTime => s_delta;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime => 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 
@@ -33,7 +31,6 @@ namespace UnityEngine
 			s_time = s_unscaled = 0;
 			s_delta = s_unscaledDelta = 0f;
 			inFixedStep = false;
-			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
 			frameCount = 0;
 		}

@@ -15,7 +15,6 @@ namespace UnityEngine
 		protected internal Transform () { }
 
 		public Vector3 localPosition { get => m_pos; set => m_pos = value; }
-		public Quaternion localRotation { get => m_rot; set => m_rot = value; }
 		public Vector3 localScale { get => m_scale; set => m_scale = value; }
 		public Vector3 localEulerAngles { get => m_rot.eulerAngles; set => m_rot = Quaternion.Euler (value); }
 
@@ -29,11 +28,8 @@ namespace UnityEngine
 			set => m_rot = m_parent == null ? value : Quaternion.Inverse (m_parent.rotation) * value;
 		}
 
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler (value); }
-
 		public Vector3 lossyScale => m_parent == null ? m_scale : Vector3.Scale (m_parent.lossyScale, m_scale);
 
-		/// <summary>A point of this transform's space in world space.</summary>
 		public Vector3 TransformPoint (Vector3 p)
 		{
 			Vector3 local = m_pos + m_rot * Vector3.Scale (m_scale, p);

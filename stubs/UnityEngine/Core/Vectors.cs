@@ -32,9 +32,7 @@ namespace UnityEngine
 
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator - (Vector3 a) => new Vector3 (-a.x, -a.y, -a.z);
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator * (float d, Vector3 a) => new Vector3 (a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator / (Vector3 a, float d) => new Vector3 (a.x / d, a.y / d, a.z / d);
 		// As Unity: equal when closer than 1e-5.
 		public static bool operator == (Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
@@ -57,7 +55,6 @@ namespace UnityEngine
 		public static Vector2 zero => new Vector2 (0f, 0f);
 		public static Vector2 up => new Vector2 (0f, 1f);
 
-		public float magnitude => (float)Math.Sqrt (x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
 
 		/// <summary>The unsigned angle in degrees between the two vectors.</summary>
@@ -70,12 +67,9 @@ namespace UnityEngine
 			return (float)(Math.Acos (c) * 180.0 / Math.PI);
 		}
 
-		public static Vector2 operator + (Vector2 a, Vector2 b) => new Vector2 (a.x + b.x, a.y + b.y);
 		public static Vector2 operator - (Vector2 a, Vector2 b) => new Vector2 (a.x - b.x, a.y - b.y);
 		public static Vector2 operator - (Vector2 a) => new Vector2 (-a.x, -a.y);
 		public static Vector2 operator * (Vector2 a, float d) => new Vector2 (a.x * d, a.y * d);
-		public static Vector2 operator * (float d, Vector2 a) => new Vector2 (a.x * d, a.y * d);
-		public static Vector2 operator / (Vector2 a, float d) => new Vector2 (a.x / d, a.y / d);
 		public static bool operator == (Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator != (Vector2 a, Vector2 b) => !(a == b);
 		public override bool Equals (object o) => o is Vector2 v && x == v.x && y == v.y;

@@ -4,37 +4,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Motion : Object
+	public sealed class AnimationClip : Object
 	{
-	}
-
-	public sealed class AnimationClip : Motion
-	{
-		// Settable in the stand-in so the host can give its clips a length (seconds).
-		public float length = 1f;
+		public float length => 1f;
 	}
 
 	public sealed class AnimationState
 	{
-		public string name;
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-
-		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	public sealed class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		// Stand-in only: the name of the clip played last (Play, CrossFade), kept after Stop.
-		public string lastPlayed;
 		string current;
 		StateTable table;
 
@@ -52,15 +36,10 @@ namespace UnityEngine
 				StateTable t = new StateTable { owner = this };
 				if (table != null)
 					foreach (KeyValuePair<string, AnimationState> p in table.states)
-						t.states[p.Key] = new AnimationState { name = p.Key, clip = p.Value.clip, time = p.Value.time, speed = p.Value.speed };
+						t.states[p.Key] = new AnimationState { clip = p.Value.clip, time = p.Value.time, speed = p.Value.speed };
 				table = t;
 			}
 			return table.states;
-		}
-
-		public void AddClip (AnimationClip clip, string newName)
-		{
-			States ()[newName] = new AnimationState { name = newName, clip = clip };
 		}
 
 		// A state for any name asked; a name never added gets a clip of that name.
@@ -71,15 +50,13 @@ namespace UnityEngine
 				AnimationState s;
 				if (!states.TryGetValue (name, out s)) {
 					AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
-					states[name] = s = new AnimationState { name = name, clip = c };
+					states[name] = s = new AnimationState { clip = c };
 				}
 				return s;
 			}
 		}
 
 		public bool isPlaying { get { return current != null; } }
-
-		public bool IsPlaying (string name) { return current == name; }
 
 		public bool Play ()
 		{
@@ -89,7 +66,7 @@ namespace UnityEngine
 		public bool Play (string animation)
 		{
 			this[animation].time = 0f;
-			current = lastPlayed = animation;
+			current = animation;
 			return true;
 		}
 

@@ -9,15 +9,8 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		bool playing;
-
-		// Stand-in only: the last clip given to PlayOneShot, and how many one-shots were played.
-		public AudioClip lastOneShot;
-		public int oneShotCount;
 
 		public bool isPlaying { get { return playing; } }
 
@@ -25,12 +18,7 @@ namespace UnityEngine
 		public void Stop () { playing = false; }
 		public void Pause () { playing = false; }
 
-		public void PlayOneShot (AudioClip clip) { PlayOneShot (clip, 1f); }
-
-		public void PlayOneShot (AudioClip clip, float volumeScale)
-		{
-			lastOneShot = clip;
-			oneShotCount++;
-		}
+		public void PlayOneShot (AudioClip clip) { }
+		public void PlayOneShot (AudioClip clip, float volumeScale) { }
 	}
 }

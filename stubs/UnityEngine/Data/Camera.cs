@@ -9,11 +9,9 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags;
 		public Color backgroundColor;
-		float fixedAspect;
 
-		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
 		{
 			get {
@@ -24,14 +22,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Width over height: the screen's unless set.
-		public float aspect
-		{
-			get { return fixedAspect > 0f ? fixedAspect : Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
-			set { fixedAspect = value; }
-		}
-
-		public void ResetAspect () { fixedAspect = 0f; }
+		public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
 		public Vector3 ViewportToWorldPoint (Vector3 p)
 		{
@@ -47,21 +38,7 @@ namespace UnityEngine
 			return new Vector3 ((p.x - c.x) / (2f * w) + 0.5f, (p.y - c.y) / (2f * h) + 0.5f, p.z - c.z);
 		}
 
-		public Vector3 ScreenToWorldPoint (Vector3 p)
-		{
-			return ViewportToWorldPoint (new Vector3 (p.x / Screen.width, p.y / Screen.height, p.z));
-		}
-
-		public Vector3 WorldToScreenPoint (Vector3 p)
-		{
-			Vector3 v = WorldToViewportPoint (p);
-			return new Vector3 (v.x * Screen.width, v.y * Screen.height, v.z);
-		}
-
-		// A ray from the near plane straight into the scene.
-		public Ray ScreenPointToRay (Vector3 position)
-		{
-			return new Ray (ScreenToWorldPoint (new Vector3 (position.x, position.y, nearClipPlane)), Vector3.forward);
-		}
+		// Physics.Raycast does not use the ray's geometry.
+		public Ray ScreenPointToRay (Vector3 position) => new Ray ();
 	}
 }

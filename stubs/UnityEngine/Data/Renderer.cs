@@ -5,7 +5,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = new Vector2 (1f, 1f);
 		// The renderer that made this copy through Renderer.material (null for a shared material).
@@ -17,7 +16,6 @@ namespace UnityEngine
 		{
 			name = source.name;
 			mainTexture = source.mainTexture;
-			color = source.color;
 			mainTextureOffset = source.mainTextureOffset;
 			mainTextureScale = source.mainTextureScale;
 		}
@@ -53,7 +51,5 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 	}
 }

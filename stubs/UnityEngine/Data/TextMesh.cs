@@ -1,19 +1,12 @@
 // Stand-in for the Unity engine's TextMesh (3D text) and TextAnchor: data holders, no drawing.
 namespace UnityEngine
 {
-	public enum TextAnchor
-	{
-		UpperLeft, UpperCenter, UpperRight,
-		MiddleLeft, MiddleCenter, MiddleRight,
-		LowerLeft, LowerCenter, LowerRight
-	}
+	public enum TextAnchor { MiddleCenter }
 
 	public sealed class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public int fontSize;
+		public TextAnchor anchor;
 		public float characterSize = 1f;
 	}
 }

@@ -1,69 +1,34 @@
-// Stand-in for the Unity engine's textures: Texture, TextureFormat and Texture2D keep a size and, once
-// asked for, a Color[] of width*height pixels. Encoded images carry only the size (see ImageSize).
-using System;
+// Stand-in for the Unity engine's textures: Texture, TextureFormat and Texture2D keep a size; there
+// are no pixels. Encoded images carry only the size (see ImageSize).
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum TextureFormat
-	{
-		Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5
-	}
+	public enum TextureFormat { RGB24 }
 
 	public class Texture : Object
 	{
-		int w, h;
-		public virtual int width { get { return w; } set { w = value; } }
-		public virtual int height { get { return h; } set { h = value; } }
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
-		public TextureFormat format;
-		// Stand-in only: how many times Apply was called.
-		public int updateCount;
-		Color[] pixels;
-
-		public Texture2D (int width, int height) : this (width, height, TextureFormat.RGBA32, true) { }
-
-		public Texture2D (int width, int height, TextureFormat format, bool mipmap)
+		public Texture2D (int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 		}
 
-		Color[] Pixels ()
-		{
-			if (pixels == null || pixels.Length != width * height)
-				pixels = new Color[width * height];
-			return pixels;
-		}
+		public Texture2D (int width, int height, TextureFormat format, bool mipmap) : this (width, height) { }
 
-		public Color[] GetPixels () { return (Color[])Pixels ().Clone (); }
+		// Copies from the screen: nothing is drawn.
+		public void ReadPixels (Rect source, int destX, int destY) { }
 
-		public void SetPixels (Color[] colors)
-		{
-			if (colors.Length != width * height)
-				throw new ArgumentException ("SetPixels: array size does not match the texture");
-			pixels = (Color[])colors.Clone ();
-		}
-
-		// Copies from the screen: nothing is drawn, so the area becomes black.
-		public void ReadPixels (Rect source, int destX, int destY)
-		{
-			Color[] p = Pixels ();
-			Color black = Color.black;
-			for (int y = destY; y < Math.Min (height, destY + (int)source.height); y++)
-				for (int x = destX; x < Math.Min (width, destX + (int)source.width); x++)
-					p[y * width + x] = black;
-		}
-
-		public void Apply () { updateCount++; }
+		public void Apply () { }
 
 		public byte[] EncodeToPNG () { return ImageSize.Png (width, height); }
 		public byte[] EncodeToJPG (int quality) { return ImageSize.Jpg (width, height); }
-		public byte[] EncodeToJPG () { return EncodeToJPG (75); }
 
 		// Takes the size of a PNG or JPEG; anything else gives Unity's 8x8 "?" picture and false.
 		public bool LoadImage (byte[] data)
@@ -72,7 +37,6 @@ namespace UnityEngine
 			bool ok = ImageSize.Read (data, out w, out h);
 			width = ok ? w : 8;
 			height = ok ? h : 8;
-			pixels = null;
 			return ok;
 		}
 	}

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP, done at once when the WWW is made
-// (10 s timeout). Only the local machine is reached; any other host answers with an error.
+// (10 s timeout), so a coroutine that yields it goes on next frame. Only the local machine is
+// reached; any other host answers with an error.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -12,9 +12,8 @@ namespace UnityEngine
 {
 	public sealed class WWWForm
 	{
-		// Stand-in only: the fields added, text ones and files, in order.
-		public readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>> ();
-		public readonly List<(string name, byte[] data, string fileName, string mimeType)> files = new List<(string, byte[], string, string)> ();
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>> ();
+		internal readonly List<(string name, byte[] data, string fileName, string mimeType)> files = new List<(string, byte[], string, string)> ();
 
 		public void AddField (string fieldName, string value) { fields.Add (new KeyValuePair<string, string> (fieldName, value ?? "")); }
 		public void AddField (string fieldName, int i) { AddField (fieldName, i.ToString ()); }
@@ -41,22 +40,18 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient (new SocketsHttpHandler { ConnectTimeout = TimeSpan.FromSeconds (2) }) { Timeout = TimeSpan.FromSeconds (10) };
 
-		public string url { get; private set; }
 		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
-		public bool isDone { get { return true; } }
-		public override bool keepWaiting { get { return false; } }
+		byte[] bytes;
 		Texture2D tex;
 
 		public WWW (string url) : this (url, (WWWForm)null) { }
 
 		public WWW (string url, WWWForm form)
 		{
-			this.url = url;
 			bytes = new byte[0];
 			try {
 				Uri uri = new Uri (url);

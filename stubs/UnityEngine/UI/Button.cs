@@ -1,25 +1,13 @@
-// Stand-in for the Unity engine's UI Selectable and Button: onClick keeps listeners; the host presses
-// a button by calling onClick.Invoke().
-using System;
-using UnityEngine.EventSystems;
+// Stand-in for the Unity engine's UI Button: onClick keeps listeners; the host presses a button by
+// calling onClick.Invoke().
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour
+	public class Button : MonoBehaviour
 	{
-		public bool interactable = true;
-	}
+		UnityEvent click = new UnityEvent ();
 
-	public class Button : Selectable
-	{
-		[Serializable]
-		public class ButtonClickedEvent : UnityEvent
-		{
-		}
-
-		ButtonClickedEvent click = new ButtonClickedEvent ();
-
-		public ButtonClickedEvent onClick { get { return click; } set { click = value; } }
+		public UnityEvent onClick { get { return click; } }
 	}
 }

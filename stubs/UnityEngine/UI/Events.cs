@@ -13,8 +13,8 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		protected List<UnityAction> listeners = new List<UnityAction> ();
-		protected List<PersistentCall> calls = new List<PersistentCall> ();
+		internal List<UnityAction> listeners = new List<UnityAction> ();
+		internal List<PersistentCall> calls = new List<PersistentCall> ();
 
 		public void RemoveAllListeners () { listeners.Clear (); }
 
@@ -27,7 +27,7 @@ namespace UnityEngine.Events
 
 	/// <summary>A target's public method, with one argument or none, called before the listeners.</summary>
 	[Serializable]
-	public class PersistentCall
+	internal class PersistentCall
 	{
 		public Object target;
 		public string method;
@@ -38,7 +38,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener (UnityAction call) { listeners.Add (call); }
-		public void RemoveListener (UnityAction call) { listeners.Remove (call); }
 
 		public void Invoke ()
 		{
