@@ -55,6 +55,7 @@ public class Game : MonoBehaviour
 	float next_x;
 	int next_piece;
 	bool finale_placed;
+	float finale_x;
 
 	void Awake ()
 	{
@@ -108,9 +109,11 @@ public class Game : MonoBehaviour
 			next_piece = (next_piece + 1) % pieces.Length;
 			next_x += piece_length;
 		}
-		if (!finale_placed && end < x + build_ahead) {
+		// Its coin is not taken in fly mode: a finale flown past is laid again ahead.
+		if (!finale_placed && end < x + build_ahead || finale_placed && x > finale_x + first_piece) {
 			finale_placed = true;
-			level.Add ((GameObject)Instantiate (finale, new Vector3 (end, 0, 0), Quaternion.identity));
+			finale_x = Mathf.Max (end, x + first_piece);
+			level.Add ((GameObject)Instantiate (finale, new Vector3 (finale_x, 0, 0), Quaternion.identity));
 		}
 
 		for (int i = level.Count - 1; i >= 0; i--) {

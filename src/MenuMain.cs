@@ -589,6 +589,7 @@ public class MenuMain : MonoBehaviour {
 
 	void ResetAll() {
 		PlayerPrefs.DeleteAll();
+		MissionManager.Instance.SendMessage("Awake");
 		PlayerPrefs.Save();
 		PlayerPrefsM.Sync();
 	}

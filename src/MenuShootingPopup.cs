@@ -38,7 +38,7 @@ public class MenuShootingPopup : MonoBehaviour
 		if (shootingEndPopupType == ShootingEndPopupType.WON) {
 			middle_text.text = string.Format (TextManager.Instance.GetLoc ("@shooting_won_mid_text"), top_text.text, nextDistrictSt);
 		} else {
-			isDistrictOpened = PlayerPrefs.GetInt ("district_opened_" + next_district ) == 1 ? true : false;
+			isDistrictOpened = next_district == 1 || PlayerPrefs.GetInt ("district_opened_" + next_district ) == 1 ? true : false;
 			if(!isDistrictOpened)
 			{
 				// The price comes from the current district's index, less the discount.

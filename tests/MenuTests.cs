@@ -266,11 +266,19 @@ public class MenuTests
 	[Fact]
 	public void ResetAllClearsTheProgress ()
 	{
-		TestWorld.Boot (("gems", 5), ("best_score", 100), ("district_opened_2", 1));
+		// Rank 2, mission 0 collected and 9 handed out
+		TestWorld.Boot (("gems", 5), ("best_score", 100), ("district_opened_2", 1), ("collected_stars", 3),
+			("biggest_mission_idx", 9), ("mission_state_0", 3));
 		Host.Tap ("main_menu/btn_resetall");
 		Assert.Equal (0, PlayerPrefsM.gems);
 		Assert.False (PlayerPrefs.HasKey ("best_score") || PlayerPrefs.HasKey ("district_opened_2"));
 		Assert.Equal ("0", Text ("main_menu/txt_bestscore"));
+		// The missions start over too
+		Host.Tap ("main_menu/btn_showmissions");
+		Assert.Equal ("1", Text ("missions/rank"));
+		Assert.Equal (Loc ("@mission0"), Text ("missions/mission_1/uncomp/text"));
+		Assert.Equal (0, PlayerPrefs.GetInt ("collected_stars"));
+		Assert.Equal (3, PlayerPrefs.GetInt ("biggest_mission_idx"));
 	}
 
 	// Rules

@@ -61,6 +61,18 @@ public class ShootingTests
 		Host.Find ("GUICamera/game_result");
 	}
 
+	// Loses the finale: the shield takes the first hit, the second takes the last life.
+	static void LoseFinale (Player p)
+	{
+		Ahead (Game.Instance.finale, 5);
+		FramesUntil (true);
+		p.EnemyBulletHit ();
+		EngineHost.Run (1.2f);
+		p.EnemyBulletHit ();
+		EngineHost.Run (2.5f);
+		Assert.True (p.lost_final_shooting && p.isGameEnded);
+	}
+
 	[Fact]
 	public void GateStageShootsTheEnemiesAndTheExitGateLeadsBackToTheSavedPlace ()
 	{
@@ -183,6 +195,45 @@ public class ShootingTests
 		Assert.Equal (1, PlayerPrefs.GetInt ("district_opened_2"));
 		Assert.Equal (1, PlayerPrefsM.gems);
 		Assert.Null (GameObject.Find ("GUICamera/shooting_lost"));
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void LostFinaleStaysLostWhileItsPopupIsUp ()
+	{
+		Player p = StartRun (1);
+		LoseFinale (p);
+		EngineHost.Run (30f);
+		Assert.False (p.shooting_mode || p.bossdown);
+		Assert.Equal (0, PlayerPrefs.GetInt ("district_won_1"));
+		Host.Find ("GUICamera/shooting_lost");
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void LostFinaleOfDistrictFiveSaysDistrictOneIsOpen ()
+	{
+		Player p = StartRun (5, ("district_opened_5", 1));
+		LoseFinale (p);
+		Assert.Equal (TextManager.Instance.GetLoc ("@lost_text_next_district_opened"), TestWorld.Find<TextMesh> ("GUICamera/shooting_lost/middle_text").text);
+		Host.Tap ("GUICamera/shooting_lost/btn_continue");
+		Assert.Equal (0, PlayerPrefs.GetInt ("district_opened_1"));
+		Assert.Null (GameObject.Find ("GUICamera/shooting_lost"));
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void FinaleFlownPastIsLaidAgainAhead ()
+	{
+		Player p = StartRun (1);
+		Game.Instance.length = 100;
+		float end = p.transform.position.x + 100;
+		while (p.transform.position.x < end + 30) {
+			p.LaunchFlyMode ();
+			EngineHost.Frame ();
+		}
+		Assert.False (p.shooting_mode);
+		FramesUntil (true);
 		Assert.Equal (0, Debug.errorCount);
 	}
 

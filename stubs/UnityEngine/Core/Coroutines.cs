@@ -102,7 +102,7 @@ namespace UnityEngine
 		{
 			if (Time.frameCount < co.resumeFrame || co.endOfFrame != inEndOfFrame)
 				return false;
-			if (co.resumeTime >= 0 && Time.s_time < co.resumeTime - 1e-5)
+			if (co.resumeTime >= 0 && Time.s_time < co.resumeTime)
 				return false;
 			switch (co.wait) {
 			case Coroutine c: return c.done;

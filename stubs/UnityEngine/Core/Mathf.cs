@@ -8,6 +8,7 @@ namespace UnityEngine
 		public static float Abs (float f) => Math.Abs (f);
 		public static float Sin (float f) => (float)Math.Sin (f);
 		public static float Cos (float f) => (float)Math.Cos (f);
+		public static float Max (float a, float b) => Math.Max (a, b);
 	}
 
 	public sealed class Random
