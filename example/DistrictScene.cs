@@ -14,7 +14,8 @@ public static partial class Scenes
 
 		// Managers: texts, missions, challenges, game flow, collectibles, music
 		Transform managers = Root ("managers").transform;
-		Obj<TextManager> ("TextManager", managers).Default_language = "en";
+		TextManager texts = Obj<TextManager> ("TextManager", managers);
+		texts.Default_language = "en";
 		Obj<MissionManager> ("MissionManager", managers);
 		ChallengeManager challenges = Obj<ChallengeManager> ("ChallengeManager", managers);
 		Game game = Obj<Game> ("Game", managers);
@@ -35,6 +36,8 @@ public static partial class Scenes
 		arc.fov_osize_16_10 = 5.556f;
 		arc.fov_osize_16_9 = 5f;
 		gui.AddComponent<FPSCounter> ();
+		// TextManager localizes the HUD's @key texts when it wakes.
+		texts.Autoinit = new Transform[] { gui.transform };
 		GameObject cam = Root ("Main Camera");
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3 (0, 0, -10);
@@ -240,7 +243,7 @@ public static partial class Scenes
 		hud.shop = Shop (h, status, letsRun);
 		hud.popup_gold = MenuPopup ("popup_gold", h, hud.shop, null, MenuPopupBuy.TYPE.POP_GOLD, letsRun);
 		hud.pop_buygem = MenuPopup ("pop_buygem", h, hud.shop, null, MenuPopupBuy.TYPE.POP_GEM, letsRun).gameObject;
-		hud.menu_reward = Reward (h);
+		hud.menu_reward = MenuRewardPopup (h);
 		hud.pop_facebookshared = Obj ("pop_facebookshared", h, false);
 		hud.pop_facebookshared.AddComponent<MenuPopFacebookshared> ();
 		Button ("btn_back", hud.pop_facebookshared.transform, hud.pop_facebookshared, "Back");
@@ -307,44 +310,6 @@ public static partial class Scenes
 			hero.AddComponent<RandomAnimPlayer> ().anims = new[] { "idle_look", "idle_wave" };
 			r.prefab_players [i] = hero;
 		}
-	}
-
-	// A shop popup (inactive): gems / coins / hearts pages and the price labels of the packs.
-	static MenuShop Shop (Transform parent, PopupStatus status, GameObject letsRun)
-	{
-		GameObject go = Obj ("shop", parent, false);
-		MenuShop s = go.AddComponent<MenuShop> ();
-		s.shop_gems = Obj ("shop_gems", go.transform);
-		s.shop_coins = Obj ("shop_coins", go.transform);
-		s.shop_hearts = Obj ("shop_hearts", go.transform);
-		s.popup_nogem = Obj ("popup_nogem", go.transform, false);
-		s.RemoveAdBtn = Obj ("btn_removead", go.transform);
-		s.free_gems_Btn = Obj ("btn_free_gems", go.transform, false);
-		s.prices = new TextMesh[6];
-		for (int i = 0; i < s.prices.Length; i++)
-			s.prices [i] = Text ("price_" + i, s.shop_gems.transform, "$" + (i + 1) + ".99");
-		s.popup_status = status;
-		s.lets_run = letsRun;
-		return s;
-	}
-
-	static MenuReward Reward (Transform parent)
-	{
-		MenuReward r = Obj<MenuReward> ("menu_reward", parent, false);
-		Transform t = r.transform;
-		r.coins = Spr ("coins", t, Vector3.zero, false);
-		r.gems = Spr ("gems", t, Vector3.zero, false);
-		r.hearts = Spr ("hearts", t, Vector3.zero, false);
-		r.rank = Spr ("rank", t, Vector3.zero, false);
-		r.items = Spr ("items", t, Vector3.zero, false);
-		r.ads_image = Spr ("ads_image", t, Vector3.zero, false);
-		r.effect = Fx ("effect", t);
-		r.effect.gameObject.AddComponent<AudioSource> ();
-		r.txt = Text ("txt", t);
-		r.txt_s = Text ("txt_s", t);
-		r.rank_txt = Text ("rank_txt", t);
-		r.rank_txt_s = Text ("rank_txt_s", t);
-		return r;
 	}
 
 	// A minishop popup (inactive) with its buy button and its power-up prefab.

@@ -113,6 +113,57 @@ public static partial class Scenes
 		return row;
 	}
 
+	/// <summary>The shop (inactive): three tabs of five packs, the gem packs with store prices and the remove-ads
+	/// price last, free gems, the no-gem popup and Back; in a run (no main screen) Back brings back letsRun.</summary>
+	static MenuShop Shop (Transform parent, PopupStatus status, GameObject letsRun)
+	{
+		MenuShop shop = MenuPage<MenuShop> ("shop", parent);
+		shop.popup_status = status;
+		shop.lets_run = letsRun;
+		Transform st = shop.transform;
+		foreach (string tab in new[] { "Gems", "Coins", "Hearts" })
+			Button ("btn_tab_" + tab.ToLower (), st, shop.gameObject, "Show" + tab);
+		shop.shop_gems = MenuPacks ("shop_gems", st, shop.gameObject, "BuyItem");
+		shop.shop_coins = MenuPacks ("shop_coins", st, shop.gameObject, "BuyItem");
+		shop.shop_hearts = MenuPacks ("shop_hearts", st, shop.gameObject, "BuyItem");
+		shop.RemoveAdBtn = Obj ("btn_removead", st);
+		List<TextMesh> prices = new List<TextMesh> ();
+		for (int i = 1; i <= 5; i++)
+			prices.Add (Text ("price", shop.shop_gems.transform.Find ("btn_pack_" + i), "$" + (i * 2 - 1) + ".99"));
+		prices.Add (Text ("price", shop.RemoveAdBtn.transform, "$1.99"));
+		shop.prices = prices.ToArray ();
+		shop.free_gems_Btn = Button ("btn_freegems", st, shop.gameObject, "FreeGems").gameObject;
+		shop.popup_nogem = MenuPopup ("popup_nogem", st, shop, null, MenuPopupBuy.TYPE.POP_GEM).gameObject;
+		return shop;
+	}
+
+	/// <summary>The reward popup: coins, gems or hearts with the amount, or a rank; Collect credits it.</summary>
+	static MenuReward MenuRewardPopup (Transform parent)
+	{
+		MenuReward r = Obj<MenuReward> ("menu_reward", parent, false);
+		Transform t = r.transform;
+		r.items = Obj ("items", t);
+		r.coins = Obj ("coins", r.items.transform);
+		r.gems = Obj ("gems", r.items.transform);
+		// The big prize's jingle, played when the gems show.
+		r.gems.AddComponent<AudioSource> ().clip = Clip ("mega_prize");
+		r.gems.AddComponent<MenuMegaPrize> ();
+		r.hearts = Obj ("hearts", r.items.transform);
+		r.txt = Text ("txt", r.items.transform);
+		r.txt_s = Text ("txt_s", r.items.transform);
+		r.rank = Obj ("rank", t);
+		r.rank_txt = Text ("rank_txt", r.rank.transform);
+		r.rank_txt_s = Text ("rank_txt_s", r.rank.transform);
+		r.ads_image = Obj ("ads_image", t);
+		r.effect = Obj<ParticleSystem> ("effect", t);
+		Obj<SpriteRenderer> ("rays", t).gameObject.AddComponent<RotateAround> ().zRotation = -30;
+		AudioClip sound = Clip ("reward");
+		r.effect.gameObject.AddComponent<AudioSource> ().clip = sound;
+		r.effect.gameObject.AddComponent<SfxController> ().sfx = sound;
+		Button ("btn_collect", t, r.gameObject, "Collect");
+		return r;
+	}
+
 	/// <summary>The mission panel's stars, rank and three lines with their in-progress, completed and collect parts.</summary>
 	static MenuMission MissionPanel (MenuMission mis)
 	{

@@ -39,11 +39,19 @@ public class RunTests
 	}
 
 	[Fact]
-	public void LuckyWheelsBackStartsTheRunAndTopsUpTheGems ()
+	public void LuckyWheelPaysItsPrizeAndItsBackStartsTheRunAndTopsUpTheGems ()
 	{
-		Player p = StartDistrict (("gems", 0));
+		Player p = StartDistrict (("gems", 0), ("coins", 100));
+		// The wheel stops on its stored queue's first sector: 1 wins 300 coins.
+		PlayerPrefs.SetString ("queued_rewards_str", "1");
 		Host.Tap ("GUICamera/lets_run/btn_luckywheel");
 		Assert.False (Hud.Instance.lets_run.activeSelf);
+		Host.Tap ("GUICamera/luckywheel/btn_spinfree");
+		EngineHost.Run (25f);
+		Assert.Equal ("300", Hud.Instance.menu_reward.txt.text);
+		Host.Tap ("GUICamera/menu_reward/btn_collect");
+		Assert.Equal (400, PlayerPrefsM.coins);
+		Assert.False (Hud.Instance.menu_reward.gameObject.activeSelf);
 		Host.Tap ("GUICamera/luckywheel/btn_back");
 		Assert.False (p.menumode);
 		Assert.Equal (3, PlayerPrefs.GetInt ("gems"));
@@ -53,6 +61,24 @@ public class RunTests
 		Assert.Equal (1f, Time.timeScale);
 		Assert.False (Hud.Instance.gives_gems_popup.activeSelf);
 		Assert.True (p.distance > 0);
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void BoosterShotWithoutCoinsOpensTheShopWhoseBackBringsBackLetsRun ()
+	{
+		Player p = StartRun (("Player_shots", 0), ("coins", 100), ("gems", 20));
+		EngineHost.Run (1f);
+		Host.Tap ("GUICamera/controls/shoot_right");
+		Host.Tap ("GUICamera/popup_gold/btn_shop");
+		Host.Tap ("GUICamera/shop/shop_coins/btn_pack_1");
+		Assert.Equal ((15, 2600), (PlayerPrefsM.gems, PlayerPrefsM.coins));
+		Host.Tap ("GUICamera/shop/btn_back");
+		Assert.True (Hud.Instance.lets_run.activeSelf);
+		Assert.Equal (0f, Time.timeScale);
+		float d = p.distance;
+		Host.Tap ("GUICamera/lets_run/btn_run");
+		Assert.True (p.distance > d);
 		Assert.Equal (0, Debug.errorCount);
 	}
 

@@ -31,7 +31,10 @@ public class TutorialTests
 		for (int i = 0; i < 8; i++) {
 			for (int n = 0; Time.timeScale > 0 && n < 300; n++)
 				EngineHost.Frame ();
-			Assert.True (Hud.Instance.tutor_pops.transform.Find ("tutorial_text_0" + i).gameObject.activeInHierarchy);
+			Transform hint = Hud.Instance.tutor_pops.transform.Find ("tutorial_text_0" + i);
+			Assert.True (hint.gameObject.activeInHierarchy);
+			// The hint reads as words, not as its @key
+			Assert.DoesNotContain ("@", hint.GetComponent<TextMesh> ().text);
 			float x = p.transform.position.x;
 			EngineHost.Run (1.5f);
 			Assert.Equal (0f, Time.timeScale);
