@@ -28,7 +28,8 @@ public static class Host
 		return go;
 	}
 
-	/// <summary>Touches the object and lets go, through Input and the raycast.</summary>
+	/// <summary>Touches the object and lets go, through Input and the raycast; a UI Button there is
+	/// pressed on letting go (its onClick), as the event system does.</summary>
 	public static void Tap (string path)
 	{
 		GameObject go = Find (path);
@@ -37,6 +38,9 @@ public static class Host
 		Input.SetTouch (true, pos);
 		EngineHost.Run (0.1f);
 		Input.SetTouch (false, pos);
+		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button> ();
+		if (button != null)
+			button.onClick.Invoke ();
 		EngineHost.Frame ();
 		Input.target = null;
 		EngineHost.Run (0.5f);

@@ -43,7 +43,8 @@ public static partial class Scenes
 		cam.freeGreetingsText = UiText ("free_text", ag.transform, "Free", false).gameObject;
 		cam.buyGreetingsText = UiText ("buy_text", ag.transform, "Add your greeting for").gameObject;
 		cam.gemGreetingsText = UiText ("gem_text", ag.transform, "2").gameObject;
-		cam.inputGreetingsText = UiText ("text", Ui ("input_greetings", ag.transform).transform, "");
+		InputField input = Ui<InputField> ("input_greetings", ag.transform);
+		cam.inputGreetingsText = input.textComponent = UiText ("text", input.transform, "");
 		cam.greetingsTextEmpty = UiText ("greetings_empty", ag.transform, "Write your greeting first", false).gameObject;
 		UiText ("text", UiButton ("btn_apply", ag.transform, cam, "ApplyGreetings").transform, "Apply");
 		cam.saveSelfieWithGreetingsPanel = Ui ("save_panel", ui, false);
@@ -52,10 +53,14 @@ public static partial class Scenes
 
 		cam.noGemsPanel = Ui ("no_gems_panel", ui, false);
 		UiText ("text", cam.noGemsPanel.transform, "Not enough gems");
-		UiButton ("btn_close", cam.noGemsPanel.transform, cam.noGemsPanel, "SetActive", false);
+		Button noGemsClose = UiButton ("btn_close", cam.noGemsPanel.transform, cam.noGemsPanel, "SetActive", false);
 
 		cam.backButton = UiButton ("btn_back", ui, cam, "BackToMainMenu").gameObject;
 		cam.closeButton = UiButton ("btn_close", ui, cam, "CloseSM").gameObject;
+		// A photo hides back and close (hideBeforeScreenshot) until a greeting is applied: with too
+		// few gems for it, closing the no-gems panel shows them again.
+		noGemsClose.onClick.AddPersistentListener (cam.backButton, "SetActive", true);
+		noGemsClose.onClick.AddPersistentListener (cam.closeButton, "SetActive", true);
 		cam.shareBtnGO = UiButton ("btn_share", ui, cam, "FacebookShare", null, false).gameObject;
 		cam.shareImgGO = Ui<Image> ("sharing", ui, false).gameObject;
 		cam.hideBeforeScreenshot = new[] { cam.backButton, cam.closeButton };

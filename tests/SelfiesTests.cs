@@ -46,7 +46,7 @@ public class SelfiesTests
 		Assert.Equal (new[] { true, false, false }, cam.scrollContent.Cast<Transform> ().Take (3)
 			.Select (t => t.GetComponent<MorePhotoItem> ().isBoughtPicture.activeSelf).ToArray ());
 		Assert.Equal ("selfie_1", PlayerPrefs.GetString ("boughtPics"));
-		Assert.False (cam.switchButton.activeSelf);
+		Assert.True (cam.switchButton.activeSelf);
 		Assert.True (Screen.autorotateToPortrait);
 
 		Press (cam.backButton);

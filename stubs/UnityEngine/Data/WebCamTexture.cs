@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's WebCamTexture and WebCamDevice: one front camera, and a texture
-// that keeps its device and gives a blank picture.
+// Stand-in for the Unity engine's WebCamTexture and WebCamDevice: a phone's back and front cameras,
+// and a texture that keeps its device and gives a blank picture.
 namespace UnityEngine
 {
 	public struct WebCamDevice
@@ -10,7 +10,10 @@ namespace UnityEngine
 
 	public sealed class WebCamTexture : Texture
 	{
-		public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Front Camera", isFrontFacing = true } };
+		public static WebCamDevice[] devices => new[] {
+			new WebCamDevice { name = "Back Camera" },
+			new WebCamDevice { name = "Front Camera", isFrontFacing = true }
+		};
 
 		public string deviceName;
 		public int videoRotationAngle => 0;
