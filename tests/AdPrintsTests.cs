@@ -118,4 +118,29 @@ public class AdPrintsTests
 		Assert.Equal ("", PlayerPrefs.GetString ("ads_unsynced_clicks"));
 		Assert.Equal (0, Debug.errorCount);
 	}
+
+	[Fact]
+	public void AnOrderAndARefundReadFromTheServersFileReachTheGame ()
+	{
+		string file = Path.Combine (Path.GetTempPath (), "runner-tests-server-" + System.Environment.ProcessId + ".json");
+		string pic = Path.GetRelativePath (Path.GetTempPath (), Path.Combine (System.AppContext.BaseDirectory, "Resources", "SelfiesPhotos", "selfie_2.png"));
+		File.WriteAllText (file, "{\"orders\":[{\"userId\":\"8001\",\"firstName\":\"Bo\",\"lastName\":\"Ray\",\"picLink\":\"" + pic + "\",\"prints\":10}],\"gemsOwed\":{\"7001\":6}}");
+		GameServer.stateFile = file;
+		try {
+			BootLoggedIn (("hearts", 1), ("tutorial_finished", 1), ("gems", 3), ("removead", 1));
+		} finally {
+			GameServer.stateFile = null;
+		}
+		Assert.Equal ("6", TestWorld.Find<MenuReward> ("menu_reward").txt.text);
+		Host.Tap ("menu_reward/btn_collect");
+		Assert.Equal (9, PlayerPrefsM.gems);
+
+		Host.Tap ("main_menu/btn_play");
+		EngineHost.Run (4f);
+		Host.Tap ("GUICamera/lets_run/btn_run");
+		EngineHost.Run (7f);
+		Assert.Equal ("8001", Assert.Single (PlayerDataManager.Instance.adsUserList).id);
+		Assert.Equal (16, Object.FindObjectOfType<FBRandomPicture> ().GetComponent<Renderer> ().material.mainTexture.width);
+		Assert.Equal (0, Debug.errorCount);
+	}
 }

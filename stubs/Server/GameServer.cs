@@ -1,5 +1,6 @@
 // Stand-in for the game's own web server (the *.php endpoints under Constants.SERVER_URL):
 // a small HTTP server on 127.0.0.1 with in-memory state, started in-process by the host and the tests.
+// Its starting state is read from the JSON file that GAME_SERVER_FILE names, if any.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +34,10 @@ namespace Stubs.Server {
 		// Added to the real time by getServerTime.php.
 		public static long timeOffsetSeconds;
 		public static string shareUrl = "https://example.com/runner/share";
+		// The starting state, read by the first Start and by Reset: {"orders":[{"userId","firstName",
+		// "lastName","picLink","prints"}],"gemsOwed":{"<userId>":n}}; a picLink that is a file path
+		// (absolute or from the file's folder) is given out as a file:// URL.
+		public static string stateFile = Environment.GetEnvironmentVariable("GAME_SERVER_FILE");
 		static readonly string selfiesFolder = DefaultSelfiesFolder();
 
 		static HttpListener listener;
@@ -48,6 +53,7 @@ namespace Stubs.Server {
 		public static string Start() {
 			lock (Lock) {
 				if (listener != null) return baseUrl;
+				Reset();
 				for (int attempt = 0; ; attempt++) {
 					TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 					probe.Start();
@@ -81,7 +87,23 @@ namespace Stubs.Server {
 				gemsOwed.Clear();
 				calls.Clear();
 				timeOffsetSeconds = 0;
+				if (string.IsNullOrEmpty(stateFile)) return;
+				StartState start = JsonSerializer.Deserialize<StartState>(File.ReadAllText(stateFile), new JsonSerializerOptions { IncludeFields = true });
+				foreach (AdOrder o in start.orders ?? new List<AdOrder>()) {
+					Uri link;
+					if (!Uri.TryCreate(o.picLink, UriKind.Absolute, out link))
+						link = new Uri(Path.GetFullPath(o.picLink, Path.GetDirectoryName(Path.GetFullPath(stateFile))));
+					o.picLink = link.AbsoluteUri;
+					o.printsLeft = o.prints;
+					orders.Add(o);
+				}
+				foreach (KeyValuePair<string, int> g in start.gemsOwed ?? new Dictionary<string, int>()) gemsOwed[g.Key] = g.Value;
 			}
+		}
+
+		class StartState {
+			public List<AdOrder> orders;
+			public Dictionary<string, int> gemsOwed;
 		}
 
 		static async Task Serve(HttpListener l) {

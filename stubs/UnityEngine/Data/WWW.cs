@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP, done at once when the WWW is made
 // (10 s timeout), so a coroutine that yields it goes on next frame. Only the local machine is
-// reached; any other host answers with an error.
+// reached; any other host answers with an error. A file:// URL reads the local file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +55,10 @@ namespace UnityEngine
 			bytes = new byte[0];
 			try {
 				Uri uri = new Uri (url);
+				if (uri.IsFile) {
+					bytes = File.ReadAllBytes (uri.LocalPath);
+					return;
+				}
 				if (!uri.IsLoopback)
 					throw new HttpRequestException ("Cannot resolve destination host");
 				HttpRequestMessage req = new HttpRequestMessage (form == null ? HttpMethod.Get : HttpMethod.Post, uri);
