@@ -258,12 +258,14 @@ public static partial class Scenes
 		hud.minishop_headstart = Minishop ("headstart", h, hud.popup_gold, Collectible.Collectables.POWERUP_GLIDE);
 		hud.minishop_shield = Minishop ("shield", h, hud.popup_gold, Collectible.Collectables.POWERUP_SHIELD);
 
-		// Pause menu: tip, its own shop, Continue / Restart / Menu
+		// Pause menu: tip, the HUD's shop (its Back returns here), Shop / Continue / Restart / Menu
 		GameObject pause = Obj ("pause", h, false);
 		hud.pause_menu = pause;
 		Pause pm = pause.AddComponent<Pause> ();
 		pm.txt_tip = Text ("txt_tip", pause.transform);
-		pm.shop = Shop (pause.transform, status, letsRun);
+		pm.shop = hud.shop;
+		UnityEngine.UI.Button shopButton = UiButton ("btn_shop", pause.transform, hud.shop.gameObject, "SetActive", true);
+		shopButton.onClick.AddPersistentListener (pause, "SetActive", false);
 		Button ("btn_continue", pause.transform, pause, "Continue");
 		Button ("btn_restart", pause.transform, pause, "Restart");
 		Button ("btn_menu", pause.transform, pause, "Menu");

@@ -257,21 +257,32 @@ public class Hud : MonoBehaviour
 		}
 	}
 
-	void OpenLuckyWheel ()
+	// The panel's extras open as at the run's start (held in menu mode at speed 0, so not counted as
+	// stuck; time running), also after a shop opened in the run stopped the time; each one's Back
+	// goes on with the run.
+	void LeaveLetsRun ()
 	{
 		lets_run.SetActive (false);
+		Player.Instance.menumode = true;
+		Player.Instance.speed = 0;
+		Time.timeScale = 1;
+	}
+
+	void OpenLuckyWheel ()
+	{
+		LeaveLetsRun ();
 		luckywheel.SetActive (true);
 	}
 
 	void OpenStarringYou ()
 	{
-		lets_run.SetActive (false);
+		LeaveLetsRun ();
 		starring_you.SetActive (true);
 	}
 
 	void OpenPizzaScratchers ()
 	{
-		lets_run.SetActive (false);
+		LeaveLetsRun ();
 		GameObject pizza = (GameObject)Instantiate (pizza_scratchers_pref);
 		pizza.transform.SetParent (transform, false);
 	}

@@ -71,8 +71,23 @@ public class RunTests
 		EngineHost.Run (1f);
 		Host.Tap ("GUICamera/controls/shoot_right");
 		Host.Tap ("GUICamera/popup_gold/btn_shop");
+		Host.Tap ("GUICamera/shop/btn_back");
+		// The shop stopped the time; the wheel opened from the run-start panel still turns and pays.
+		PlayerPrefs.SetString ("queued_rewards_str", "1");
+		Host.Tap ("GUICamera/lets_run/btn_luckywheel");
+		Host.Tap ("GUICamera/luckywheel/btn_spinfree");
+		EngineHost.Run (25f);
+		Host.Tap ("GUICamera/menu_reward/btn_collect");
+		Assert.Equal (400, PlayerPrefsM.coins);
+		Host.Tap ("GUICamera/luckywheel/btn_back");
+		Assert.Equal (1f, Time.timeScale);
+		// The run goes on: a shot bought with 250 coins, then too few coins again.
+		Host.Tap ("GUICamera/controls/shoot_right");
+		EngineHost.Run (1f);
+		Host.Tap ("GUICamera/controls/shoot_right");
+		Host.Tap ("GUICamera/popup_gold/btn_shop");
 		Host.Tap ("GUICamera/shop/shop_coins/btn_pack_1");
-		Assert.Equal ((15, 2600), (PlayerPrefsM.gems, PlayerPrefsM.coins));
+		Assert.Equal ((15, 2650), (PlayerPrefsM.gems, PlayerPrefsM.coins));
 		Host.Tap ("GUICamera/shop/btn_back");
 		Assert.True (Hud.Instance.lets_run.activeSelf);
 		Assert.Equal (0f, Time.timeScale);
