@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 
 /// <summary>
 /// Persistent singleton for rewarded videos. The caller sets continueMenu or menuShop before a
-/// show, and the matching reward message goes to whichever is set.
+/// show, and the matching reward message goes to the one that asked.
 /// </summary>
 public class AdvertisementUnity : MonoBehaviour {
     public static AdvertisementUnity Instance = null;
@@ -47,6 +47,8 @@ public class AdvertisementUnity : MonoBehaviour {
 
 
     void ShowVideoAdsGems() {
+        // Each show rewards only the menu that asked for it, not one left from an earlier request.
+        continueMenu = null;
         if (Advertisement.isInitialized && !no_more_ads) {
             ShowVideoAds();
         }
@@ -56,6 +58,7 @@ public class AdvertisementUnity : MonoBehaviour {
     }
 
     void ShowVideoAdsContinue() {
+        menuShop = null;
         if (Advertisement.isInitialized && !no_more_ads) {
             ShowVideoAds();
         }

@@ -139,7 +139,8 @@ public class GooglePlayCenter : MonoBehaviour {
 				return;
 		}
 		
-		if(GooglePlayManager.Instance.GetAchievement(id).State == GPAchievementState.STATE_HIDDEN) {
+		GPAchievement ach = GooglePlayManager.Instance.GetAchievement(id);
+		if(ach != null && ach.State == GPAchievementState.STATE_HIDDEN) {
 			RevealAchivment(id);
 		}
 		GooglePlayManager.Instance.UnlockAchievement (id);
@@ -169,7 +170,8 @@ public class GooglePlayCenter : MonoBehaviour {
 			return;
 		}
 		
-		if(GooglePlayManager.Instance.GetAchievement(id).State == GPAchievementState.STATE_HIDDEN) {
+		GPAchievement ach = GooglePlayManager.Instance.GetAchievement(id);
+		if(ach != null && ach.State == GPAchievementState.STATE_HIDDEN) {
 			RevealAchivment(id);
 		}
 		GooglePlayManager.Instance.IncrementAchievementById(id, num);
@@ -180,7 +182,12 @@ public class GooglePlayCenter : MonoBehaviour {
 			return 0;
 		}
 
-	    if(GooglePlayManager.Instance.GetAchievement(id).State == GPAchievementState.STATE_HIDDEN) {
+		// Until the achievements are loaded the current steps are unknown, so nothing is sent.
+		GPAchievement ach = GooglePlayManager.Instance.GetAchievement(id);
+		if(ach == null) {
+			return 0;
+		}
+	    if(ach.State == GPAchievementState.STATE_HIDDEN) {
 			RevealAchivment(id);
 		}
 		int steps = GetAchivmentSteps(id);
@@ -237,6 +244,7 @@ public class GooglePlayCenter : MonoBehaviour {
 		if (!GooglePlayConnection.IsDestroyed) {
 			GooglePlayConnection.ActionPlayerConnected -= OnPlayerConnected;
 			GooglePlayConnection.ActionPlayerDisconnected -= OnPlayerDisconnected;
+			GooglePlayConnection.ActionConnectionResultReceived -= OnConnectionResult;
 		}
 		if (!GooglePlayManager.IsDestroyed) {
 			GooglePlayManager.ActionAchievementUpdated -= OnAchivmentUpdated;

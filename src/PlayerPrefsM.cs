@@ -33,6 +33,7 @@ public class PlayerPrefsM : MonoBehaviour {
         if(prefs == "gems") return gems;
         if(prefs == "hearts") return hearts;
         if(prefs == "key") return key;
+        if(prefs == "lucky") return lucky;
         if(prefs == "shield") return shield;
         if(prefs == "supershield") return supershield;
         if(prefs == "headstart") return headstart;

@@ -17,6 +17,8 @@ public class PopupStatusNewUI : MonoBehaviour
 	/// </summary>
 	public void ShowStatus (string text)
 	{
+		// A new status cancels the auto close of an earlier one.
+		StopAllCoroutines ();
 		gameObject.SetActive (true);
 		statusText.text = text;
 		closeButton.SetActive (true);

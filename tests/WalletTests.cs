@@ -11,6 +11,9 @@ public class WalletTests
 		Assert.Equal (3, PlayerPrefsM.gems);
 		Assert.True (ShopManager.ModGems (-3));
 		Assert.True (ShopManager.ModCoins (250));
+		// A toggle reads its preference by name, the lucky charms too.
+		Assert.True (ShopManager.ModLucky (2));
+		Assert.Equal (2, PlayerPrefsM.getInt ("lucky"));
 		PlayerPrefsM.Sync ();
 		Assert.Equal (0, PlayerPrefs.GetInt ("gems"));
 		Assert.Equal (250, PlayerPrefs.GetInt ("coins"));
