@@ -88,9 +88,9 @@ public class AspectRatioObject : MonoBehaviour {
         ar= CalculateAspect();
 
         defpos = transform.position;
-        // Stores the world position too. With transform_local and native offset, it is replaced by
+        // The local position, used with transform_local. With native offset, it is replaced by
         // zero in Update.
-        defpos_loc = transform.position;
+        defpos_loc = transform.localPosition;
 
         defscl = transform.localScale;
         LoadChilds();

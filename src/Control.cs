@@ -213,7 +213,7 @@ public class Control : MonoBehaviour
                 float imax_y = Mathf.Abs(swipe_max.y-swipe_end.y)/Screen.width*100;
                 float imin_y = Mathf.Abs(swipe_min.y-swipe_end.y)/Screen.width*100;
 
-                if (imax_x < 5 || imin_x < 5 || imax_y < 5 || imin_y > 5)
+                if (imax_x < 5 || imin_x < 5 || imax_y < 5 || imin_y < 5)
                 {
                     float dx = swipe_max.x - swipe_min.x;
                     float dy = swipe_max.y - swipe_min.y;

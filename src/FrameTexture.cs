@@ -53,6 +53,7 @@ public class FrameTexture : MonoBehaviour
 
     public void Rebuild()
     {
+        editor = !Application.isPlaying;
         if (only_horizontal)
         {
             RebuildHorizontal();
@@ -249,7 +250,7 @@ public class FrameTexture : MonoBehaviour
                     loc_scl_ = Vector3.zero;
 
                     ch.localScale = Vector3.zero;
-                    break;
+                    continue;
             }
 
             // Component-wise compare against the cached values avoids touching the Transform when
@@ -382,7 +383,7 @@ public class FrameTexture : MonoBehaviour
                     loc_scl_ = Vector3.zero;
 
                     ch.localScale = Vector3.zero;
-                    break;
+                    continue;
             }
 
             if (loc_scl_.x != loc_scl[i].x || loc_scl_.y != loc_scl[i].y || loc_scl_.z != loc_scl[i].z ||

@@ -106,10 +106,11 @@ public class MenuButton : MonoBehaviour
 
 	void OnEnable()
 	{
+		// The scale is captured on the first enable only, so a button disabled while pressed
+		// comes back at its true size.
+		if (cachedTransform == null)
+			originalScale = transform.localScale;
 		cachedTransform = transform;
-		// The scale is captured on every enable, so a button disabled while pressed keeps the
-		// shrunk scale as its new original.
-		originalScale = cachedTransform.localScale;
 		
 		buttonDown = false;
 		buttinakt ();
@@ -451,6 +452,7 @@ public class MenuButton : MonoBehaviour
 		// disable test
 		if (disabled) {
 			ChangeMaterial(MATERIAL_DISABLED);
+			prev_disabled = disabled;
 		} else {
 			// because some scripts activating the script
 			if (prev_disabled != disabled) {
@@ -583,10 +585,10 @@ public class MenuButton : MonoBehaviour
 				StartCoroutine(coHandleButtonPress());
 				releaseholder = false;
 				return;
-			} else if (Control.swipe == swipe_activate && Control.touching == gameObject && swipe_activate == Control.SWIPES.EVERYTHING && (Control.swipe == Control.SWIPES.DOWN_2_UP 
-				                                                                                      || Control.swipe == Control.SWIPES.LEFT_2_RIGHT 
-				                                                                                      || Control.swipe == Control.SWIPES.RIGHT_2_LEFT 
-				                                                                                      || Control.swipe == Control.SWIPES.UP_2_DOWN)) {
+			} else if (Control.touching == gameObject && swipe_activate == Control.SWIPES.EVERYTHING && (Control.swipe == Control.SWIPES.DOWN_2_UP 
+				                                                   || Control.swipe == Control.SWIPES.LEFT_2_RIGHT 
+				                                                   || Control.swipe == Control.SWIPES.RIGHT_2_LEFT 
+				                                                   || Control.swipe == Control.SWIPES.UP_2_DOWN)) {
 				StartCoroutine(coHandleButtonPress());
 				releaseholder = false;
 				return;

@@ -6,15 +6,17 @@ public class ComponentTests
 	static bool Active (string path) => GameObject.Find (path) != null;
 
 	// A one-finger swipe through Input; returns Control's reading on the frame of the release.
-	static Control.SWIPES Swipe (Vector2 from, Vector2 to)
+	static Control.SWIPES Swipe (Vector2 from, Vector2 to, GameObject over = null)
 	{
 		Input.SetTouch (true, from);
 		EngineHost.Run (0.1f);
+		Input.target = over;
 		Input.SetTouch (true, to);
 		EngineHost.Frame ();
 		Input.SetTouch (false, to);
 		for (int i = 0; i < 5 && !Control.touch_rel; i++)
 			EngineHost.Frame ();
+		Input.target = null;
 		return Control.swipe;
 	}
 
@@ -72,6 +74,16 @@ public class ComponentTests
 			Screen.height = h;
 			Assert.Equal (ar, AspectRatioObject.CalculateAspect ());
 		}
+		// In local mode the local start position is scaled (16:10 here), whatever the parent's place.
+		AspectRatioObject o = new GameObject ("piece").AddComponent<AspectRatioObject> ();
+		Transform parent = new GameObject ("parent").transform;
+		parent.position = new Vector3 (10, 0, 0);
+		o.transform.SetParent (parent, false);
+		o.transform.localPosition = new Vector3 (1, 2, 0);
+		o.transform_local = true;
+		o.pos_scale_16_10 = new Vector3 (2, 1, 1);
+		EngineHost.Frame ();
+		Assert.Equal (new Vector3 (2, 2, 0), o.transform.localPosition);
 		EngineHost.Reset ();
 	}
 
@@ -145,6 +157,14 @@ public class ComponentTests
 			Assert.Same (ft.tex, m.mainTexture);
 			Assert.Equal (10, p.GetComponent<Renderer> ().sortingOrder);
 		}
+		// Pieces past the ninth, or past the third in the three-part mode, collapse to nothing.
+		new GameObject ("extra").AddComponent<MeshRenderer> ().transform.SetParent (ft.transform, false);
+		ft.Rebuild ();
+		Assert.Equal (Vector3.zero, ft.transform.GetChild (9).localScale);
+		ft.only_horizontal = true;
+		ft.Rebuild ();
+		Assert.Equal (Vector3.zero, ft.transform.GetChild (3).localScale);
+		Assert.True (new Vector3 (0.25f, 1f / 3, 1) == ft.transform.GetChild (0).localScale);
 		Assert.Equal (0, Debug.errorCount);
 	}
 
@@ -161,6 +181,11 @@ public class ComponentTests
 		Assert.Equal (Control.SWIPES.NOTHING, Swipe (new Vector2 (300, 100), new Vector2 (1500, 1000)));
 		EngineHost.Frame ();
 		Assert.Equal (Control.SWIPES.NOTHING, Control.swipe);
+		// The map is open; its back button, set to take any swipe, fires on an upward one over it.
+		TestWorld.Find<MenuButton> ("map/btn_back").swipe_activate = Control.SWIPES.EVERYTHING;
+		Swipe (new Vector2 (900, 200), new Vector2 (900, 900), Host.Find ("map/btn_back"));
+		EngineHost.Run (0.5f);
+		Assert.True (Active ("main_menu") && !Active ("map"));
 	}
 
 	[Fact]
@@ -213,6 +238,17 @@ public class ComponentTests
 		sound.FlippedToggleMode = true;
 		EngineHost.Frame ();
 		Assert.True (Active ("options/btn_sound/on") && Active ("options/btn_music/on"));
+
+		// A button disabled for a while shows its normal face again once enabled.
+		MenuButton back = TestWorld.Find<MenuButton> ("options/btn_back");
+		FrameTexture face = TestWorld.Find<FrameTexture> ("options/btn_back/face");
+		back.texDisabled = new Texture2D (12, 12);
+		back.disabled = true;
+		EngineHost.Frame ();
+		Assert.Same (back.texDisabled, face.tex);
+		back.disabled = false;
+		EngineHost.Frame ();
+		Assert.Same (back.texNormal, face.tex);
 		Assert.Equal (0, Debug.errorCount);
 	}
 }
