@@ -586,9 +586,9 @@ public class MenuButton : MonoBehaviour
 				releaseholder = false;
 				return;
 			} else if (Control.touching == gameObject && swipe_activate == Control.SWIPES.EVERYTHING && (Control.swipe == Control.SWIPES.DOWN_2_UP 
-				                                                   || Control.swipe == Control.SWIPES.LEFT_2_RIGHT 
-				                                                   || Control.swipe == Control.SWIPES.RIGHT_2_LEFT 
-				                                                   || Control.swipe == Control.SWIPES.UP_2_DOWN)) {
+				                                                                                      || Control.swipe == Control.SWIPES.LEFT_2_RIGHT 
+				                                                                                      || Control.swipe == Control.SWIPES.RIGHT_2_LEFT 
+				                                                                                      || Control.swipe == Control.SWIPES.UP_2_DOWN)) {
 				StartCoroutine(coHandleButtonPress());
 				releaseholder = false;
 				return;
