@@ -223,8 +223,8 @@ public class MenuShopADs : MonoBehaviour {
 		
 		WWWForm form = new WWWForm();
 		
-		// Shares cnt with LoadImagesCoroutine, so tries already used there count against this
-		// limit too.
+		// Starts the tries again, as LoadImagesCoroutine may have used up the count they share.
+		cnt = 0;
 		while (string.IsNullOrEmpty(FacebookManager.user_id))
 		{
 			FacebookManager.Instance.GetUserData();
@@ -316,7 +316,7 @@ public class MenuShopADs : MonoBehaviour {
 				ShowStatusText(TextManager.Instance.GetLoc("@error_on_buy_ads"));
 			}
 		}
-		catch (UnityException)
+		catch (Exception)
 		{
 			ShowStatusText(TextManager.Instance.GetLoc("@error_on_buy_ads"));
 		}

@@ -101,6 +101,11 @@ public class WebCamPhotoCamera : MonoBehaviour
 		}
 	}
 
+	void OnDisable()
+	{
+		DeviceOrientationChange.OnOrientationChange -= OnOrientationChangeCode;
+	}
+
 	void Update()
 	{
 		if (canUpdate)
@@ -346,6 +351,13 @@ public class WebCamPhotoCamera : MonoBehaviour
 	public void OpenPictureSelector()
 	{
 		LoadLocalImages();
+		ShowButtons();
+
+		// A photo stops the camera, so the next photo needs it playing again.
+		if (devices.Length > 0)
+		{
+			webCamTexture.Play();
+		}
 
 		applyGreetingsPanel.SetActive(false);
 		takePhotoPanel.SetActive(false);
@@ -638,6 +650,8 @@ public class WebCamPhotoCamera : MonoBehaviour
 					{
 						psnui.ShowStatus(tgm.GetLoc("@error_on_image_loading"));
 					}
+
+					www.Dispose();
 				}
 
 				if (tempList.Count > 0)
@@ -698,12 +712,6 @@ public class WebCamPhotoCamera : MonoBehaviour
 
 				selfieImage.GetComponent<DragListener>().ReadDefaults();
 				scrollContent.gameObject.SetActive(false);
-
-				if (www != null)
-				{
-					www.Dispose();
-				}
-				www = null;
 			}
 			else
 			{
@@ -714,6 +722,12 @@ public class WebCamPhotoCamera : MonoBehaviour
 		{
 			psnui.ShowStatus(tgm.GetLoc("@error_on_image_loading"));
 		}
+
+		if (www != null)
+		{
+			www.Dispose();
+		}
+		www = null;
 	}
 
 	private void LoadLocalSelectedPhoto(string selectedSpriteName)

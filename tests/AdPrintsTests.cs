@@ -50,6 +50,23 @@ public class AdPrintsTests
 		Assert.Equal (0, Debug.errorCount);
 	}
 
+	// From the run-start panel, logged out: the shop's pictures give up, then buying logs in and buys.
+	[Fact]
+	public void BuyingFromTheRunStartPanelLogsInAndBuysAfterThePicturesGaveUp ()
+	{
+		SignedUp ();
+		TestWorld.Boot (("hearts", 1), ("tutorial_finished", 1), ("gems", 3));
+		Host.Tap ("main_menu/btn_play");
+		EngineHost.Run (4f);
+		Host.Tap ("GUICamera/lets_run/btn_starring_you");
+		EngineHost.Run (7f);
+		Host.Tap ("GUICamera/shop_ADs/content/btn_pack_1");
+		EngineHost.Run (5f);
+		Assert.Equal (1, PlayerPrefsM.gems);
+		Assert.True (Host.Find ("GUICamera/shop_ADs/dialog").activeSelf);
+		Assert.Equal (0, Debug.errorCount);
+	}
+
 	[Fact]
 	public void BuyingIsRefusedWithTooFewGemsOrNoInternet ()
 	{

@@ -103,6 +103,12 @@ public class SelfiesTests
 		Assert.StartsWith ("Saved", AN_PoupsProxy.lastShown);
 		Assert.True (cam.shareBtnGO.activeSelf);
 		Assert.False (cam.greetingsTextOnSelfie.gameObject.activeSelf);
+
+		// Back to the picker for another photo: the camera plays and the switch shows again.
+		Press (cam.backButton);
+		Assert.True (cam.scrollPanel.activeSelf);
+		Assert.True (cam.switchButton.activeSelf);
+		Assert.True (((WebCamTexture)cam.rawImage.material.mainTexture).isPlaying);
 		Assert.Equal (0, Debug.errorCount);
 	}
 

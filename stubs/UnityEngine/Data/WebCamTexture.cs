@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's WebCamTexture and WebCamDevice: a phone's back and front cameras,
-// and a texture that keeps its device and gives a blank picture.
+// and a texture that keeps its device and whether it plays, and gives a blank picture.
 namespace UnityEngine
 {
 	public struct WebCamDevice
@@ -25,7 +25,9 @@ namespace UnityEngine
 			deviceName = devices [0].name;
 		}
 
-		public void Play () { }
-		public void Stop () { }
+		public bool isPlaying { get; private set; }
+
+		public void Play () { isPlaying = true; }
+		public void Stop () { isPlaying = false; }
 	}
 }
