@@ -183,10 +183,10 @@ public class FacebookManager : MonoBehaviour {
 			}
 		}
 
-		// On a publish error, canPublish stays false, so the next TakeScreenshot asks for
-		// permission again.
-		if (!string.IsNullOrEmpty(result.Error)) {
-			message = "Error Response:\n" + result.Error;
+		// On a publish error or cancel, canPublish stays false and the queued share is dropped, so
+		// the next share asks for permission again.
+		if (!string.IsNullOrEmpty(result.Error) || result.Cancelled) {
+			message = string.IsNullOrEmpty(result.Error) ? "Login cancelled by Player" : "Error Response:\n" + result.Error;
 			if (param == "best" && mr != null) {
 				mr.SendMessage("ImageSharedError", message);
 			} else if (param == "result" && MenuResult.Instance != null) {
@@ -197,6 +197,8 @@ public class FacebookManager : MonoBehaviour {
 				msads.SendMessage("ImageSharedError", message);
 			}
 			canPublish = false;
+			next_action = string.Empty;
+			StopAllCoroutines();
 		} else {
 			canPublish = true;
 			GetUserData();
@@ -315,6 +317,7 @@ public class FacebookManager : MonoBehaviour {
 		// The JPEG bytes are taken before waiting on the server, so the image shows the frame at
 		// the moment of the call.
 		byte[] screenshot = tex.EncodeToJPG(80);
+		Destroy(tex);
 
 		if (PlayerDataManager.Instance != null) {
 			yield return StartCoroutine(PlayerDataManager.Instance.LoadShareUrlFromServer());
@@ -499,10 +502,10 @@ public class FacebookManager : MonoBehaviour {
 	
 	private void CallbackRefreshInviteFriends(IResult r) {
 		invitablefriends = r.RawResult;
-		// A reply of five characters or fewer is treated as empty and keeps the previous exclude
-		// list. Longer replies must contain a "data" list whose entries have an "installed" bool
-		// and an "id" string, or a cast throws.
-		if (invitablefriends != null && invitablefriends.Length > 5) {
+		// An error reply, or one of five characters or fewer, is treated as empty and keeps the
+		// previous exclude list. Longer replies must contain a "data" list whose entries have an
+		// "installed" bool and an "id" string, or a cast throws.
+		if (invitablefriends != null && invitablefriends.Length > 5 && string.IsNullOrEmpty(r.Error)) {
 			FriendSelectorExcludeIds = string.Empty;
 			Dictionary<string, object> _elems = Facebook.MiniJSON.Json.Deserialize(invitablefriends) as Dictionary<string, object>;
 			List<object> _datas = _elems["data"] as List<object>;

@@ -114,6 +114,7 @@ public class ImageCache : MonoBehaviour
             catch (Exception)
             {
             }
+            url.Dispose();
         }
         indl--;
     }
@@ -149,7 +150,8 @@ public class ImageCache : MonoBehaviour
         {
             Texture2D textFb2 = new Texture2D(64, 64);
             WWW url = null;
-            // An empty id skips the request and caches the placeholder picture under that id.
+            // An empty id skips the request; it and a failed request cache the placeholder picture
+            // under that id.
             if (!string.IsNullOrEmpty(userid))
             {
                 url = new WWW("https://graph.facebook.com/" + userid + "/picture?type=square");
@@ -158,7 +160,7 @@ public class ImageCache : MonoBehaviour
             
             try
             {
-                if (!string.IsNullOrEmpty(userid))
+                if (!string.IsNullOrEmpty(userid) && string.IsNullOrEmpty(url.error))
                 {
                     url.LoadImageIntoTexture(textFb2);
                 }
@@ -188,6 +190,8 @@ public class ImageCache : MonoBehaviour
             catch (Exception)
             {
             }
+            if (url != null)
+                url.Dispose();
         }
         indl--;
     }
@@ -209,7 +213,7 @@ public class ImageCache : MonoBehaviour
         
         try
         {
-            if (!string.IsNullOrEmpty(userid))
+            if (!string.IsNullOrEmpty(userid) && string.IsNullOrEmpty(url.error))
             {
                 url.LoadImageIntoTexture(textFb2);
             }

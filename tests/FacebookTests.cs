@@ -177,7 +177,7 @@ public class FacebookTests : IDisposable
 	[Fact]
 	public void SharingFromTheResultPostsAPhoto ()
 	{
-		User (Friend ("20", "Ann", 3000));
+		User (Friend ("20", "Ann", 3000), ",'cancel_publish':true");
 		TestWorld.Boot (("hearts", 1), ("gems", 3), ("facebook_first_login", 1), ("tutorial_finished", 1));
 		EngineHost.Run (3f);
 		Host.Tap ("main_menu/btn_play");
@@ -191,6 +191,16 @@ public class FacebookTests : IDisposable
 		FB.API ("me/scores", HttpMethod.GET, r => scores = r.RawResult);
 		EngineHost.Run (0.1f);
 		Assert.Contains ("\"score\":" + PlayerPrefs.GetInt ("best_score"), scores);
+
+		// The player declines to let the game post: nothing is posted, nothing asks again, and the share stays.
+		Host.Tap ("game_result/btn_share");
+		EngineHost.Run (1f);
+		Assert.Empty (FB.photos);
+		Assert.Empty (FacebookManager.Instance.next_action);
+		Assert.True (MenuResult.Instance.btn_share.activeSelf);
+		// Then allows it. (The error's Close of the hidden status popup has no receiver.)
+		User (Friend ("20", "Ann", 3000));
+		Debug.errorCount = 0;
 		Host.Tap ("game_result/btn_share");
 		EngineHost.Run (1f);
 		Assert.Single (FB.photos);

@@ -59,7 +59,8 @@ namespace Facebook.Unity {
 
 		// Stand-in only: the local user's file, e.g. {"id","name","first_name","last_name","score",
 		// "friends":[{"id","name","installed","score"}], "requests":[{"id","from":{"id","name"},"data",
-		// "application":{"namespace"}}], "cancel_app_requests":false}. No file: log-in is cancelled.
+		// "application":{"namespace"}}], "cancel_app_requests":false, "cancel_publish":false}. No file:
+		// log-in is cancelled.
 		public static string userFile = Environment.GetEnvironmentVariable("FB_USER_FILE");
 		public static readonly List<SentRequest> sentRequests = new List<SentRequest>();
 		public static readonly List<Photo> photos = new List<Photo>();
@@ -85,7 +86,10 @@ namespace Facebook.Unity {
 		}
 
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
-			LogIn(permissions, callback);
+			// A logged-in user whose file has "cancel_publish" when asked cancels the publish dialog and
+			// stays logged in.
+			if (IsLoggedIn && true.Equals(LoadUser()?.GetValueOrDefault("cancel_publish"))) Answer(callback, new FBResult { Cancelled = true, RawResult = "{\"cancelled\":true}" });
+			else LogIn(permissions, callback);
 		}
 
 		// Stand-in only: signs out; the next log-in reads the file again.
