@@ -162,6 +162,9 @@ public class MenuResult : MonoBehaviour
 		trgscore += addscore;
 
 		PlayerPrefs.SetInt ("previous_score", allscore);
+		if (best < allscore) {
+			won_or_best_score = true;
+		}
 		PlayerPrefsM.setInt ("coins", PlayerPrefsM.coins + gold);
 
 		for (int i = 0; i < friends.Length; ++i) {

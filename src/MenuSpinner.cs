@@ -154,15 +154,6 @@ public class MenuSpinner : MonoBehaviour {
 			is_bought_spin = true;
 		}
 		
-		// Only the first spin of this opening saves the time; later spins are paid respins.
-		if(!was_free_spin) {
-			spin_dt = UnbiasedTime.Instance.Now();
-			PlayerPrefs.SetString("spin_dt", spin_dt.ToString());
-			PlayerPrefs.Save();
-		}
-		
-		was_free_spin = true;
-		
 		if(!is_bought_spin && world_time == DateTime.MinValue) {
 			
 			if (!Util.IsInternetConnection())
@@ -172,7 +163,27 @@ public class MenuSpinner : MonoBehaviour {
 				return;
 			}
 			
+			// The connection came back after the wheel opened, so the last spin's day is checked now.
+			world_time = UnbiasedTime.Instance.Now();
+			if (world_time == DateTime.MinValue)
+			{
+				popup_status.ShowStatus(TextManager.Instance.GetLoc("@time_is_syncing_with_server"));
+				return;
+			}
+			freespin = (world_time.Subtract(spin_dt).Days > 0);
+			btn_free.SetActive(freespin);
+			btn_buy.SetActive(!freespin);
+			if (!freespin) return;
 		}
+		
+		// Only the first spin of this opening saves the time; later spins are paid respins.
+		if(!was_free_spin) {
+			spin_dt = UnbiasedTime.Instance.Now();
+			PlayerPrefs.SetString("spin_dt", spin_dt.ToString());
+			PlayerPrefs.Save();
+		}
+		
+		was_free_spin = true;
 		
 		spin_dt = UnbiasedTime.Instance.Now();
 		

@@ -115,12 +115,12 @@ public class MissionManager : MonoBehaviour {
 		for(int i=0; i<mission_cnt.Length; i++) {
 			mission_cnt[i] = 	PlayerPrefs.GetInt("mission_cnt_" + i, 0);
 			mission_state[i] =  PlayerPrefs.GetInt("mission_state_" + i, 0);
-			if (mission_state[i] == STATE_ACTIVE) {
+			if (mission_state[i] == STATE_ACTIVE || mission_state[i] == STATE_FINISHED) {
 				num_active_missions ++;
 			}
 		}
-		// Tops up to three active missions. awaked is still false, so the SyncBack calls inside do
-		// nothing until the single save below.
+		// Tops up to three active or finished missions. awaked is still false, so the SyncBack
+		// calls inside do nothing until the single save below.
 		ActivateMissions(true, num_active_missions);
 		awaked = true;
 		SyncBack();
@@ -185,11 +185,11 @@ public class MissionManager : MonoBehaviour {
 	
 	void GetFreeMission() {
 		// Ids 0..56 are handed out in order. After that, ids are drawn at random from 57..76,
-		// since the upper bound is exclusive. The draw skips the mission just ended and the three
-		// slotted ones, so at least one other id must remain.
+		// since the upper bound is exclusive. The draw skips the mission just ended, the three
+		// slotted ones and any active or finished one, so at least one other id must remain.
 		if (biggest_mission_idx > 56) {
 			int id = UnityEngine.Random.Range(57, mission_cnt.Length);
-			while (previous_mission_id == id || mission_lines[0] == id || mission_lines[1] == id || mission_lines[2] == id) {
+			while (previous_mission_id == id || mission_lines[0] == id || mission_lines[1] == id || mission_lines[2] == id || mission_state[id] == STATE_ACTIVE || mission_state[id] == STATE_FINISHED) {
 				id = UnityEngine.Random.Range(57, mission_cnt.Length);
 			}
 			mission_state[id] = STATE_ACTIVE;

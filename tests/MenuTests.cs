@@ -114,7 +114,7 @@ public class MenuTests
 	[Fact]
 	public void MissionsCollectSkipAndRankReward ()
 	{
-		// Mission 0 finished, 1 and 2 running (3 is added); one star short of rank 2.
+		// Mission 0 finished, 1 and 2 running; one star short of rank 2.
 		TestWorld.Boot (("biggest_mission_idx", 3), ("mission_state_0", 2), ("mission_cnt_0", 1),
 			("mission_state_1", 1), ("mission_state_2", 1), ("collected_stars", 2), ("coins", 1000));
 		Host.Tap ("main_menu/btn_showmissions");
@@ -168,11 +168,17 @@ public class MenuTests
 		Host.Tap ("popup_gem/btn_back");
 		Host.Tap ("luckyspin/btn_back");
 
+		// Days later, offline: the refused free spin is still there once the connection is back.
+		PlayerPrefs.SetString ("spin_dt", DateTime.Now.AddDays (-2).ToString ());
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Host.Tap ("main_menu/btn_luckyspin");
 		Host.Tap ("luckyspin/btn_spinfree");
 		Assert.Equal (Loc ("@no_internet_lucky_spin"), Status ());
 		Assert.Equal (0, PlayerPrefs.GetInt ("last_won_idx"));
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Host.Tap ("luckyspin/btn_back");
+		Host.Tap ("main_menu/btn_luckyspin");
+		Assert.True (Active ("luckyspin/btn_spinfree"));
 		Assert.Equal (0, Debug.errorCount);
 	}
 
@@ -307,6 +313,12 @@ public class MenuTests
 		Assert.Equal (2, ms.getCollectedStars ());
 		Assert.Equal (MissionManager.STATE_SKIPPED, PlayerPrefs.GetInt ("mission_state_0"));
 		Assert.Equal (5, PlayerPrefs.GetInt ("biggest_mission_idx"));
+
+		// Late game: the top-up at launch draws from 57..76 and leaves finished and active ones be.
+		TestWorld.Boot (("biggest_mission_idx", 77), ("mission_state_71", 2), ("mission_cnt_71", 10),
+			("mission_state_72", 1), ("mission_cnt_72", 2));
+		ms = MissionManager.Instance;
+		Assert.Equal ((2, 10, 2), (ms.getMissionState (71), ms.getMissionCnt (71), ms.getMissionCnt (72)));
 	}
 
 	[Fact]
