@@ -467,7 +467,7 @@ public static partial class Scenes
 		go.AddComponent<Objects> ().type = type;
 	}
 
-	// A floating platform: its collider, then its picture as the first child.
+	// A floating platform: its collider, then its picture as the first child, its disappear effect.
 	static GameObject Platform (string name, Transform parent, Vector3 local)
 	{
 		GameObject go = Obj (name, parent);
@@ -475,7 +475,10 @@ public static partial class Scenes
 		go.AddComponent<BoxCollider2D> ().size = new Vector2 (4, 0.5f);
 		go.AddComponent<AudioSource> ();
 		Spr ("gfx", go.transform, Vector3.zero);
-		go.AddComponent<FloatingPlatform> ().disappear_timer = 3;
+		FloatingPlatform fp = go.AddComponent<FloatingPlatform> ();
+		fp.disappear_timer = 3;
+		fp.disappear_destroy = Fx ("disappear_effect", go.transform);
+		fp.sfx_disappear = Clip ("sfx_disappear");
 		return go;
 	}
 

@@ -213,11 +213,11 @@ public class Enemy : MonoBehaviour {
 					cachedTransform.DOLocalMove(end_point, move_time, false).SetLoops(-1, LoopType.Yoyo);
 				}
 				else {
-					// One-shot movement runs 20 units along the start-to-end direction over 20 ×
-					// move_time, giving the same speed per unit as the looped case.
+					// One-shot movement runs 20 units on from where it is, along the start-to-end
+					// direction, over 20 × move_time, giving the same speed per unit as the looped case.
 					Vector3 dirVector = (end_point-start_point).normalized;
 					dirVector *= 20;
-					cachedTransform.DOLocalMove(dirVector, move_time*20, false);
+					cachedTransform.DOLocalMove(cachedTransform.localPosition + dirVector, move_time*20, false);
 				}
 			}
 		}

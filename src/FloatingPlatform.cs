@@ -38,11 +38,15 @@ public class FloatingPlatform : MonoBehaviour {
 				}
 				transform.GetChild(0).GetComponent<Renderer>().enabled = false;
 				GetComponent<Collider2D>().isTrigger = true;
-				// Rewriting the player's grounded state this frame keeps the player from dropping
-				// before the destroy takes effect.
+				// The collider and this script stop now, so the hidden platform neither catches nor
+				// holds the player while its sound and effect play out before the destroy.
+				GetComponent<Collider2D>().enabled = false;
+				enabled = false;
+				// Rewriting the player's grounded state once more keeps the player from dropping in
+				// the frame the platform goes.
 				act = true;
 				
-				Destroy(gameObject);
+				Destroy(gameObject, 2f);
 			}
 		}
 		

@@ -161,9 +161,11 @@ public class FollowCamera : MonoBehaviour
             pos = bg_prefabs[i].localPosition;
             // A tile that scrolls past -27.3 is placed 27.3 past the current last tile and becomes
             // the new last, so the tiles cycle without gaps as long as that width matches the tile
-            // spacing.
+            // spacing. A last tile earlier in the array has had this frame's shift already, so the
+            // placed tile does not take it twice.
             if (pos.x < -27.3f) {
                 pos.x = last_bg_pref.localPosition.x + 27.3f;
+                if (Array.IndexOf(bg_prefabs, last_bg_pref) < i) pos.x -= dlt * speed_bg_prefabs;
                 last_bg_pref = bg_prefabs[i];
             }
             // Each layer shifts by dlt times its own speed; a smaller speed makes the layer appear
@@ -182,6 +184,7 @@ public class FollowCamera : MonoBehaviour
             if (pos.x < -20f) {
                 back_prefab_bgs[i].OnRelocate();
                 pos.x = last_back_pref.localPosition.x + 10.24f;
+                if (Array.IndexOf(back_prefab_bgs, last_back_pref.GetComponent<BGsTextureSwitcher>()) < i) pos.x -= dlt * speed_back_prefabs;
                 last_back_pref = back_prefab_bgs[i].cachedTransform;
             }
             pos.x += dlt * speed_back_prefabs ;
@@ -197,6 +200,7 @@ public class FollowCamera : MonoBehaviour
             if (pos.x < -15f) {
                 mid_prefabs[i].OnRelocate();
                 pos.x = last_mid_pref.localPosition.x + 5.12f;
+                if (Array.IndexOf(mid_prefabs, last_mid_pref.GetComponent<BGsTextureSwitcher>()) < i) pos.x -= dlt * speed_mid_prefabs;
                 last_mid_pref = mid_prefabs[i].cachedTransform;
             }
             pos.x += dlt * speed_mid_prefabs ;
@@ -212,6 +216,7 @@ public class FollowCamera : MonoBehaviour
             if (pos.x < -15f) {
                 fore_prefabs[i].OnRelocate();
                 pos.x = last_fore_pref.localPosition.x + 7.68f;
+                if (Array.IndexOf(fore_prefabs, last_fore_pref.GetComponent<BGsTextureSwitcher>()) < i) pos.x -= dlt * speed_fore_prefabs;
                 last_fore_pref = fore_prefabs[i].cachedTransform;
             }
             pos.x += dlt * speed_fore_prefabs ;

@@ -179,8 +179,9 @@ public class MenuPizzaScratchers : MonoBehaviour
 			wonTextS.gameObject.SetActive (true);
 			prizeText.gameObject.SetActive (true);
 			prizeTextS.gameObject.SetActive (true);
-			// Up to three boosters are queued; a prize beyond three is not queued.
-			for (int i = 0; i < boostersToApply.Length; i++) {
+			// Up to three boosters are queued; a prize beyond three is not queued. The gem is given
+			// below, at once, so it takes no booster's place.
+			for (int i = 0; i < boostersToApply.Length && presents [pizzaNum].sprite != gemSprite; i++) {
 				if (string.IsNullOrEmpty (boostersToApply [i])) {
 					boostersToApply [i] = presents [pizzaNum].sprite.name;
 					break;

@@ -44,7 +44,7 @@ public class Objects : MonoBehaviour
 
     /// <summary>
     /// Also checked while staying in the trigger, so an object can still fire if the player was
-    /// dead or flying on entry. activated keeps it to one use.
+    /// dead or flying on entry, or rising onto a spring. activated keeps it to one use.
     /// </summary>
     void OnTriggerStay2D(Collider2D other)
     {
@@ -53,7 +53,8 @@ public class Objects : MonoBehaviour
 
     void CheckCollision(Collider2D other)
     {
-        if (!activated && other.gameObject == pl.gameObject && !pl.isDead && !pl.isFly())
+        if (!activated && other.gameObject == pl.gameObject && !pl.isDead && !pl.isFly()
+            && (type != Objtypes.SPRING || pl.body.velocity.y <= 0))
         {
             if (gfx_model != null && anm_activate != null)
             {

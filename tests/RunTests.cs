@@ -112,6 +112,57 @@ public class RunTests
 		Assert.False (p.isDead);
 		EngineHost.Run (2.5f);
 		Assert.True (p.isDead);
+		// The background strips' tiles, laid again ahead as they scroll out, keep their spacing.
+		FollowCamera fc = Object.FindObjectOfType<FollowCamera> ();
+		foreach (var (tiles, width) in new[] { (fc.back_prefab_bgs, 10.24f), (fc.mid_prefabs, 5.12f), (fc.fore_prefabs, 7.68f) }) {
+			float[] x = System.Array.ConvertAll (tiles, t => t.transform.localPosition.x);
+			System.Array.Sort (x);
+			for (int i = 1; i < x.Length; i++)
+				Assert.InRange (x [i] - x [i - 1], width - 0.01f, width + 0.01f);
+		}
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void SpringLaunchesOverACarThatDrivesOnFromWhereItIs ()
+	{
+		Player p = StartRun ();
+		// The objects piece laid at the player, its police car driving one way toward him
+		Enemy car = Game.Instance.pieces [3].transform.Find ("police_car").GetComponent<Enemy> ();
+		car.can_move = true;
+		car.looped = false;
+		car.end_point = new Vector3 (-1, 0, 0);
+		GameObject piece = (GameObject)Object.Instantiate (Game.Instance.pieces [3], new Vector3 (p.transform.position.x, 0, 0), Quaternion.identity);
+		// Rising onto the spring, then falling on it
+		Input.SetKey (KeyCode.Space, true);
+		EngineHost.Run (0.08f);
+		Input.SetKey (KeyCode.Space, false);
+		EngineHost.Run (0.6f);
+		Assert.True (p.transform.position.y > 0);
+		Vector3 at = piece.transform.Find ("police_car").localPosition;
+		Assert.True (at.x < 15 && at.y == -3.8f);
+		Assert.Equal (0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void SaveCloudCatchesThePlayerAndPlaysOutItsGoing ()
+	{
+		Player p = StartRun ();
+		// A save cloud laid under the falling player, as after a teleport
+		Input.SetKey (KeyCode.Space, true);
+		EngineHost.Run (0.5f);
+		Input.SetKey (KeyCode.Space, false);
+		EngineHost.Run (0.6f);
+		GameObject cloud = (GameObject)Object.Instantiate (Game.Instance.save_cloud, p.transform.position + new Vector3 (2, -1.5f, 0), Quaternion.identity);
+		ParticleSystem fx = cloud.GetComponent<FloatingPlatform> ().disappear_destroy;
+		EngineHost.Run (0.3f);
+		Assert.True (p.isGrounded);
+		// 3 s after the landing it hides, its effect playing on until it is destroyed
+		EngineHost.Run (3.2f);
+		Assert.True (fx != null && fx.isPlaying);
+		Assert.False (cloud.GetComponentInChildren<SpriteRenderer> ().enabled);
+		EngineHost.Run (2f);
+		Assert.True (cloud == null);
 		Assert.Equal (0, Debug.errorCount);
 	}
 
@@ -199,6 +250,19 @@ public class RunTests
 		Assert.False (p.menumode);
 		Assert.True (ChallengeManager.Instance.challengeAspect.activeSelf);
 		Assert.True (p.isMagnet () && p.isShield ());
+		// With seed 9 a gem lies under card 4, besides magnet (1), shield (3) and lucky charm (5):
+		// the gem is paid at once, and all three boosters on Back.
+		Hud.Instance.ShowStartMenu ();
+		Random.InitState (9);
+		Host.Tap ("GUICamera/lets_run/btn_pizza");
+		Host.Tap ("GUICamera/pizza_scratchers(Clone)/card_1/pizza");
+		foreach (string card in new[] { "4", "3", "5" }) {
+			Host.Tap ("GUICamera/pizza_scratchers(Clone)/btn_try_again");
+			Host.Tap ("GUICamera/pizza_scratchers(Clone)/card_" + card + "/pizza");
+		}
+		Assert.Equal (4, PlayerPrefs.GetInt ("gems"));
+		Host.Tap ("GUICamera/pizza_scratchers(Clone)/btn_back");
+		Assert.Equal (1, PlayerPrefs.GetInt ("lucky"));
 		Assert.Equal (0, Debug.errorCount);
 	}
 
