@@ -2204,10 +2204,10 @@ public class Player : MonoBehaviour
         {
             canShoot = true;
         }
-        else
+        else if (!menumode)
         {
-            // With no shots left, a shot costs 250 coins. If the player cannot pay, the game
-            // pauses and opens the gold popup.
+            // With no shots left, a shot costs 250 coins (none is bought in the menu, where none
+            // fires). If the player cannot pay, the game pauses and opens the gold popup.
             bool isBought500 = ShopManager.ModCoins(-250);
             if (isBought500)
             {
