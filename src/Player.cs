@@ -1070,7 +1070,7 @@ public class Player : MonoBehaviour
         else if (null != GamePadChecker.Instance && GamePadChecker.Instance.isConnected)
         {
             jump_pressed |= (Input.GetAxis("Vertical") > 0.0f || Input.GetButtonDown("Jump"));
-            jump_hold = (Input.GetAxis("Vertical") > 0.0f || Input.GetButtonDown("Jump"));
+            jump_hold = (Input.GetAxis("Vertical") > 0.0f || Input.GetButton("Jump"));
         }
         else
         {

@@ -303,6 +303,10 @@ public class RunTests
 		EngineHost.Run (1f);
 		Assert.True (GamePadChecker.Instance.isConnected);
 		Assert.True (p.transform.position.y > 4);
+		Input.SetAxis ("Vertical", 0);
+		Input.SetButton ("Jump", true);
+		EngineHost.Run (1f);
+		Assert.True (p.transform.position.y > 4);
 		Input.SetButton ("Fire", true);
 		EngineHost.Frame ();
 		Assert.Equal ("4", Hud.Instance.shoots.text);

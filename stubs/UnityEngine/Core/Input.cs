@@ -96,6 +96,7 @@ namespace UnityEngine
 		public static Touch GetTouch (int index) => frameTouches [index];
 
 		public static float GetAxis (string axisName) => axes.TryGetValue (axisName, out float v) ? v : 0f;
+		public static bool GetButton (string buttonName) => frameButtons.Contains (buttonName);
 		public static bool GetButtonDown (string buttonName) => frameButtons.Contains (buttonName) && !lastButtons.Contains (buttonName);
 
 		public static string[] GetJoystickNames () => (string[])joystickNames.Clone ();
