@@ -1369,9 +1369,9 @@ public class Player : MonoBehaviour
 
     public void EnemyJump()
     {
-        Vector2 pos = body.velocity;
-        pos.y = jump_enemy;
-        body.velocity = pos;
+        Vector2 velocity = body.velocity;
+        velocity.y = jump_enemy;
+        body.velocity = velocity;
         PlaySound(sfx_enemy_kill);
 
         ++enemy_cnt;
@@ -1450,14 +1450,14 @@ public class Player : MonoBehaviour
         }
 		isDead = true;
 
-		var pos = body.velocity;
+		var velocity = body.velocity;
         
         if (!shooting_mode)
         {
-            pos.x = 0;
-            pos.y = -2;
+            velocity.x = 0;
+            velocity.y = -2;
         }
-        body.velocity = pos;
+        body.velocity = velocity;
 		ground_timer = 0.3f;
 
         anm = newanim;
@@ -1527,16 +1527,16 @@ public class Player : MonoBehaviour
             return;
         }
         
-        var pos = body.velocity;
+        var velocity = body.velocity;
 
         if (!shooting_mode)
         {
-            pos.x = 0;
+            velocity.x = 0;
         }
         
         newanim = anm_enemy_dead.name;
         isDead = true;
-        body.velocity = pos;
+        body.velocity = velocity;
         ground_timer = 0.3f;
 
         RemoveGem(death_from);
@@ -1840,7 +1840,7 @@ public class Player : MonoBehaviour
             }
         }
 
-        var pos = body.velocity;
+        var velocity = body.velocity;
 
         // The early return freezes timers, speed and animation while dying.
         if (timer_dead > 0)
@@ -1858,8 +1858,8 @@ public class Player : MonoBehaviour
             }
             
             timer_dead -= Time.deltaTime;
-            pos.y -= pos.y * Time.deltaTime * 10.0f;
-            body.velocity = pos;
+            velocity.y -= velocity.y * Time.deltaTime * 10.0f;
+            body.velocity = velocity;
 
             if (isDead && gfx_magnet_effect != null)
             {
@@ -1986,7 +1986,7 @@ public class Player : MonoBehaviour
                 if (cachedTransform.position.y < 5.0f + SHOOT_OFFSET_Y) {
                    // Pulls the player toward a height of 2 while flying. For example, at y = 0 the
                    // vertical speed is set to 10.
-                   pos.y = (2.0f + SHOOT_OFFSET_Y - cachedTransform.position.y) * 5;
+                   velocity.y = (2.0f + SHOOT_OFFSET_Y - cachedTransform.position.y) * 5;
                 }
                 speed = Constants.SHOOTING_SPEED;
             }
@@ -1994,7 +1994,7 @@ public class Player : MonoBehaviour
             {
                 if (cachedTransform.position.y < 5)
                 {
-                    pos.y = (2 - cachedTransform.position.y) * 5;
+                    velocity.y = (2 - cachedTransform.position.y) * 5;
                 }
                 speed = ctrl_current.jet_flyspeed;
             }
@@ -2065,7 +2065,7 @@ public class Player : MonoBehaviour
             }
         }
 
-        pos.x = speed;
+        velocity.x = speed;
         distance = cachedTransform.position.x - strx;
 
         if (shooting_mode && bosswilldown)
@@ -2084,7 +2084,7 @@ public class Player : MonoBehaviour
         }
 
         float shoot_offset_y = shooting_mode ? SHOOT_OFFSET_Y : 0.0f;
-        body.velocity = pos;
+        body.velocity = velocity;
         if (cachedTransform.position.y - shoot_offset_y < -15.0f)
         {
             isDead = true;
