@@ -1798,18 +1798,18 @@ public class Player : MonoBehaviour
         {
             if (!isDead && isGrounded)
             {
-                float aat = 1;
+                float run_phase = 1;
                 if (gfx_model.GetComponent<Animation>())
-                    aat = gfx_model.GetComponent<Animation>()[anm_run.name].time / gfx_model.GetComponent<Animation>()[anm_run.name].clip.length;
+                    run_phase = gfx_model.GetComponent<Animation>()[anm_run.name].time / gfx_model.GetComponent<Animation>()[anm_run.name].clip.length;
                 // The run clip's normalized time, minus whole loops and scaled to 0..12, picks two
                 // footfalls per loop at 3.5 and 9.25. stepcnt records which one already fired. A
                 // value of 2 after being airborne lets the first footfall fire next.
-                int iaat = (int)aat;
-                aat = aat - iaat;
-                aat *= 12;
+                int whole_loops = (int)run_phase;
+                run_phase = run_phase - whole_loops;
+                run_phase *= 12;
                 if (stepcnt == 1)
                 {
-                    if (aat > 9.25f)
+                    if (run_phase > 9.25f)
                     {
                         effect_run.Play();
                         if (isGiant())
@@ -1822,7 +1822,7 @@ public class Player : MonoBehaviour
                 }
                 else
                 {
-                    if (aat > 3.5f && aat < 9.25f)
+                    if (run_phase > 3.5f && run_phase < 9.25f)
                     {
                         effect_run.Play();
                         if (isGiant())
