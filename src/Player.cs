@@ -1018,7 +1018,7 @@ public class Player : MonoBehaviour
         }
     }
 
-    void FixedUpdate2()
+    void UpdateTeleport()
     {
         if (timer_teleport > 0)
         {
@@ -1774,7 +1774,7 @@ public class Player : MonoBehaviour
             return;
         }
 
-        FixedUpdate2();
+        UpdateTeleport();
 
         if (ground_timer > 0)
         {
