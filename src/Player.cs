@@ -773,8 +773,7 @@ public class Player : MonoBehaviour
 
             for (int i = 0; i < Game.Instance.shoot_objects.Count; ++i)
             {
-                GameObject go = Game.Instance.shoot_objects[i];
-                Destroy(go);
+                Destroy(Game.Instance.shoot_objects[i]);
             }
             Game.Instance.shoot_objects.Clear();
 
