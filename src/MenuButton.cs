@@ -147,10 +147,10 @@ public class MenuButton : MonoBehaviour
 				newTex = texDisabled;
 			
 				if (newTex != null) {
-					FrameTexture flc = GetComponentInChildren<FrameTexture>();
-					if (flc != null && flc.isOk()) {
-						flc.tex = newTex;
-						flc.Rebuild ();
+					FrameTexture frameTexture = GetComponentInChildren<FrameTexture>();
+					if (frameTexture != null && frameTexture.isOk()) {
+						frameTexture.tex = newTex;
+						frameTexture.Rebuild ();
 					}
 				}
 			}
