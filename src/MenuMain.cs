@@ -510,7 +510,7 @@ public class MenuMain : MonoBehaviour {
 					pi = 4;
 
 				if(i >= scoreitems.Count) {
-					scoreitems.Add((GameObject)Instantiate(prefab_scoreitems[pi]));
+					scoreitems.Add(Instantiate(prefab_scoreitems[pi]));
 				}
 				GameObject item = scoreitems[i];
 
@@ -600,7 +600,7 @@ public class MenuMain : MonoBehaviour {
 	}
 
 	void ShowSelfies() {
-		selfies_manager = (GameObject)Instantiate(selfies_manager_pref);
+		selfies_manager = Instantiate(selfies_manager_pref);
 		selfies_manager.transform.position = selfies_manager_pref.transform.position;
 		selfies_manager.SetActive(true);
 		var pcam = selfies_manager.GetComponentInChildren<WebCamPhotoCamera>();
@@ -612,7 +612,7 @@ public class MenuMain : MonoBehaviour {
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam))
 		{
-			selfies_manager = (GameObject)Instantiate(selfies_manager_pref);
+			selfies_manager = Instantiate(selfies_manager_pref);
 			selfies_manager.transform.position = selfies_manager_pref.transform.position;
 			selfies_manager.SetActive(true);
 			var pcam = selfies_manager.GetComponentInChildren<WebCamPhotoCamera>();
@@ -630,7 +630,7 @@ public class MenuMain : MonoBehaviour {
 				popupStatus.ShowStatus(TextManager.Instance.GetLoc("@time_is_syncing_with_server"));
 				return;
 			}
-			GameObject rewardButton = (GameObject)Instantiate(daily_reward_prefab);
+			GameObject rewardButton = Instantiate(daily_reward_prefab);
 			rewardButton.transform.parent = this.transform.parent;
 			rewardButton.transform.localPosition = daily_reward_prefab.transform.localPosition;
 			MenuDailyBonus bonus_button = rewardButton.GetComponent<MenuDailyBonus>();
@@ -647,7 +647,7 @@ public class MenuMain : MonoBehaviour {
 	void ShowRateMePopup() {
 		// Reset before showing so the prompt appears once per request.
 		PlayerPrefsM.setInt ("show_rate_me", 0);
-		GameObject rateMeButton = (GameObject)Instantiate(rate_me_prefab);
+		GameObject rateMeButton = Instantiate(rate_me_prefab);
 		rateMeButton.transform.parent = this.transform.parent;
 		rateMeButton.transform.localPosition = rate_me_prefab.transform.localPosition;
 		MenuRateMe rate_me_button = rateMeButton.GetComponent<MenuRateMe>();
