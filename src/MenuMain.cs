@@ -373,8 +373,7 @@ public class MenuMain : MonoBehaviour {
 		PlayerPrefs.SetString("tip_localized", TextManager.Instance.GetLoc("@tip"));
 		PlayerPrefs.SetInt("LoadingStartPlayed", 0);
 		PlayerPrefs.Save();
-		AsyncOperation loading = Application.LoadLevelAsync("loading");
-		yield return loading;
+		yield return Application.LoadLevelAsync("loading");
 		
 	}
 
