@@ -327,49 +327,49 @@ public class MenuResult : MonoBehaviour
 	/// </summary>
 	void FixedUpdate ()
 	{
-		bool done = false;
+		bool score_moved = false;
 		for (int i = 0; i <= (trgscore - score) / 750; ++i) {
 			if (score < trgscore - 100) {
 				score += 100;
-				done = true;
+				score_moved = true;
 			}
 		}
-		if (!done)
+		if (!score_moved)
 			score = trgscore;
 
-		bool gone = false;
+		bool distance_moved = false;
 		for (int i = 0; i <= (trgdistance - distance) / 100; ++i) {
 			if (distance < trgdistance - 10) {
 				distance += 10;
-				gone = true;
+				distance_moved = true;
 			}
 		}
-		if (state > 0 && !gone)
+		if (state > 0 && !distance_moved)
 			distance = trgdistance;
 
-		bool bgone = false;
+		bool bonus_moved = false;
 		for (int i = 0; i <= (trgbonus - bonus) / 50; ++i) {
 			if (bonus < trgbonus - 10) {
 				bonus += 10;
-				bgone = true;
+				bonus_moved = true;
 			}
 		}
-		if (state > 1 && !bgone)
+		if (state > 1 && !bonus_moved)
 			bonus = trgbonus;
 
 
-		bool ggone = false;
+		bool gold_moved = false;
 		for (int i = 0; i <= (trggold - gold) / 350; ++i) {
 			if (gold < trggold - 50) {
 				gold += 50;
-				ggone = true;
+				gold_moved = true;
 			}
 		}
-		if (state > 2 && !ggone)
+		if (state > 2 && !gold_moved)
 			gold = trggold;
 
 		// Stages advance only once the score has stopped moving, so each part is counted in turn.
-		if (!done) {
+		if (!score_moved) {
 			switch (state) {
 			case 0:
 				// Capped at allscore so the shown score never overshoots the stored total.
