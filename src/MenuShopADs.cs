@@ -370,26 +370,26 @@ public class MenuShopADs : MonoBehaviour {
 		// Moves the menu content back on z so the share card shows in front of it.
 		content_go.transform.localPosition = new Vector3(0, 0, -40);
 		
-		StarringYouAdFbShare  friends = share_go.GetComponent<StarringYouAdFbShare>();
+		StarringYouAdFbShare  share_card = share_go.GetComponent<StarringYouAdFbShare>();
 		
-		string fb_name_super = FacebookManager.first_name;
-		string fb_name_super2 = FacebookManager.last_name;
+		string fb_name = FacebookManager.first_name;
+		string fb_last_name = FacebookManager.last_name;
 		
 		// Each name is cut to 15 characters plus "..." and they sit on two lines, first name above
 		// last name.
-		if(fb_name_super.Length > 15)
-		fb_name_super = fb_name_super.Substring(0, 15) + "...";
+		if(fb_name.Length > 15)
+		fb_name = fb_name.Substring(0, 15) + "...";
 		
-		fb_name_super += "\n";
+		fb_name += "\n";
 		
-		if(fb_name_super2.Length > 15)
-		fb_name_super += fb_name_super2.Substring(0, 15) + "...";
-		else fb_name_super += fb_name_super2;
+		if(fb_last_name.Length > 15)
+		fb_name += fb_last_name.Substring(0, 15) + "...";
+		else fb_name += fb_last_name;
 		
-		for(int i = 0; i < friends.users_pics.Length; i++)
+		for(int i = 0; i < share_card.users_pics.Length; i++)
 		{
-			friends.fb_names[i].text = fb_name_super;
-			ImageCache.Instance.GetImage(FacebookManager.user_id, friends.users_pics[i].GetComponent<Renderer>().material);
+			share_card.fb_names[i].text = fb_name;
+			ImageCache.Instance.GetImage(FacebookManager.user_id, share_card.users_pics[i].GetComponent<Renderer>().material);
 		}
 		
 		dialog_text.text = string.Format(TextManager.Instance.GetLoc("@selected_inform_your_friends_to_collect_with_you"), num);
