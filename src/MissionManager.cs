@@ -474,8 +474,8 @@ public class MissionManager : MonoBehaviour {
 	/// <summary>
 	/// Saves only when the app is paused, not when it resumes.
 	/// </summary>
-	void OnApplicationPause(bool _bool) {
-		if(_bool) 
+	void OnApplicationPause(bool pause) {
+		if(pause) 
 			SyncBack();
 	}
 
