@@ -453,9 +453,9 @@ public class FacebookManager : MonoBehaviour {
 	}
 	
 	public void OpenADshop() {
-        MenuMain th = (MenuMain)FindObjectOfType(typeof(MenuMain));
-        if (th != null) {
-            th.SendMessage("OpenShopADs");
+        MenuMain menu = (MenuMain)FindObjectOfType(typeof(MenuMain));
+        if (menu != null) {
+            menu.SendMessage("OpenShopADs");
         }
     }
     
@@ -583,8 +583,8 @@ public class FacebookManager : MonoBehaviour {
 			
 			// All four permissions sit in one comma-joined string, so the array holds a single
 			// element.
-			List<string> publishPermissions = new List<string>() { "email,public_profile,user_friends,user_games_activity" };
-			FB.LogInWithReadPermissions(publishPermissions.ToArray(), LoginReadCallback);
+			List<string> readPermissions = new List<string>() { "email,public_profile,user_friends,user_games_activity" };
+			FB.LogInWithReadPermissions(readPermissions.ToArray(), LoginReadCallback);
 		} else {
 			if (next_action != string.Empty) {
 				// BuyPreviousADs stays queued until UserDataCallBack has filled in a name, and is
