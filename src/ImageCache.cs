@@ -85,17 +85,17 @@ public class ImageCache : MonoBehaviour
         if (!found)
         {
             WWW url = new WWW(link);
-            Texture2D textFb2 = new Texture2D(64, 64);
+            Texture2D pic = new Texture2D(64, 64);
 
             yield return url;
             
             try
             {
-                url.LoadImageIntoTexture(textFb2);
-                trg.mainTexture = textFb2;
+                url.LoadImageIntoTexture(pic);
+                trg.mainTexture = pic;
 
                 Img_item ni = new Img_item();
-                ni.tex = textFb2;
+                ni.tex = pic;
                 ni.id = link;
                 found = false;
                 // Another coroutine may have cached the same key during the download; its texture
@@ -148,7 +148,7 @@ public class ImageCache : MonoBehaviour
 
         if (!found)
         {
-            Texture2D textFb2 = new Texture2D(64, 64);
+            Texture2D pic = new Texture2D(64, 64);
             WWW url = null;
             // An empty id skips the request; it and a failed request cache the placeholder picture
             // under that id.
@@ -162,15 +162,15 @@ public class ImageCache : MonoBehaviour
             {
                 if (!string.IsNullOrEmpty(userid) && string.IsNullOrEmpty(url.error))
                 {
-                    url.LoadImageIntoTexture(textFb2);
+                    url.LoadImageIntoTexture(pic);
                 }
                 else
                 {
-                    textFb2 = this.fb_user_not_found_pic;
+                    pic = this.fb_user_not_found_pic;
                 }
 
                 Img_item ni = new Img_item();
-                ni.tex = textFb2;
+                ni.tex = pic;
                 ni.id = userid;
 
                 trg.mainTexture = ni.tex;
@@ -203,7 +203,7 @@ public class ImageCache : MonoBehaviour
     {
         yield return new WaitForSeconds(0.2f);
 
-        Texture2D textFb2 = new Texture2D(128, 128);
+        Texture2D pic = new Texture2D(128, 128);
         WWW url = null;
         if (!string.IsNullOrEmpty(userid))
         {
@@ -215,18 +215,18 @@ public class ImageCache : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(userid) && string.IsNullOrEmpty(url.error))
             {
-                url.LoadImageIntoTexture(textFb2);
+                url.LoadImageIntoTexture(pic);
             }
             else 
             {
-                textFb2 = this.fb_user_not_found_pic;
+                pic = this.fb_user_not_found_pic;
             }
-            SetupTextureToSpriteRend(textFb2, sprRend);
+            SetupTextureToSpriteRend(pic, sprRend);
         }
         catch (Exception)
         {
-            textFb2 = this.fb_user_not_found_pic;
-            SetupTextureToSpriteRend(textFb2, sprRend);
+            pic = this.fb_user_not_found_pic;
+            SetupTextureToSpriteRend(pic, sprRend);
         }
 
         // Releases the request's native resources once the texture has been copied.
