@@ -109,7 +109,7 @@ public class Hud : MonoBehaviour
 
 	void CreatePopup (GameObject pref)
 	{
-		GameObject popup = (GameObject)Instantiate (pref);
+		GameObject popup = Instantiate (pref);
 		popup.transform.parent = transform;
 		popup.transform.localPosition = pref.transform.localPosition;
 		popup.name = pref.name;
@@ -283,7 +283,7 @@ public class Hud : MonoBehaviour
 	void OpenPizzaScratchers ()
 	{
 		LeaveLetsRun ();
-		GameObject pizza = (GameObject)Instantiate (pizza_scratchers_pref);
+		GameObject pizza = Instantiate (pizza_scratchers_pref);
 		pizza.transform.SetParent (transform, false);
 	}
 
