@@ -383,9 +383,9 @@ public class ChallengeManager : MonoBehaviour
 
         yield return new WaitForSeconds(waitBeforeShow);
 
-        if(ar == 0) {
+        if(ar == AspectRatioObject.AR_43) {
             challengeRewardPopup.transform.DOLocalMoveY(3.5f, 0.5f, false);
-        } else if(ar == 1) {
+        } else if(ar == AspectRatioObject.AR_32) {
             challengeRewardPopup.transform.DOLocalMoveY(3f, 0.5f, false);
         }
         else {
