@@ -94,8 +94,8 @@ public class ChallengeManager : MonoBehaviour
         ChallengeType prev = ChallengeType.DEFEAT_NUMBER_OF_BACTERIAS;
         int prevInt = PlayerPrefs.GetInt("prevChallengeFirst", -1);
 
-        ChallengeType prevBefore = ChallengeType.DEFEAT_NUMBER_OF_BACTERIAS;
-        int prevBeforeInt = PlayerPrefs.GetInt("prevChallengeSecond", -1);
+        ChallengeType prevSecond = ChallengeType.DEFEAT_NUMBER_OF_BACTERIAS;
+        int prevSecondInt = PlayerPrefs.GetInt("prevChallengeSecond", -1);
 
 
         // Both slots draw from the same five shared objects, so a repeated setup reuses them with
@@ -117,11 +117,11 @@ public class ChallengeManager : MonoBehaviour
 
         // Unlike the first slot, there is no -1 check here; -1 matches no type, so only the
         // distinct-from-first rule applies.
-        prevBefore = (ChallengeType) prevBeforeInt;
+        prevSecond = (ChallengeType) prevSecondInt;
 
         // Keeps the second slot off last run's second type and off the first slot; needs at least
         // three distinct types to terminate.
-        while(currentChallengeSecond.challengeType.Equals(prevBefore) || currentChallengeSecond.challengeType.Equals(currentChallengeFirst.challengeType))
+        while(currentChallengeSecond.challengeType.Equals(prevSecond) || currentChallengeSecond.challengeType.Equals(currentChallengeFirst.challengeType))
         {
             currentChallengeSecond = defaultChallenges[UnityEngine.Random.Range(0, defaultChallenges.Length)];    
         }
