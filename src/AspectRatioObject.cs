@@ -63,11 +63,11 @@ public class AspectRatioObject : MonoBehaviour {
         float eps_32 = 1.500000f;
         float eps_1610 = 1.600000f;
         float eps_169 = 1.7777778f;
-        float pOrientation = (float)Screen.width / (float)Screen.height;
-        float eps_43_delta = Mathf.Abs(eps_43 - pOrientation);
-        float eps_32_delta = Mathf.Abs(eps_32 - pOrientation);
-        float eps_1610_delta = Mathf.Abs(eps_1610 - pOrientation);
-        float eps_169_delta = Mathf.Abs(eps_169 - pOrientation);
+        float screenRatio = (float)Screen.width / Screen.height;
+        float eps_43_delta = Mathf.Abs(eps_43 - screenRatio);
+        float eps_32_delta = Mathf.Abs(eps_32 - screenRatio);
+        float eps_1610_delta = Mathf.Abs(eps_1610 - screenRatio);
+        float eps_169_delta = Mathf.Abs(eps_169 - screenRatio);
 
         if (eps_43_delta < eps_169_delta && eps_43_delta < eps_1610_delta && eps_43_delta < eps_32_delta) {
             aspectRatio = AR_43;
@@ -110,53 +110,53 @@ public class AspectRatioObject : MonoBehaviour {
     void Update() {
 
         if(need_scale) {
-            var asss = transform.localScale;
-            var temp_defscl_b = defscl;
+            var cur_scale = transform.localScale;
+            var new_scale = defscl;
             switch (ar) {
                 case AR_43:
-                    temp_defscl_b *= scale_4_3;
+                    new_scale *= scale_4_3;
                     break;
                 case AR_32:
-                    temp_defscl_b *= scale_3_2;
+                    new_scale *= scale_3_2;
                     break;
                 case AR_1610:
-                    temp_defscl_b *= scale_16_10;
+                    new_scale *= scale_16_10;
                     break;
                 case AR_169:
-                    temp_defscl_b *= scale_16_9;
+                    new_scale *= scale_16_9;
                     break;
             } // end switch (ar)
             // Only the x component is compared, so a change in y or z alone is not reapplied.
-            if (asss.x != temp_defscl_b.x) {
-                transform.localScale = temp_defscl_b;
+            if (cur_scale.x != new_scale.x) {
+                transform.localScale = new_scale;
             }
         }
 
-        var temp_posb = Vector3.zero;
+        var new_pos = Vector3.zero;
 
         if (scale_offset_the_childs) {
             for (int i = 0; i < transform.childCount; i++) {
                 // Each child's start position is scaled per axis. Example: (2,1,0) scaled by
                 // (1.5,1,1) gives (3,1,0).
-                temp_posb = childpos[i];
+                new_pos = childpos[i];
                 switch (ar) {
                     case AR_43:
-                        temp_posb.Scale(pos_scale_4_3);
+                        new_pos.Scale(pos_scale_4_3);
                         break;
                     case AR_32:
-                        temp_posb.Scale(pos_scale_3_2);
+                        new_pos.Scale(pos_scale_3_2);
                         break;
                     case AR_1610:
-                        temp_posb.Scale(pos_scale_16_10);
+                        new_pos.Scale(pos_scale_16_10);
                         break;
                     case AR_169:
-                        temp_posb.Scale(pos_scale_16_9);
+                        new_pos.Scale(pos_scale_16_9);
                         break;
                 } // end switch(ar)
 
-                var eeps_1 = transform.GetChild(i).localPosition;
-                if (eeps_1.x != temp_posb.x || eeps_1.y != temp_posb.y || eeps_1.z != temp_posb.z) {
-                    transform.GetChild(i).localPosition = temp_posb;
+                var cur_child_pos = transform.GetChild(i).localPosition;
+                if (cur_child_pos.x != new_pos.x || cur_child_pos.y != new_pos.y || cur_child_pos.z != new_pos.z) {
+                    transform.GetChild(i).localPosition = new_pos;
                 }
             }
         } else if (use_native_offset) {
@@ -168,42 +168,42 @@ public class AspectRatioObject : MonoBehaviour {
                 case AR_43:
                     // In this branch the pos_scale vectors act as additive offsets, not scale
                     // factors.
-                    temp_posb = pos_scale_4_3;
+                    new_pos = pos_scale_4_3;
                     break;
                 case AR_32:
-                    temp_posb = pos_scale_3_2;
+                    new_pos = pos_scale_3_2;
                     break;
                 case AR_1610:
-                    temp_posb = pos_scale_16_10;
+                    new_pos = pos_scale_16_10;
                     break;
                 case AR_169:
-                    temp_posb = pos_scale_16_9;
+                    new_pos = pos_scale_16_9;
                     break;
             } // end switch(ar)
             if(transform_local) {
-                temp_posb = temp_posb + defpos_loc;
+                new_pos = new_pos + defpos_loc;
             } else {
-                temp_posb = temp_posb + defpos;
+                new_pos = new_pos + defpos;
             }
 
         } else {
             if (transform_local) {
-                temp_posb = defpos_loc;
+                new_pos = defpos_loc;
             } else {
-                temp_posb = defpos;
+                new_pos = defpos;
             }
             switch (ar) {
                 case AR_43:
-                    temp_posb.Scale(pos_scale_4_3);
+                    new_pos.Scale(pos_scale_4_3);
                     break;
                 case AR_32:
-                    temp_posb.Scale(pos_scale_3_2);
+                    new_pos.Scale(pos_scale_3_2);
                     break;
                 case AR_1610:
-                    temp_posb.Scale(pos_scale_16_10);
+                    new_pos.Scale(pos_scale_16_10);
                     break;
                 case AR_169:
-                    temp_posb.Scale(pos_scale_16_9);
+                    new_pos.Scale(pos_scale_16_9);
                     break;
             } // end switch (ar)
         }
@@ -220,32 +220,29 @@ public class AspectRatioObject : MonoBehaviour {
 
             if (transform_local) {
                 //optimize
-                var cccc = transform.localPosition;
-                if (cccc.x != temp_posb.x || cccc.y != temp_posb.y || cccc.z != temp_posb.z) {
-                    transform.localPosition = temp_posb;
+                var cur_pos = transform.localPosition;
+                if (cur_pos.x != new_pos.x || cur_pos.y != new_pos.y || cur_pos.z != new_pos.z) {
+                    transform.localPosition = new_pos;
                 }
             } else if (horizontal_align != ALIGNS_H.NONE || vertical_align != ALIGNS_V.NONE) {
-                Vector3 posmin = Vector3.zero;
-                Vector3 posmax = Vector3.zero;
-
-                posmin = align_camera.ViewportToWorldPoint(Vector3.zero);
-                posmax = align_camera.ViewportToWorldPoint(Vector3.one);
+                Vector3 posmin = align_camera.ViewportToWorldPoint(Vector3.zero);
+                Vector3 posmax = align_camera.ViewportToWorldPoint(Vector3.one);
 
                 if (horizontal_align == ALIGNS_H.LEFT) {
-                    temp_posb.x = posmin.x + offsetH;
+                    new_pos.x = posmin.x + offsetH;
                 }
                 if (horizontal_align == ALIGNS_H.RIGHT) {
-                    temp_posb.x = posmax.x - offsetH;
+                    new_pos.x = posmax.x - offsetH;
                 }
                 if (vertical_align == ALIGNS_V.BOTTOM) {
-                    temp_posb.y = posmin.y + offsetV;
+                    new_pos.y = posmin.y + offsetV;
                 }
                 if (vertical_align == ALIGNS_V.TOP) {
-                    temp_posb.y = posmax.y - offsetV;
+                    new_pos.y = posmax.y - offsetV;
                 }
-                var cc2cc = transform.position;
-                if (cc2cc.x != temp_posb.x || cc2cc.y != temp_posb.y || cc2cc.z != temp_posb.z) {
-                    transform.position = temp_posb;
+                var cur_pos = transform.position;
+                if (cur_pos.x != new_pos.x || cur_pos.y != new_pos.y || cur_pos.z != new_pos.z) {
+                    transform.position = new_pos;
                 }
             }
         }
