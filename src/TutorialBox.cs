@@ -138,9 +138,9 @@ public class TutorialBox : MonoBehaviour {
                     if (holdme > 2.1f) {
                         //move the guy to the top
                         if (pl.cachedTransform.position.y < 4.9f) {
-                            var mm = pl.cachedTransform.position;
-                            mm.y += 5 * Time.unscaledDeltaTime;
-                            pl.cachedTransform.position = mm;
+                            var pos = pl.cachedTransform.position;
+                            pos.y += 5 * Time.unscaledDeltaTime;
+                            pl.cachedTransform.position = pos;
                         }
                     }
                     processHoldMe();
