@@ -46,14 +46,14 @@ public class GameButton  : MonoBehaviour
     /// </summary>
     public bool RayCastCam()
     {
-        Vector3 t1 = new Vector3(touch.x, touch.y, 0);
-        Ray tr1 = cam.ScreenPointToRay(t1);
-        RaycastHit rh1;
+        Vector3 screen_point = new Vector3(touch.x, touch.y, 0);
+        Ray ray = cam.ScreenPointToRay(screen_point);
+        RaycastHit hit;
 
-        bool t1raycast = Physics.Raycast(tr1, out rh1, 10000, 1 << gui_layer);
-        if (t1raycast && rh1.collider.gameObject == this.gameObject)
+        bool collision = Physics.Raycast(ray, out hit, 10000, 1 << gui_layer);
+        if (collision && hit.collider.gameObject == this.gameObject)
         {
-            contact = rh1.point;
+            contact = hit.point;
             return true;
         }
         contact = Vector3.zero;
