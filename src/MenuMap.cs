@@ -122,8 +122,7 @@ public class MenuMap : MonoBehaviour {
 	}
 	
 	IEnumerator LoadNextChapter(){
-		AsyncOperation loading2 = Application.LoadLevelAsync("loading");
-		yield return loading2;
+		yield return Application.LoadLevelAsync("loading");
 	}
 
 	void OnDestroy() {
