@@ -120,7 +120,7 @@ public class iOSPlayCenter : MonoBehaviour {
 			return 0;
 		}
 		// Progress is a fraction scaled by max, truncated; 0.5 with max 10 gives 5.
-		return (int)(GameCenterManager.GetAchievementProgress(id) * (float)max);
+		return (int)(GameCenterManager.GetAchievementProgress(id) * max);
 	}
 	public int SetAchivmentStep(string id, int num, int max) {
 		if (!isLoggedIn()) {
@@ -128,7 +128,7 @@ public class iOSPlayCenter : MonoBehaviour {
 		}
 		
 		// Sends num/max as the fraction, so max must be non-zero; always returns 0.
-		GameCenterManager.SubmitAchievement(((float)num) / ((float)max), id);
+		GameCenterManager.SubmitAchievement(((float)num) / max, id);
 		return 0;
     }
 	private void OnAchievementsLoaded(SA.Common.Models.Result result) {
