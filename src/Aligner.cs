@@ -27,31 +27,29 @@ public class Aligner : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         if (horizontal_align != ALIGNS_H.NONE || vertical_align != ALIGNS_V.NONE) {
-            var posb = transform.position;
-            var posmin = Vector3.zero;
-            var posmax = Vector3.zero;
+            var pos = transform.position;
 
             // Viewport (0,0) and (1,1) give the bottom-left and top-right world corners at the
             // camera's z.
-            posmin = align_camera.ViewportToWorldPoint(Vector3.zero);
-            posmax = align_camera.ViewportToWorldPoint(Vector3.one);
+            var posmin = align_camera.ViewportToWorldPoint(Vector3.zero);
+            var posmax = align_camera.ViewportToWorldPoint(Vector3.one);
 
             if (horizontal_align == ALIGNS_H.LEFT) {
-                posb.x = posmin.x + offsetH;
+                pos.x = posmin.x + offsetH;
             }
             if (horizontal_align == ALIGNS_H.RIGHT) {
-                posb.x = posmax.x - offsetH;
+                pos.x = posmax.x - offsetH;
             }
             if (vertical_align == ALIGNS_V.BOTTOM) {
-                posb.y = posmin.y + offsetV;
+                pos.y = posmin.y + offsetV;
             }
             if (vertical_align == ALIGNS_V.TOP) {
-                posb.y = posmax.y - offsetV;
+                pos.y = posmax.y - offsetV;
             }
 
-            var posbb2 = transform.position;
-            if (posbb2.x != posb.x || posbb2.y != posb.y || posbb2.z != posb.z) {
-                transform.position = posb;
+            var curpos = transform.position;
+            if (curpos.x != pos.x || curpos.y != pos.y || curpos.z != pos.z) {
+                transform.position = pos;
             }
 
         }
