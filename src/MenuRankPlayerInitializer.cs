@@ -44,10 +44,8 @@ public class MenuRankPlayerInitializer : MonoBehaviour
 		currentGo.transform.parent = transform;
 		currentGo.transform.localPosition = localPosition;
 		currentGo.transform.localScale = localSize;
-		RandomAnimPlayer rap = null;
 		// Unscaled time keeps the figure moving even when the game is paused.
 		currentGo.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
-		rap = currentGo.GetComponent<RandomAnimPlayer>();
-		rap.playBrakeAnim = false;
+		currentGo.GetComponent<RandomAnimPlayer>().playBrakeAnim = false;
 	}
 }
