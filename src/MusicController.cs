@@ -19,7 +19,7 @@ public class MusicController : MonoBehaviour
 		Instance = this;
 		was_new_set = false;
 
-		audioSrc = (AudioSource)gameObject.GetComponent<AudioSource>();
+		audioSrc = gameObject.GetComponent<AudioSource>();
 		
 		if (audioSrc != null) 
 		{
@@ -57,7 +57,7 @@ public class MusicController : MonoBehaviour
 		if (!pause) {
 			if (null == audioSrc) 
 			{
-				audioSrc = (AudioSource)gameObject.GetComponent<AudioSource>();
+				audioSrc = gameObject.GetComponent<AudioSource>();
 			}
 			
 			if (audioSrc.clip != nextAudioClip) {
