@@ -37,7 +37,7 @@ public class MenuMissionLine : MonoBehaviour
 			//update slider
 			Vector3 scale = Vector3.one;
 			// The slider width scales progress to a full width of 1.6: 3 of 6 done gives 0.8.
-			scale.x = 1.6f * ((float)ms.getMissionCnt(mission_id) / (float)ms.getMissionTarget(mission_id));
+			scale.x = 1.6f * ((float)ms.getMissionCnt(mission_id) / ms.getMissionTarget(mission_id));
 			scale.y = 1.48f;
 			uncomp.FindChild ("mission_ok_slider").localScale = scale;
 			uncomp.FindChild ("btn_skip").FindChild ("text").GetComponent<TextMesh> ().text = ms.getMissionSkipPrice (mission_id).ToString ();
