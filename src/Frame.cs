@@ -40,13 +40,11 @@ public class Frame : MonoBehaviour
 
     void Rebuild()
     {
-        Vector3 v = transform.localScale;
-
         // Each extra unit of scale adds a quarter unit to the frame scale; e.g. scale 5 adds 1.
         // Clamped to at least 1.
-        Vector3 v1 = (v - Vector3.one) / 4f + frame.transform.localScale;
-        if (v1.x < 1f) v1.x = 1f;
-        if (v1.y < 1f) v1.y = 1f;
+        Vector3 frame_scale = (transform.localScale - Vector3.one) / 4f + frame.transform.localScale;
+        if (frame_scale.x < 1f) frame_scale.x = 1f;
+        if (frame_scale.y < 1f) frame_scale.y = 1f;
 
         bg_scaleoffset = frame_blocksize / 2;
 
@@ -56,18 +54,18 @@ public class Frame : MonoBehaviour
             // at sortid.
             frame.transform.GetChild(i).GetComponent<Renderer>().sortingOrder = sortid;
         }
-        frame.transform.localScale = v1;
+        frame.transform.localScale = frame_scale;
         frame.blocksize = frame_blocksize;
 
         for (int i = 0; i < frame_mask.transform.childCount; i++)
         {
             frame_mask.transform.GetChild(i).GetComponent<Renderer>().sortingOrder = sortid - 2;
         }
-        frame_mask.transform.localScale = v1;
+        frame_mask.transform.localScale = frame_scale;
         frame_mask.blocksize = frame_blocksize;
 
         bg.transform.GetComponent<Renderer>().sortingOrder = sortid - 1;
-        bg.transform.localScale = v1 * frame_blocksize + Vector3.one * bg_scaleoffset;
+        bg.transform.localScale = frame_scale * frame_blocksize + Vector3.one * bg_scaleoffset;
 
         // Reset so the next rebuild, on Awake, Start or OnEnable, does not apply the scale again.
         transform.localScale = Vector3.one;
