@@ -257,7 +257,7 @@ public class MenuResult : MonoBehaviour
 	void CreateMap ()
 	{
 		//load map and show it, also will show message and the go to continue
-		GameObject map = (GameObject)Instantiate (Hud.Instance.menu_map_pref);
+		GameObject map = Instantiate (Hud.Instance.menu_map_pref);
 		map.transform.parent = Hud.Instance.transform;
 		map.transform.localPosition = new Vector3 (0.0f, 0.0f, 18.5f);
 	}
@@ -265,7 +265,7 @@ public class MenuResult : MonoBehaviour
 	void CreateDiploma ()
 	{
 		PlayerPrefsM.setInt ("diploma_shown", 1);
-		GameObject diploma = (GameObject)Instantiate (Hud.Instance.menu_diploma_pref);
+		GameObject diploma = Instantiate (Hud.Instance.menu_diploma_pref);
 		diploma.transform.parent = Hud.Instance.transform;
 		diploma.transform.localPosition = new Vector3 (0.0f, 0.0f, 18.5f);
 	}
@@ -461,7 +461,7 @@ public class MenuResult : MonoBehaviour
 	}
 
     private void CreateNewRecordPopup() {
-        GameObject popup = GameObject.Instantiate(new_record_prefab) as GameObject;
+        GameObject popup = GameObject.Instantiate(new_record_prefab);
         popup.transform.parent = transform;
         popup.transform.localPosition = new_record_prefab.transform.localPosition;
         popup.name = new_record_prefab.name;
@@ -479,7 +479,7 @@ public class MenuResult : MonoBehaviour
 		{
 			if (FacebookManager.Instance != null && !is_sharing) {
 				if (null == image_for_share) {
-					image_for_share = (GameObject)Instantiate (image_for_share_pref);
+					image_for_share = Instantiate (image_for_share_pref);
 					image_for_share.transform.parent = transform;
 					image_for_share.transform.localPosition = image_for_share_pref.transform.localPosition;
 					image_for_share.name = image_for_share_pref.name;

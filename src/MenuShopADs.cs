@@ -364,7 +364,7 @@ public class MenuShopADs : MonoBehaviour {
 	{
 		post_msg = string.Format (TextManager.Instance.GetLoc("@fb_post_text_ads"), Constants.GAME_NAME, Constants.GAME_NAME);
 		
-		share_go = (GameObject)Instantiate(share_prefab);
+		share_go = Instantiate(share_prefab);
 		share_go.transform.parent = transform;
 		share_go.transform.localPosition = share_prefab.transform.localPosition;
 		// Moves the menu content back on z so the share card shows in front of it.
