@@ -47,8 +47,8 @@ public class Aligner : MonoBehaviour {
                 pos.y = posmax.y - offsetV;
             }
 
-            var curpos = transform.position;
-            if (curpos.x != pos.x || curpos.y != pos.y || curpos.z != pos.z) {
+            var cur_pos = transform.position;
+            if (cur_pos.x != pos.x || cur_pos.y != pos.y || cur_pos.z != pos.z) {
                 transform.position = pos;
             }
 

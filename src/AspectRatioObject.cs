@@ -63,11 +63,11 @@ public class AspectRatioObject : MonoBehaviour {
         float eps_32 = 1.500000f;
         float eps_1610 = 1.600000f;
         float eps_169 = 1.7777778f;
-        float screenRatio = (float)Screen.width / Screen.height;
-        float eps_43_delta = Mathf.Abs(eps_43 - screenRatio);
-        float eps_32_delta = Mathf.Abs(eps_32 - screenRatio);
-        float eps_1610_delta = Mathf.Abs(eps_1610 - screenRatio);
-        float eps_169_delta = Mathf.Abs(eps_169 - screenRatio);
+        float screen_ratio = (float)Screen.width / Screen.height;
+        float eps_43_delta = Mathf.Abs(eps_43 - screen_ratio);
+        float eps_32_delta = Mathf.Abs(eps_32 - screen_ratio);
+        float eps_1610_delta = Mathf.Abs(eps_1610 - screen_ratio);
+        float eps_169_delta = Mathf.Abs(eps_169 - screen_ratio);
 
         if (eps_43_delta < eps_169_delta && eps_43_delta < eps_1610_delta && eps_43_delta < eps_32_delta) {
             aspectRatio = AR_43;
